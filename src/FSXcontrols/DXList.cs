@@ -1,0 +1,10 @@
+using Microsoft.DirectX.DirectInput;
+
+namespace FSXcontrols
+{
+    /// <summary>
+    /// Parameterless callback, so handlers get no event data and must query device state
+    /// themselves.
+    /// </summary>
+    public delegate void DXInputCallback();
+}

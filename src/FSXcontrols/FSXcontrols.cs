@@ -1,0 +1,85 @@
+using System;
+using System.Windows.Forms;
+using IniFiles;
+
+namespace FSXcontrols
+{
+    public delegate void Action();                   //like cpp typedef
+
+    /// <summary>
+    /// Flag bits fill the top of the word downward from 0x80000000, leaving the low ten bits
+    /// unused.
+    /// </summary>
+    [Flags]
+    public enum MouseFlags : uint                    //hex
+    {
+        Rclk = 0x80000000,
+        Mclk = 0x40000000,
+        Lclk = 0x20000000,
+        Rdbl = 0x10000000,
+        Mdbl = 0x08000000,
+        Ldbl = 0x04000000,
+        Rdrg = 0x02000000,
+        Mdrg = 0x01000000,
+        Ldrg = 0x00800000,
+        move = 0x00400000,
+        Drpt = 0x00200000,
+        Rrel = 0x00080000,
+        Mrel = 0x00040000,
+        Lrel = 0x00020000,
+        Wflp = 0x00010000,
+        Wskp = 0x00008000,
+        Wup = 0x00004000,
+        Wdn = 0x00002000,
+        mvrp = 0x00001000,
+        leav = 0x00000800,
+        ALL = 0x00000400,
+
+        /// <summary>
+        /// Only clicks, repeat and button releases are handled; wheel, drag, double-click and move
+        /// bits are defined but left out of this mask.
+        /// </summary>
+        MouseSupported = MouseFlags.Rclk | MouseFlags.Mclk | MouseFlags.Lclk |
+                         MouseFlags.Drpt | MouseFlags.Rrel | MouseFlags.Mrel | MouseFlags.Lrel
+    }
+
+    [Flags]
+    public enum FilterFlags : uint                   //hex
+    {
+        A_Piston = 0x00010000,                       //piston plane, 1, 2, 3, or 4 selection
+        A_Jet = 0x00020000,                          //jet
+        A_Turbo = 0x00040000,                        //turboprop
+        R_Piston = 0x00100000,                       //piston heli, 1, 2, 3, or 4 selection
+        R_Turbo = 0x00200000,                        //turbineheli
+        A_Sail = 0x01000000,
+
+        /// <summary>
+        /// Covers every aircraft-type bit but not NewGroupFmt, so masking with AllAC strips the
+        /// format marker.
+        /// </summary>
+        AllAC = (A_Piston | A_Jet | A_Turbo | R_Piston | R_Turbo | A_Sail),
+
+        /// <summary>
+        /// Top bit, kept apart from the aircraft-type bits so it can share one value with them.
+        /// </summary>
+        NewGroupFmt = 0x80000000
+
+    }
+
+    /// <summary>
+    /// Each filter takes its own low bit, so several can be combined in one value.
+    /// </summary>
+    [Flags]
+    public enum CmdFilterFlags : uint
+    {
+        Advanced = 0x00000001,                       //added after the original three control types...
+        MultiEngine = 0x00000002,
+        Axis = 0x00000004,                              
+        Acceleration = 0x00000008,
+        Assigned = 0x00000010,                       //has assignments to any vSTick handsets
+        Slew = 0x00000020                            //release on next update to keep "smooth" motion at fixed elevation
+    }
+
+    public delegate void ProgressCallback(string s);
+
+}
