@@ -105,7 +105,7 @@ namespace FSXcontrols
         {
             // FSXVersion 2 or higher selects the mission panel file, lower versions the mini panel
             // file.
-            FSXPanel = Utils.FSXSetupPath + "\\Gauges\\" +
+            FSXPanel = Utils.FSXSetupPath + "Gauges/" +
                 (Utils.FSXVersion >= 2 ? "missionpanels.cfg" : "minipanel.cfg");
 
             Aircrafts.Clear();
@@ -115,10 +115,10 @@ namespace FSXcontrols
             List<String> l = new List<String>();
             // Both aircraft.cfg and sim.cfg are scanned under Airplanes and Rotorcraft; the paths
             // assume FSXSetupPath ends with a separator.
-            l.AddRange(Directory.GetFiles(Utils.FSXSetupPath + "SimObjects\\Airplanes", "aircraft.cfg", SearchOption.AllDirectories));
-            l.AddRange(Directory.GetFiles(Utils.FSXSetupPath + "SimObjects\\Airplanes", "sim.cfg", SearchOption.AllDirectories));
-            l.AddRange(Directory.GetFiles(Utils.FSXSetupPath + "SimObjects\\Rotorcraft", "aircraft.cfg", SearchOption.AllDirectories));
-            l.AddRange(Directory.GetFiles(Utils.FSXSetupPath + "SimObjects\\Rotorcraft", "sim.cfg", SearchOption.AllDirectories));
+            l.AddRange(Directory.GetFiles(Utils.FSXSetupPath + "SimObjects/Airplanes", "aircraft.cfg", SearchOption.AllDirectories));
+            l.AddRange(Directory.GetFiles(Utils.FSXSetupPath + "SimObjects/Airplanes", "sim.cfg", SearchOption.AllDirectories));
+            l.AddRange(Directory.GetFiles(Utils.FSXSetupPath + "SimObjects/Rotorcraft", "aircraft.cfg", SearchOption.AllDirectories));
+            l.AddRange(Directory.GetFiles(Utils.FSXSetupPath + "SimObjects/Rotorcraft", "sim.cfg", SearchOption.AllDirectories));
 
             // Each cfg file is parsed on its own worker; shared lists are only added to under a
             // lock on the list itself, and any exception is logged so one bad aircraft does not
@@ -157,15 +157,15 @@ namespace FSXcontrols
                         // A non-empty value selects a suffixed folder, e.g. "2" gives "panel.2";
                         // an empty value keeps plain "panel".
                         if (s.Length > 0) s = "." + s;
-                        s = Path.GetDirectoryName(ACF) + "\\panel" + s;
+                        s = Path.GetDirectoryName(ACF) + "/panel" + s;
                         if (Directory.Exists(s))
                         {
-                            h1 = new IniFile(s + "\\Panel.cfg");
+                            h1 = new IniFile(s + "/Panel.cfg");
                             String al = h1.GetString("fltsim", "alias", "");
                             // An alias in Panel.cfg redirects to another aircraft's panel folder,
                             // resolved two levels up from this one.
-                            if (al != "") s = Path.GetFullPath(s + "\\..\\..\\" + al);
-                            pnl = s + "\\Panel.cfg";
+                            if (al != "") s = Path.GetFullPath(s + "/../../" + al.Replace('\\', '/'));
+                            pnl = s + "/Panel.cfg";
 
                             lock_taken = false;
                             try
@@ -184,12 +184,12 @@ namespace FSXcontrols
 
                             s = h.GetString(t, "model", "").Trim();
                             if (s.Length > 0) s = "." + s;
-                            s = Path.GetDirectoryName(ACF) + "\\model" + s;
+                            s = Path.GetDirectoryName(ACF) + "/model" + s;
 
-                            h2 = new IniFile(s + "\\model.cfg");
+                            h2 = new IniFile(s + "/model.cfg");
                             // When no interior model is listed the path ends in a bare backslash
                             // and gets ".mdl" appended to it.
-                            s = s + "\\" + h2.GetString("models", "interior", "");
+                            s = s + "/" + h2.GetString("models", "interior", "").Replace('\\', '/');
 
                             if (!s.EndsWith(".mdl", StringComparison.InvariantCultureIgnoreCase))
                                 s = s + ".mdl";
@@ -208,7 +208,7 @@ namespace FSXcontrols
                             s = h.GetString(t, "sim", "").Trim();
                             if (!s.EndsWith(".air", StringComparison.InvariantCultureIgnoreCase))
                                 s = s + ".air";
-                            s = Path.GetDirectoryName(ACF) + '\\' + s;
+                            s = Path.GetDirectoryName(ACF) + '/' + s.Replace('\\', '/');
                             // Strips the four-character ".air" suffix that was just guaranteed, so
                             // AirPath holds the flight-model path without extension, e.g.
                             // "C:\\FSX\\...\\b737.air" becomes "C:\\FSX\\...\\b737".
@@ -228,11 +228,11 @@ namespace FSXcontrols
                                 // to AllAC.
                                 switch (h.GetInt("generalenginedata", "engine_type", 0))
                                 {
-                                    case 0: g.Type = heli ? FilterFlags.A_Helicopter : FilterFlags.A_Propeller; break;
+                                    case 0: g.Type = heli ? FilterFlags.R_Piston : FilterFlags.A_Piston; break;
                                     case 1: g.Type = FilterFlags.A_Jet; break;
                                     case 2: g.Type = FilterFlags.A_Sail; break;
                                     case 3: g.Type = FilterFlags.R_Turbo; break;
-                                    case 5: g.Type = heli ? FilterFlags.R_Heli : FilterFlags.R_Piston; break;
+                                    case 5: g.Type = heli ? FilterFlags.R_Turbo : FilterFlags.A_Turbo; break;
                                     default: g.Type = FilterFlags.AllAC; break;
                                 }
 
@@ -264,15 +264,15 @@ namespace FSXcontrols
                             v.ATCid = h.GetString(t, "atc_id", "");
 
                             v.ThumbnailRel = "";
-                            s = "\\" + h.GetString(t, "ui_thumbnailfile", "").Trim();
+                            s = "/" + h.GetString(t, "ui_thumbnailfile", "").Trim().Replace('\\', '/');
                             // The listed thumbnail is used when it exists; otherwise
                             // texture(.suffix)\\thumbnail.jpg is tried, and ThumbnailRel stays
                             // empty when neither exists.
-                            if ((s == "\\") || !File.Exists(Path.GetDirectoryName(ACF) + s))
+                            if ((s == "/") || !File.Exists(Path.GetDirectoryName(ACF) + s))
                             {
                                 s = h.GetString(t, "texture", "").Trim();
                                 if (s != "") s = "." + s;
-                                s = "\\texture" + s + "\\thumbnail.jpg";
+                                s = "/texture" + s + "/thumbnail.jpg";
                                 if (File.Exists(Path.GetDirectoryName(ACF) + s))
                                     v.ThumbnailRel = s;
                             }

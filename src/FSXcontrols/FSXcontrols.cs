@@ -82,4 +82,50 @@ namespace FSXcontrols
 
     public delegate void ProgressCallback(string s);
 
+    /// <summary>
+    /// The main window: it loads the aircraft inventory, keeps the aircraft or group the work is
+    /// done for, and the font size shared by the text editors.
+    /// </summary>
+    public partial class FSXcontrols : Form
+    {
+        private AircraftSelector mAircraftFilter = new AircraftSelector(0);
+        private float mFontSize = 8.25F;
+
+        public event EventHandler AircraftFilterChanged;
+        public event EventHandler FontSizeChanged;
+
+        public FSXcontrols()
+        {
+            InitializeComponent();
+            ConfigRoot.ReadConfig();
+            // The first choice is the global one; then one per group, an aircraft without a group
+            // having one of its own.
+            cbAircraft.Items.Add(mAircraftFilter);
+            foreach (int g in ConfigRoot.GroupNames.Keys)
+                cbAircraft.Items.Add(new AircraftSelector(g));
+            cbAircraft.SelectedIndex = 0;
+        }
+
+        public AircraftSelector AircraftFilter
+        {
+            get { return mAircraftFilter; }
+        }
+
+        public float FontSize
+        {
+            get { return mFontSize; }
+            set
+            {
+                mFontSize = value;
+                if (FontSizeChanged != null) FontSizeChanged(this, EventArgs.Empty);
+            }
+        }
+
+        private void cbAircraft_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (cbAircraft.SelectedItem == mAircraftFilter) return;
+            mAircraftFilter = (AircraftSelector)cbAircraft.SelectedItem;
+            if (AircraftFilterChanged != null) AircraftFilterChanged(this, EventArgs.Empty);
+        }
+    }
 }

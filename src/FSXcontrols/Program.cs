@@ -32,7 +32,7 @@ namespace FSXcontrols
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             // The main form opens only when the user's Standard.xml controls file already exists.
-            if (System.IO.File.Exists(Utils.FSXConfigPath + @"Controls\Standard.xml"))
+            if (System.IO.File.Exists(Utils.FSXConfigPath + "Controls/Standard.xml"))
             {
                 MainForm = new FSXcontrols();
                 Application.Run(MainForm);

@@ -1,0 +1,69 @@
+namespace FSXcontrols
+{
+    partial class FSXcontrols
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.mnMain = new System.Windows.Forms.MenuStrip();
+            this.lbAircraft = new System.Windows.Forms.ToolStripLabel();
+            this.cbAircraft = new System.Windows.Forms.ToolStripComboBox();
+            this.mnMain.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // mnMain
+            // 
+            this.mnMain.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.cbAircraft,
+            this.lbAircraft});
+            this.mnMain.Location = new System.Drawing.Point(0, 0);
+            this.mnMain.Name = "mnMain";
+            this.mnMain.Size = new System.Drawing.Size(1160, 27);
+            this.mnMain.TabIndex = 0;
+            // 
+            // lbAircraft
+            // 
+            this.lbAircraft.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
+            this.lbAircraft.Name = "lbAircraft";
+            this.lbAircraft.Size = new System.Drawing.Size(51, 20);
+            this.lbAircraft.Text = "Aircraft:";
+            // 
+            // cbAircraft
+            // 
+            this.cbAircraft.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
+            this.cbAircraft.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.cbAircraft.Name = "cbAircraft";
+            this.cbAircraft.Size = new System.Drawing.Size(250, 23);
+            this.cbAircraft.ToolTipText = "Aircraft or group the settings are made for";
+            this.cbAircraft.SelectedIndexChanged += new System.EventHandler(this.cbAircraft_SelectedIndexChanged);
+            // 
+            // FSXcontrols
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(1160, 860);
+            this.Controls.Add(this.mnMain);
+            this.MainMenuStrip = this.mnMain;
+            this.Name = "FSXcontrols";
+            this.Text = "FSXcontrols";
+            this.mnMain.ResumeLayout(false);
+            this.mnMain.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+
+        private System.Windows.Forms.MenuStrip mnMain;
+        private System.Windows.Forms.ToolStripLabel lbAircraft;
+        private System.Windows.Forms.ToolStripComboBox cbAircraft;
+    }
+}

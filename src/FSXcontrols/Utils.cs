@@ -1,0 +1,95 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Microsoft.Win32;
+using IniFiles;
+
+namespace FSXcontrols
+{
+    /// <summary>
+    /// Where the simulator and its user files are, the EQmodule.cfg settings file, logging and
+    /// backups. Every folder path ends with a separator.
+    /// </summary>
+    internal static class Utils
+    {
+        const string FSXKey = @"Software\Microsoft\Microsoft Games\Flight Simulator\10.0";
+        private static IniFile mEQmodule;
+
+        /// <summary>
+        /// The simulator's install folder: AppPath of the user's registry key, else SetupPath of
+        /// the machine's.
+        /// </summary>
+        public static string FSXSetupPath
+        {
+            get
+            {
+                string s = null;
+                using (RegistryKey k = Registry.CurrentUser.OpenSubKey(FSXKey))
+                    if (k != null) s = k.GetValue("AppPath") as string;
+                if (string.IsNullOrEmpty(s))
+                    using (RegistryKey k = Registry.LocalMachine.OpenSubKey(FSXKey))
+                        if (k != null) s = k.GetValue("SetupPath") as string;
+                return WithSeparator(s ?? "");
+            }
+        }
+
+        /// <summary>The user's simulator folder, which holds fsx.cfg and Controls\Standard.xml.</summary>
+        public static string FSXConfigPath
+        {
+            get { return WithSeparator(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Microsoft", "FSX")); }
+        }
+
+        /// <summary>The machine-wide simulator folder, which holds Scenery.cfg.</summary>
+        public static string FSXGlobalDataPath
+        {
+            get { return WithSeparator(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Microsoft", "FSX")); }
+        }
+
+        /// <summary>
+        /// 0 for the first release, 1 for SP1, 2 for SP2 and 3 for Acceleration, read from the
+        /// build number of fsx.exe; 0 when it cannot be read.
+        /// </summary>
+        public static int FSXVersion
+        {
+            get
+            {
+                try
+                {
+                    int build = FileVersionInfo.GetVersionInfo(FSXSetupPath + "fsx.exe").FileBuildPart;
+                    return build >= 61637 ? 3 : build >= 61472 ? 2 : build >= 61355 ? 1 : 0;
+                }
+                catch (FileNotFoundException) { return 0; }
+            }
+        }
+
+        /// <summary>The settings file EQmodule.cfg in the user's simulator folder.</summary>
+        public static IniFile EQmodule
+        {
+            get { return mEQmodule ?? (mEQmodule = new IniFile(FSXConfigPath + "EQmodule.cfg")); }
+        }
+
+        /// <summary>Appends the exception, with the time, to FSXcontrols.log in the user's simulator folder.</summary>
+        public static void Ex2Log(Exception e)
+        {
+            try
+            {
+                File.AppendAllText(FSXConfigPath + "FSXcontrols.log", DateTime.Now.ToString("s") + " " + e + Environment.NewLine);
+            }
+            catch (Exception) { }
+        }
+
+        /// <summary>Copies a file to the same name plus ".bak" before it is overwritten.</summary>
+        public static void Backup(string filePath)
+        {
+            if (File.Exists(filePath))
+                File.Copy(filePath, filePath + ".bak", true);
+        }
+
+        private static string WithSeparator(string path)
+        {
+            if (path.Length > 0 && !path.EndsWith(Path.DirectorySeparatorChar.ToString()) && !path.EndsWith("\\"))
+                path += Path.DirectorySeparatorChar;
+            return path;
+        }
+    }
+}

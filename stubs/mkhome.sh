@@ -1,0 +1,15 @@
+#!/bin/sh
+# Stand-in set-up, not part of the program: makes a fresh HOME holding the stand-in simulator of
+# stubs/fsx: the install folder in DIR/FSX (with a stand-in fsx.exe that only carries the version),
+# the user folder in DIR/.config/Microsoft/FSX (Mono's ApplicationData), and the registry value
+# (Mono keeps the registry under HOME) that points the program at the install folder.
+set -e
+here=$(cd "$(dirname "$0")" && pwd)
+home=$(realpath -m "${1:?usage: mkhome.sh DIR}")
+reg="$home/.mono/registry/CurrentUser/software/microsoft/microsoft games/flight simulator/10.0"
+rm -rf "$home"
+mkdir -p "$home/.config/Microsoft" "$reg"
+cp -a "$here/fsx/install" "$home/FSX"
+cp -a "$here/fsx/profile" "$home/.config/Microsoft/FSX"
+mcs -nologo -out:"$home/FSX/fsx.exe" "$here/fsx/install/fsx.cs"
+printf '<values>\n<value name="AppPath" type="string">%s/FSX/</value>\n</values>\n' "$home" > "$reg/values.xml"
