@@ -1,7 +1,8 @@
 #!/bin/sh
 # Stand-in set-up, not part of the program: makes a fresh HOME holding the stand-in simulator of
 # stubs/fsx: the install folder in DIR/FSX (with a stand-in fsx.exe that only carries the version),
-# the user folder in DIR/.config/Microsoft/FSX (Mono's ApplicationData), and the registry value
+# the user folder in DIR/.config/Microsoft/FSX (Mono's ApplicationData; fsx.cfg's @HOME@ becomes DIR),
+# SimConnect.ini in DIR/Flight Simulator X Files (Mono's Personal folder is HOME), and the registry value
 # (Mono keeps the registry under HOME) that points the program at the install folder.
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
@@ -11,5 +12,7 @@ rm -rf "$home"
 mkdir -p "$home/.config/Microsoft" "$reg"
 cp -a "$here/fsx/install" "$home/FSX"
 cp -a "$here/fsx/profile" "$home/.config/Microsoft/FSX"
+cp -a "$here/fsx/documents" "$home/Flight Simulator X Files"
+sed -i "s|@HOME@|$home|g" "$home/.config/Microsoft/FSX/fsx.cfg"
 mcs -nologo -out:"$home/FSX/fsx.exe" "$here/fsx/install/fsx.cs"
 printf '<values>\n<value name="AppPath" type="string">%s/FSX/</value>\n</values>\n' "$home" > "$reg/values.xml"

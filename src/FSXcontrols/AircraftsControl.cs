@@ -182,8 +182,8 @@ namespace FSXcontrols
                 {
                     new IniConfig(Utils.FSXConfigPath+"fsx.cfg", cmnFsxIni),
                     new IniConfig(Utils.FSXConfigPath+"cameras.cfg", cmnFile),
-                    new IniConfig(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + @"\Flight Simulator X Files\SimConnect.ini", cmnFile),
-                    new IniConfig(Utils.FSXSetupPath+"gauges\\"+(Utils.FSXVersion>=2?"missionpanels.cfg":"minipanel.cfg"), cmnFile),
+                    new IniConfig(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/Flight Simulator X Files/SimConnect.ini", cmnFile),
+                    new IniConfig(Utils.FSXSetupPath+"gauges/"+(Utils.FSXVersion>=2?"missionpanels.cfg":"minipanel.cfg"), cmnFile),
                     new XMLConfigModule(Utils.FSXConfigPath+"exe.xml", cmnFile, cmnXMLModule),
                     new XMLConfigModule(Utils.FSXConfigPath+"dll.xml", cmnFile, cmnXMLModule)
                 };
@@ -601,9 +601,10 @@ namespace FSXcontrols
             // existing file. Lines are grouped by that file path. Lines without a '.', such as the
             // section header, and lines for missing files are dropped without being counted.
             var Dist = strings.Where(s => s.Contains('.') && File.Exists(s.Substring(0, s.LastIndexOf('.')))).GroupBy(s => s.Substring(0, s.LastIndexOf('.')));
-            // The count is only the duplicates removed. For example, three lines for one existing
-            // file and one line for another give 4 - 2 = 2.
-            int cnt = Dist.Select(f => f.Count()).Sum() - Dist.Count();
+            // The count is every line removed, past the section header: repeats and lines for
+            // missing files. For example, three lines for one existing file, one for another and
+            // one for a missing file give 5 - 2 = 3.
+            int cnt = strings.Length - 1 - Dist.Count();
             if (cnt > 0)
                 tbCfgFile.SelectedText = "[Trusted]\r\n" + string.Join("\r\n", Dist.Select(s => s.Last())) + "\r\n\r\n";
             MessageBox.Show(cnt.ToString() + " non actual lines were removed from \"Trusted\" section", "Clean up report");

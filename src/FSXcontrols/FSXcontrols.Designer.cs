@@ -16,20 +16,33 @@ namespace FSXcontrols
         private void InitializeComponent()
         {
             this.mnMain = new System.Windows.Forms.MenuStrip();
+            this.mnAircrafts = new System.Windows.Forms.ToolStripMenuItem();
+            this.pnScreen = new System.Windows.Forms.Panel();
+            this.Aircrafts = new global::FSXcontrols.AircraftsControl();
             this.lbAircraft = new System.Windows.Forms.ToolStripLabel();
             this.cbAircraft = new System.Windows.Forms.ToolStripComboBox();
             this.mnMain.SuspendLayout();
+            this.pnScreen.SuspendLayout();
             this.SuspendLayout();
             // 
             // mnMain
             // 
             this.mnMain.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.mnAircrafts,
             this.cbAircraft,
             this.lbAircraft});
             this.mnMain.Location = new System.Drawing.Point(0, 0);
             this.mnMain.Name = "mnMain";
             this.mnMain.Size = new System.Drawing.Size(1160, 27);
             this.mnMain.TabIndex = 0;
+            // 
+            // mnAircrafts
+            // 
+            this.mnAircrafts.Name = "mnAircrafts";
+            this.mnAircrafts.Size = new System.Drawing.Size(67, 23);
+            this.mnAircrafts.Text = "&Aircrafts";
+            this.mnAircrafts.ToolTipText = "Installed aircraft and the simulator's configuration files";
+            this.mnAircrafts.Click += new System.EventHandler(this.mnAircrafts_Click);
             // 
             // lbAircraft
             // 
@@ -47,22 +60,44 @@ namespace FSXcontrols
             this.cbAircraft.ToolTipText = "Aircraft or group the settings are made for";
             this.cbAircraft.SelectedIndexChanged += new System.EventHandler(this.cbAircraft_SelectedIndexChanged);
             // 
+            // pnScreen
+            // 
+            this.pnScreen.Controls.Add(this.Aircrafts);
+            this.pnScreen.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.pnScreen.Location = new System.Drawing.Point(0, 27);
+            this.pnScreen.Name = "pnScreen";
+            this.pnScreen.Size = new System.Drawing.Size(1160, 833);
+            this.pnScreen.TabIndex = 1;
+            // 
+            // Aircrafts
+            // 
+            this.Aircrafts.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.Aircrafts.Location = new System.Drawing.Point(0, 0);
+            this.Aircrafts.Name = "Aircrafts";
+            this.Aircrafts.Size = new System.Drawing.Size(1160, 833);
+            this.Aircrafts.TabIndex = 0;
+            // 
             // FSXcontrols
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(1160, 860);
+            this.Controls.Add(this.pnScreen);
             this.Controls.Add(this.mnMain);
             this.MainMenuStrip = this.mnMain;
             this.Name = "FSXcontrols";
             this.Text = "FSXcontrols";
             this.mnMain.ResumeLayout(false);
             this.mnMain.PerformLayout();
+            this.pnScreen.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();
         }
 
         private System.Windows.Forms.MenuStrip mnMain;
+        private System.Windows.Forms.ToolStripMenuItem mnAircrafts;
+        private System.Windows.Forms.Panel pnScreen;
+        private AircraftsControl Aircrafts;
         private System.Windows.Forms.ToolStripLabel lbAircraft;
         private System.Windows.Forms.ToolStripComboBox cbAircraft;
     }

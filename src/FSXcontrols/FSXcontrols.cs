@@ -96,8 +96,11 @@ namespace FSXcontrols
 
         public FSXcontrols()
         {
-            InitializeComponent();
+            // The screens made by InitializeComponent read the main window and the aircraft
+            // inventory while they are built.
+            Program.MainForm = this;
             ConfigRoot.ReadConfig();
+            InitializeComponent();
             // The first choice is the global one; then one per group, an aircraft without a group
             // having one of its own.
             cbAircraft.Items.Add(mAircraftFilter);
@@ -119,6 +122,17 @@ namespace FSXcontrols
                 mFontSize = value;
                 if (FontSizeChanged != null) FontSizeChanged(this, EventArgs.Empty);
             }
+        }
+
+        private void ShowScreen(Control screen)
+        {
+            foreach (Control c in pnScreen.Controls)
+                c.Visible = c == screen;
+        }
+
+        private void mnAircrafts_Click(object sender, EventArgs e)
+        {
+            ShowScreen(Aircrafts);
         }
 
         private void cbAircraft_SelectedIndexChanged(object sender, EventArgs e)
