@@ -425,6 +425,9 @@ namespace FSXcontrols
             // does not add, remove or rename a header does not redraw the tree.
             if (!ssp.OrderBy(n => n.Name).Select(n => n.Name).SequenceEqual(tn.Nodes.Cast<TreeNode>().Select(n => n.Text)))
             {
+                // The file's node is selected first, so clearing a selected section node does not
+                // move the selection to another file (Mono's tree picks the next node).
+                tvAircrafts.SelectedNode = tn;
                 tvAircrafts.BeginUpdate();
                 tn.Nodes.Clear();
                 foreach (var section in ssp)
