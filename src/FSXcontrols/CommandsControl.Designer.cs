@@ -67,8 +67,8 @@ namespace FSXcontrols
         private ColumnHeader colShift;
         private ColumnHeader colCtrlShift;
         private ColumnHeader colOther;
-        private ControlsExt.DXITextBox tbInput;
-        private ControlsExt.DXIListView lvUseList;
+        private System.Windows.Forms.DXITextBox tbInput;
+        private System.Windows.Forms.DXIListView lvUseList;
         private ColumnHeader Cam;
         private ColumnHeader GM;
         private ToolStripStatusLabel lbCommand;
@@ -116,7 +116,7 @@ namespace FSXcontrols
             this.label1 = new System.Windows.Forms.Label();
             this.cbRelease = new System.Windows.Forms.CheckBox();
             this.MouseLookMode = new System.Windows.Forms.CheckBox();
-            this.tbInput = new ControlsExt.DXITextBox();
+            this.tbInput = new System.Windows.Forms.DXITextBox();
             this.MouseHotSpot = new System.Windows.Forms.PictureBox();
             this.tbDevice = new System.Windows.Forms.TextBox();
             this.bnChange = new System.Windows.Forms.Button();
@@ -126,7 +126,7 @@ namespace FSXcontrols
             this.bnDelete = new System.Windows.Forms.Button();
             this.tabUtilities = new System.Windows.Forms.TabControl();
             this.tpgUsage = new System.Windows.Forms.TabPage();
-            this.lvUseList = new ControlsExt.DXIListView();
+            this.lvUseList = new System.Windows.Forms.DXIListView();
             this.Shortcut = new System.Windows.Forms.ColumnHeader();
             this.Down = new System.Windows.Forms.ColumnHeader();
             this.Up = new System.Windows.Forms.ColumnHeader();

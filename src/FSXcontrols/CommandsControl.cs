@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml;
 using System.IO;
-using Microsoft.DirectX.DirectInput;
 using FSXSimConnect;
 
 namespace FSXcontrols

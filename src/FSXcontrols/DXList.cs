@@ -1,5 +1,3 @@
-using Microsoft.DirectX.DirectInput;
-
 namespace FSXcontrols
 {
     /// <summary>

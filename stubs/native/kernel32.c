@@ -1,5 +1,5 @@
 // Stand-in for the Windows kernel32.dll profile functions
-// (GetPrivateProfile*/WritePrivateProfile*) used by IniFiles.IniFile,
+// (GetPrivateProfile*/WritePrivateProfile*) used by IniFiles.IniFile, and GetModuleHandle,
 // for running under Mono on Linux. Not part of the program.
 //
 // Build: gcc -shared -fPIC -O2 -o libkernel32stub.so kernel32.c
@@ -387,4 +387,11 @@ EXPORT int32_t WritePrivateProfileSectionA(const char *section, const char *data
     int32_t r = save(&ini, &o, file);
     unload(&ini);
     return r;
+}
+
+/* GetModuleHandle: the program's own module (name NULL) is the only one asked for, by
+   DInputWrapper, which hands it to DirectInput8Create; any non-null handle does. */
+EXPORT void *GetModuleHandleW(const uint16_t *name)
+{
+    return name ? NULL : (void *)0x400000;
 }

@@ -138,7 +138,7 @@ namespace FSXcontrols.Tests
             var report = Ui.Answer(DialogResult.OK);
             Ui.Item<ToolStripMenuItem>(file.ContextMenuStrip, "cmClearTrusted").PerformClick();
             Assert.Contains("2 non actual lines were removed from \"Trusted\" section", report);
-            Assert.Single(editor.Text.Split('\n').Where(l => l.Contains("fsx.exe.")));
+            Assert.Single(editor.Text.Split('\n'), l => l.Contains("fsx.exe."));
             Assert.DoesNotContain("Removed.dll", editor.Text);
             Assert.Contains("[DISPLAY]", editor.Text);
         }

@@ -13,4 +13,15 @@ namespace System.Windows.Forms
             return true;
         }
     }
+
+    public class DXIListView : ListView
+    {
+        /// <summary>
+        /// Every key goes to the list, as in DXITextBox.
+        /// </summary>
+        protected override bool IsInputKey(Keys keyData)
+        {
+            return true;
+        }
+    }
 }
