@@ -3,7 +3,8 @@
 # stubs/fsx: the install folder in DIR/FSX (with a stand-in fsx.exe that only carries the version),
 # the user folder in DIR/.config/Microsoft/FSX (Mono's ApplicationData; fsx.cfg's @HOME@ becomes DIR),
 # SimConnect.ini in DIR/Flight Simulator X Files (Mono's Personal folder is HOME), the stand-in
-# joysticks in DIR/dinput8.cfg (read by stubs/native/dinput8.c), and the registry value
+# joysticks in DIR/dinput8.cfg (read by stubs/native/dinput8.c), the SimConnect client setting in
+# DIR/SimConnect.cfg (the client looks in My Documents, HOME under Mono), and the registry value
 # (Mono keeps the registry under HOME) that points the program at the install folder.
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
@@ -14,7 +15,7 @@ mkdir -p "$home/.config/Microsoft" "$reg"
 cp -a "$here/fsx/install" "$home/FSX"
 cp -a "$here/fsx/profile" "$home/.config/Microsoft/FSX"
 cp -a "$here/fsx/documents" "$home/Flight Simulator X Files"
-cp "$here/fsx/dinput8.cfg" "$home/dinput8.cfg"
+cp "$here/fsx/dinput8.cfg" "$here/fsx/SimConnect.cfg" "$home/"
 sed -i "s|@HOME@|$home|g" "$home/.config/Microsoft/FSX/fsx.cfg"
 mcs -nologo -out:"$home/FSX/fsx.exe" "$here/fsx/install/fsx.cs"
 printf '<values>\n<value name="AppPath" type="string">%s/FSX/</value>\n</values>\n' "$home" > "$reg/values.xml"

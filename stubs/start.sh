@@ -1,15 +1,20 @@
 #!/bin/sh
 # Starts FSXcontrols with its stand-ins: builds it when needed, makes the stand-in HOME (FSX_HOME,
-# default /tmp/fsxcontrols-home) from stubs/fsx when it does not exist yet, and runs the program
-# under Mono, under Xvfb when there is no display. Delete FSX_HOME to start again from stubs/fsx.
+# default /tmp/fsxcontrols-home) from stubs/fsx when it does not exist yet, starts the stand-in
+# simulator (not with FSX_NOSIM=1), and runs the program under Mono, under Xvfb when there is no
+# display. Delete FSX_HOME to start again from stubs/fsx.
 set -e
 here=$(cd "$(dirname "$0")" && pwd)
 exe="$here/../src/FSXcontrols/bin/Debug/net48/FSXcontrols.exe"
 [ -f "$exe" ] || dotnet build "$here/../src/FSXcontrols/FSXcontrols.csproj"
 home=${FSX_HOME:-/tmp/fsxcontrols-home}
 [ -d "$home" ] || "$here/mkhome.sh" "$home"
+if [ -z "$FSX_NOSIM" ]; then
+    HOME="$home" python3 "$here/simulator/fsxsim.py" < /dev/null &
+    trap 'kill $! 2>/dev/null' EXIT
+fi
 if [ -n "$DISPLAY" ]; then
-    HOME="$home" exec mono "$exe" "$@"
+    HOME="$home" mono "$exe" "$@"
 else
-    HOME="$home" exec xvfb-run -a -s "-screen 0 1280x1024x24" mono "$exe" "$@"
+    HOME="$home" xvfb-run -a -s "-screen 0 1280x1024x24" mono "$exe" "$@"
 fi

@@ -87,6 +87,8 @@ namespace FSXcontrols
             this.MainMenuStrip = this.mnMain;
             this.Name = "FSXcontrols";
             this.Text = "FSXcontrols";
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FSXcontrols_FormClosed);
+            this.Load += new System.EventHandler(this.FSXcontrols_Load);
             this.mnMain.ResumeLayout(false);
             this.mnMain.PerformLayout();
             this.pnScreen.ResumeLayout(false);

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using IniFiles;
+using FSXSimConnect;
 
 namespace FSXcontrols
 {
@@ -114,6 +115,9 @@ namespace FSXcontrols
             get { return mAircraftFilter; }
         }
 
+        /// <summary>The one long-lived link to the simulator, opened when the window loads.</summary>
+        public FSXConnect FSXLink { get; private set; }
+
         public float FontSize
         {
             get { return mFontSize; }
@@ -122,6 +126,17 @@ namespace FSXcontrols
                 mFontSize = value;
                 if (FontSizeChanged != null) FontSizeChanged(this, EventArgs.Empty);
             }
+        }
+
+        private void FSXcontrols_Load(object sender, EventArgs e)
+        {
+            FSXLink = new FSXConnect("FSXcontrols", this);
+            FSXLink.Connected = true;
+        }
+
+        private void FSXcontrols_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            FSXLink.Connected = false;
         }
 
         private void ShowScreen(Control screen)
