@@ -97,7 +97,7 @@ namespace FSXcontrols
                     {
                         try
                         {
-                            var s = Utils.FSXConfigPath + @"GaugeDump\" + GM.ModuleName + @"\" + Name + ".jpg";
+                            var s = Utils.FSXConfigPath + "GaugeDump/" + GM.ModuleName + "/" + Name + ".jpg";
                             if (File.Exists(s)) IBg = new Bitmap(s);
                         }
                         catch { }

@@ -361,7 +361,7 @@ namespace FSXcontrols
                 if ("Y" == Utils.EQmodule.GetString("Blacklist", ModuleName, "-"))
                 {
                     // Use GaugeDump to list mouse sensitive areas in Extracting of a DLL
-                    IniFiles.IniFile GaugeDump = new IniFiles.IniFile(Utils.FSXConfigPath + @"GaugeDump\GaugeDump.cfg");
+                    IniFiles.IniFile GaugeDump = new IniFiles.IniFile(Utils.FSXConfigPath + "GaugeDump/GaugeDump.cfg");
                     string[] GaugeList = GaugeDump.GetSection(ModuleName);
                     if (GaugeList.Length > 0)
                     {
@@ -1047,7 +1047,7 @@ namespace FSXcontrols
             // Keys compare case-insensitively, so a gauge referenced from several panels is loaded
             // once; the first path found wins.
             Dictionary<string, string> Gauges = new Dictionary<string, string>(StringComparer.InvariantCultureIgnoreCase);
-            string EQm = Utils.FSXSetupPath + @"Modules\EQmodule.dll";
+            string EQm = Utils.FSXSetupPath + "Modules/EQmodule.dll";
             if (File.Exists (EQm))
             {
                 Gauges.Add ("EQmodule", EQm);
@@ -1074,14 +1074,14 @@ namespace FSXcontrols
                                 string[] Extension = { ".dll", ".gau", ".cab", "" };
                                 foreach(string ext in Extension)
                                 {
-                                    if (File.Exists(Path.GetDirectoryName(p) + '\\' + GName + ext))
+                                    if (File.Exists(Path.GetDirectoryName(p) + '/' + GName + ext))
                                     {
-                                        Gauges.Add(GName, Path.GetDirectoryName(p) + '\\' + GName + ext);
+                                        Gauges.Add(GName, Path.GetDirectoryName(p) + '/' + GName + ext);
                                         break;
                                     }
-                                    if (File.Exists(Utils.FSXSetupPath + @"Gauges\" + GName + ext))
+                                    if (File.Exists(Utils.FSXSetupPath + "Gauges/" + GName + ext))
                                     {
-                                        Gauges.Add(GName, Utils.FSXSetupPath + @"Gauges\" + GName + ext);
+                                        Gauges.Add(GName, Utils.FSXSetupPath + "Gauges/" + GName + ext);
                                         break;
                                     }
                                 }

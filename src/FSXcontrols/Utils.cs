@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 using Microsoft.Win32;
 using IniFiles;
 
@@ -84,6 +86,43 @@ namespace FSXcontrols
             if (File.Exists(filePath))
                 File.Copy(filePath, filePath + ".bak", true);
         }
+
+        /// <summary>
+        /// The text of a module's resource of the given type and name (such as a gauge module's
+        /// "EQIMC" "Events" list), or null when the module has none.
+        /// </summary>
+        public static string ReadTextResource(string modulePath, string resType, string resName)
+        {
+            IntPtr h = LoadLibraryEx(modulePath, IntPtr.Zero, 2);     // LOAD_LIBRARY_AS_DATAFILE
+            if (h == IntPtr.Zero)
+                return null;
+            try
+            {
+                IntPtr r = FindResource(h, resName, resType);
+                if (r == IntPtr.Zero)
+                    return null;
+                byte[] text = new byte[SizeofResource(h, r)];
+                Marshal.Copy(LockResource(LoadResource(h, r)), text, 0, text.Length);
+                return Encoding.Default.GetString(text);
+            }
+            finally
+            {
+                FreeLibrary(h);
+            }
+        }
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Ansi)]
+        static extern IntPtr LoadLibraryEx(string lpFileName, IntPtr hFile, uint dwFlags);
+        [DllImport("kernel32.dll", CharSet = CharSet.Ansi)]
+        static extern bool FreeLibrary(IntPtr hModule);
+        [DllImport("kernel32.dll", CharSet = CharSet.Ansi)]
+        static extern IntPtr FindResource(IntPtr hModule, string lpName, string lpType);
+        [DllImport("kernel32.dll")]
+        static extern IntPtr LoadResource(IntPtr hModule, IntPtr hResInfo);
+        [DllImport("kernel32.dll")]
+        static extern IntPtr LockResource(IntPtr hResData);
+        [DllImport("kernel32.dll")]
+        static extern uint SizeofResource(IntPtr hModule, IntPtr hResInfo);
 
         private static string WithSeparator(string path)
         {

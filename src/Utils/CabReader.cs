@@ -368,7 +368,7 @@ namespace Utils
                     FilesToExtract = null; // Empty means extract/list all the files
 
                     // This call will populate the FileList object
-                    FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + '\\',
+                    FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar,
                         0, fnNotify, IntPtr.Zero, IntPtr.Zero);
                 }
                 return FileList;
@@ -399,7 +399,7 @@ namespace Utils
             FilesToExtract = new[] { name.ToLower() };
             MemBuf = null;
 
-            FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + '\\', 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
+            FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar, 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
             return MemBuf;
         }
 
@@ -421,7 +421,7 @@ namespace Utils
             Array.Sort(FilesToExtract);
 
             MemBuf = null;
-            FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + '\\', 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
+            FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar, 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
             ReadCallBack = null;
         }
 
@@ -431,7 +431,7 @@ namespace Utils
             FileMask = new Regex(regexp, RegexOptions.IgnoreCase);
 
             MemBuf = null;
-            FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + '\\', 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
+            FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar, 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
             // Mask and callback are reset afterwards, otherwise later Directory or ReadFile calls
             // would still filter by the mask.
             FileMask = null;

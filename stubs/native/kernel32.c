@@ -395,3 +395,5 @@ EXPORT void *GetModuleHandleW(const uint16_t *name)
 {
     return name ? NULL : (void *)0x400000;
 }
+#include "kernel32_pe.c"
+#include "kernel32_file.c"

@@ -50,7 +50,7 @@ namespace FSXcontrols.Tests
 
             Assert.Same(c172[0].AirFile, c172[1].AirFile);
             Assert.Equal(@"SimObjects\Airplanes\C172\Cessna172SP", c172[0].AirFile.Key);
-            Assert.Equal(new[] { "cessna!airspeed", "cessna172!clock" }, c172[0].AirFile.GaugeList.OrderBy(g => g));
+            Assert.Equal(new[] { "cessna!airspeed", "cessna!clock" }, c172[0].AirFile.GaugeList.OrderBy(g => g));
             Assert.Equal(FilterFlags.A_Piston, c172[0].AirFile.Type);
             Assert.Equal(FilterFlags.A_Jet, Find("Learjet45")[0].AirFile.Type);
             Assert.Equal(FilterFlags.R_Turbo, Find("Bell206")[0].AirFile.Type);

@@ -29,6 +29,7 @@ namespace FSXcontrols.Tests
 
         public void Dispose()
         {
+            form.Close();
             form.Dispose();
         }
 
@@ -71,6 +72,7 @@ namespace FSXcontrols.Tests
             variants.Items[1].Checked = false;
             Assert.Contains("panel=float|", File.ReadAllText(cfg));
 
+            form.Close();
             form.Dispose();
             Open();
             Select("Cessna Skyhawk 172SP");

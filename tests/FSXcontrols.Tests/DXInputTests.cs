@@ -25,6 +25,7 @@ namespace FSXcontrols.Tests
             File.WriteAllText(Joysticks, saved);
             Reset();
             DXInput.AllowTwoKeys = false;
+            Pump();
             form.Dispose();
         }
 
@@ -32,17 +33,25 @@ namespace FSXcontrols.Tests
         // that thread lets it finish before Reset takes the lock.
         static void Reset()
         {
+            Pump();
+            DXInput.Reset();
+        }
+
+        static void Pump()
+        {
             for (int i = 0; i < 5; i++)
             {
                 Thread.Sleep(20);
                 Application.DoEvents();
             }
-            DXInput.Reset();
         }
 
+        // The form's thread keeps running the captures' polls while xdotool works.
         static void Xdotool(string args)
         {
-            Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }).WaitForExit();
+            using (Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
+                while (!p.WaitForExit(10))
+                    Application.DoEvents();
         }
 
         // Starts a capture, holds the input with xdotool, and waits for the capture to end.

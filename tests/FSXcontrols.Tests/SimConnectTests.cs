@@ -21,8 +21,12 @@ namespace FSXcontrols.Tests
             form.Show();
         }
 
+        readonly List<FSXConnect> links = new List<FSXConnect>();
+
         public void Dispose()
         {
+            // Links left wanted would go on trying to reconnect from this thread.
+            links.ForEach(l => l.Connected = false);
             Quit();
             form.Dispose();
         }
@@ -73,6 +77,7 @@ namespace FSXcontrols.Tests
         FSXConnect Link()
         {
             var link = new FSXConnect("test", form);
+            links.Add(link);
             link.Connected = true;
             Assert.True(link.Connected);
             return link;
@@ -102,6 +107,11 @@ namespace FSXcontrols.Tests
             var seen = new List<SimEventEventArgs>();
             watcher.SimEvent += (s, e) => seen.Add(e);
             int id = watcher.CaptureEvent("GEAR_TOGGLE");
+            // An answer on the watcher's link tells the simulator has taken its capture.
+            bool answered = false;
+            watcher.LVarValue += (s, e) => answered = true;
+            watcher.RequestLVar(0, "Ready");
+            Assert.True(WaitFor(() => answered));
             sender.SendEvent("GEAR_TOGGLE", 7, SIMCONNECT_PRIORITY.HIGHEST_MASKABLE);
             Assert.True(WaitFor(() => seen.Count == 1));
             Assert.Equal(id, seen[0].Event);
@@ -149,6 +159,7 @@ namespace FSXcontrols.Tests
         public void LinkFollowsTheSimulatorStartingAndQuitting()
         {
             var link = new FSXConnect("test", form);
+            links.Add(link);
             int changes = 0;
             link.SimStateChanged += (s, e) => changes++;
             link.Connected = true;

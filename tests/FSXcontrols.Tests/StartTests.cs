@@ -18,11 +18,13 @@ namespace FSXcontrols.Tests
             {
                 try
                 {
-                    using (Process search = Process.Start(new ProcessStartInfo("timeout", "40 xdotool search --sync --name \"^" + title + "$\"") { UseShellExecute = false, RedirectStandardOutput = true }))
-                    {
-                        search.WaitForExit();
-                        return search.ExitCode == 0 && !app.HasExited;
-                    }
+                    for (var w = Stopwatch.StartNew(); w.ElapsedMilliseconds < 40000 && !app.HasExited; )
+                        using (Process search = Process.Start(new ProcessStartInfo("timeout", "5 xdotool search --sync --name \"^" + title + "$\"") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }))
+                        {
+                            search.WaitForExit();
+                            if (search.ExitCode == 0) return !app.HasExited;
+                        }
+                    return false;
                 }
                 finally
                 {
