@@ -213,10 +213,10 @@ namespace FSXcontrols
                             // AirPath holds the flight-model path without extension, e.g.
                             // "C:\\FSX\\...\\b737.air" becomes "C:\\FSX\\...\\b737".
                             s = s.Substring(0, s.Length - 4);
-                            // This lookup runs outside the AirFiles lock, so two workers reaching
-                            // the same flight model at once can both miss it and both add an
-                            // entry.
-                            g = AirFiles.Find((AirFile x) => { return x.AirPath == s; });
+                            // The lookup takes the AirFiles lock, as another worker may be adding
+                            // to the list; two workers reaching the same flight model at once can
+                            // still both miss it and both add an entry.
+                            lock (AirFiles) g = AirFiles.Find((AirFile x) => { return x.AirPath == s; });
                             if (g == null)
                             {
                                 g = new AirFile();

@@ -17,21 +17,26 @@ namespace FSXcontrols
         const string FSXKey = @"Software\Microsoft\Microsoft Games\Flight Simulator\10.0";
         private static IniFile mEQmodule;
 
+        private static string mSetupPath;
+
         /// <summary>
         /// The simulator's install folder: AppPath of the user's registry key, else SetupPath of
-        /// the machine's.
+        /// the machine's. It is read once: the gauge modules ask for it from parallel threads, and
+        /// Mono's registry is not safe for that.
         /// </summary>
         public static string FSXSetupPath
         {
             get
             {
+                if (mSetupPath != null)
+                    return mSetupPath;
                 string s = null;
                 using (RegistryKey k = Registry.CurrentUser.OpenSubKey(FSXKey))
                     if (k != null) s = k.GetValue("AppPath") as string;
                 if (string.IsNullOrEmpty(s))
                     using (RegistryKey k = Registry.LocalMachine.OpenSubKey(FSXKey))
                         if (k != null) s = k.GetValue("SetupPath") as string;
-                return WithSeparator(s ?? "");
+                return mSetupPath = WithSeparator(s ?? "");
             }
         }
 
