@@ -25,7 +25,7 @@ namespace FSXcontrols.Tests
             File.WriteAllText(Joysticks, saved);
             Reset();
             DXInput.AllowTwoKeys = false;
-            Pump();
+            Ui.WaitFor(() => false, 100);
             form.Dispose();
         }
 
@@ -33,17 +33,8 @@ namespace FSXcontrols.Tests
         // that thread lets it finish before Reset takes the lock.
         static void Reset()
         {
-            Pump();
+            Ui.WaitFor(() => false, 100);
             DXInput.Reset();
-        }
-
-        static void Pump()
-        {
-            for (int i = 0; i < 5; i++)
-            {
-                Thread.Sleep(20);
-                Application.DoEvents();
-            }
         }
 
         // The form's thread keeps running the captures' polls while xdotool works.
@@ -62,12 +53,7 @@ namespace FSXcontrols.Tests
             Xdotool(hold);
             try
             {
-                for (int i = 0; i < 100 && dxi.Active; i++)
-                {
-                    Thread.Sleep(20);
-                    Application.DoEvents();
-                }
-                return dxi.Active ? null : dxi.ToString();
+                return Ui.WaitFor(() => !dxi.Active, 2000) ? dxi.ToString() : null;
             }
             finally
             {

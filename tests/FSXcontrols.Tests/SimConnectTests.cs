@@ -41,7 +41,7 @@ namespace FSXcontrols.Tests
             sim = Process.Start(info);
             sim.OutputDataReceived += (s, e) => { if (e.Data != null) lock (printed) printed.Add(e.Data); };
             sim.BeginOutputReadLine();
-            Assert.True(WaitFor(() => Printed("listening on")));
+            Assert.True(Ui.WaitFor(() => Printed("listening on")));
         }
 
         void Command(string line)
@@ -60,18 +60,6 @@ namespace FSXcontrols.Tests
         bool Printed(string start)
         {
             lock (printed) return printed.Exists(l => l.StartsWith(start));
-        }
-
-        // Lets the form's thread run the link's events until the condition holds.
-        static bool WaitFor(Func<bool> condition, int ms = 5000)
-        {
-            for (var w = Stopwatch.StartNew(); w.ElapsedMilliseconds < ms; )
-            {
-                if (condition()) return true;
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-            return condition();
         }
 
         FSXConnect Link()
@@ -93,7 +81,7 @@ namespace FSXcontrols.Tests
                 Assert.True(main.FSXLink.Connected);
                 main.FSXLink.SendEvent("GEAR_TOGGLE", 0, SIMCONNECT_PRIORITY.HIGHEST_MASKABLE);
                 main.FSXLink.SendEvent("AXIS_ELEVATOR_SET", unchecked((uint)-1), SIMCONNECT_PRIORITY.HIGHEST_MASKABLE);
-                Assert.True(WaitFor(() => Printed("GEAR_TOGGLE 0") && Printed("AXIS_ELEVATOR_SET 4294967295")));
+                Assert.True(Ui.WaitFor(() => Printed("GEAR_TOGGLE 0") && Printed("AXIS_ELEVATOR_SET 4294967295")));
                 main.Close();
                 Assert.False(main.FSXLink.Connected);
             }
@@ -111,24 +99,24 @@ namespace FSXcontrols.Tests
             bool answered = false;
             watcher.LVarValue += (s, e) => answered = true;
             watcher.RequestLVar(0, "Ready");
-            Assert.True(WaitFor(() => answered));
+            Assert.True(Ui.WaitFor(() => answered));
             sender.SendEvent("GEAR_TOGGLE", 7, SIMCONNECT_PRIORITY.HIGHEST_MASKABLE);
-            Assert.True(WaitFor(() => seen.Count == 1));
+            Assert.True(Ui.WaitFor(() => seen.Count == 1));
             Assert.Equal(id, seen[0].Event);
             Assert.Equal(7, seen[0].Param);
             Command("send GEAR_TOGGLE 5");
-            Assert.True(WaitFor(() => seen.Count == 2));
+            Assert.True(Ui.WaitFor(() => seen.Count == 2));
             Assert.Equal(5, seen[1].Param);
 
             // The watcher's own link keeps the order of its requests: release, then send.
             watcher.ReleaseEvent(id);
             watcher.SendEvent("GEAR_TOGGLE", 9, SIMCONNECT_PRIORITY.HIGHEST_MASKABLE);
-            Assert.True(WaitFor(() => Printed("GEAR_TOGGLE 9")));
-            Assert.False(WaitFor(() => seen.Count > 2, 500));
+            Assert.True(Ui.WaitFor(() => Printed("GEAR_TOGGLE 9")));
+            Assert.False(Ui.WaitFor(() => seen.Count > 2, 500));
 
             // An unknown event goes nowhere and leaves the link open.
             sender.SendEvent("NO_SUCH_EVENT", 1, SIMCONNECT_PRIORITY.HIGHEST_MASKABLE);
-            Assert.False(WaitFor(() => Printed("NO_SUCH_EVENT"), 500));
+            Assert.False(Ui.WaitFor(() => Printed("NO_SUCH_EVENT"), 500));
             Assert.True(sender.Connected);
         }
 
@@ -142,16 +130,16 @@ namespace FSXcontrols.Tests
             link.VarChanged += (s, e) => values[e.Index] = e.Value;
             link.LVarValue += (s, e) => lvars[e.Index] = e.Value;
             link.StartVarMonitor(new Dictionary<int, string> { { 0, "PLANE ALTITUDE" }, { 2, "GENERAL ENG RPM:1" } }, SIMCONNECT_PERIOD.SIM_FRAME, 6);
-            Assert.True(WaitFor(() => values.Count == 2));
+            Assert.True(Ui.WaitFor(() => values.Count == 2));
             Assert.Equal(1500, values[0]);
             Assert.Equal(2400, values[2]);
             Command("set A:GENERAL ENG RPM:1 2500");
-            Assert.True(WaitFor(() => values[2] == 2500));
+            Assert.True(Ui.WaitFor(() => values[2] == 2500));
 
             Command("set L:MyVar 3");
             Thread.Sleep(200);
             link.RequestLVar(4, "MyVar");
-            Assert.True(WaitFor(() => lvars.ContainsKey(4)));
+            Assert.True(Ui.WaitFor(() => lvars.ContainsKey(4)));
             Assert.Equal(3, lvars[4]);
         }
 
@@ -167,12 +155,12 @@ namespace FSXcontrols.Tests
             Assert.Equal(0, changes);
 
             Start();
-            Assert.True(WaitFor(() => link.Connected, 8000));
+            Assert.True(Ui.WaitFor(() => link.Connected, 8000));
             Assert.Equal(1, changes);
             link.CaptureEvent("GEAR_TOGGLE");
 
             Quit();
-            Assert.True(WaitFor(() => !link.Connected));
+            Assert.True(Ui.WaitFor(() => !link.Connected));
             Assert.Equal(2, changes);
             // Requests while the simulator is away are dropped.
             link.SendEvent("GEAR_TOGGLE", 0, SIMCONNECT_PRIORITY.HIGHEST_MASKABLE);

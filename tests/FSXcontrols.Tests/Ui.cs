@@ -18,6 +18,18 @@ namespace FSXcontrols.Tests
             return (T)strip.Items.Find(name, true).Single();
         }
 
+        // Lets this thread run the forms' events until the condition holds or the time is up.
+        public static bool WaitFor(System.Func<bool> condition, int ms = 5000)
+        {
+            for (var w = System.Diagnostics.Stopwatch.StartNew(); w.ElapsedMilliseconds < ms; )
+            {
+                if (condition()) return true;
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(20);
+            }
+            return condition();
+        }
+
         // Closes the next message box with the given answer; the returned list gets its texts.
         public static List<string> Answer(DialogResult answer)
         {
