@@ -17,8 +17,10 @@ namespace FSXcontrols
         {
             this.mnMain = new System.Windows.Forms.MenuStrip();
             this.mnAircrafts = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnGhostMouse = new System.Windows.Forms.ToolStripMenuItem();
             this.pnScreen = new System.Windows.Forms.Panel();
             this.Aircrafts = new global::FSXcontrols.AircraftsControl();
+            this.GhostMouse = new global::FSXcontrols.GhostMouseControl();
             this.lbAircraft = new System.Windows.Forms.ToolStripLabel();
             this.cbAircraft = new System.Windows.Forms.ToolStripComboBox();
             this.mnMain.SuspendLayout();
@@ -29,6 +31,7 @@ namespace FSXcontrols
             // 
             this.mnMain.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.mnAircrafts,
+            this.mnGhostMouse,
             this.cbAircraft,
             this.lbAircraft});
             this.mnMain.Location = new System.Drawing.Point(0, 0);
@@ -43,6 +46,14 @@ namespace FSXcontrols
             this.mnAircrafts.Text = "&Aircrafts";
             this.mnAircrafts.ToolTipText = "Installed aircraft and the simulator's configuration files";
             this.mnAircrafts.Click += new System.EventHandler(this.mnAircrafts_Click);
+            // 
+            // mnGhostMouse
+            // 
+            this.mnGhostMouse.Name = "mnGhostMouse";
+            this.mnGhostMouse.Size = new System.Drawing.Size(84, 23);
+            this.mnGhostMouse.Text = "&GhostMouse";
+            this.mnGhostMouse.ToolTipText = "Key, button and event bindings of the gauges, FSX commands and scripts";
+            this.mnGhostMouse.Click += new System.EventHandler(this.mnGhostMouse_Click);
             // 
             // lbAircraft
             // 
@@ -63,6 +74,7 @@ namespace FSXcontrols
             // pnScreen
             // 
             this.pnScreen.Controls.Add(this.Aircrafts);
+            this.pnScreen.Controls.Add(this.GhostMouse);
             this.pnScreen.Dock = System.Windows.Forms.DockStyle.Fill;
             this.pnScreen.Location = new System.Drawing.Point(0, 27);
             this.pnScreen.Name = "pnScreen";
@@ -76,6 +88,15 @@ namespace FSXcontrols
             this.Aircrafts.Name = "Aircrafts";
             this.Aircrafts.Size = new System.Drawing.Size(1160, 833);
             this.Aircrafts.TabIndex = 0;
+            // 
+            // GhostMouse
+            // 
+            this.GhostMouse.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.GhostMouse.Location = new System.Drawing.Point(0, 0);
+            this.GhostMouse.Name = "GhostMouse";
+            this.GhostMouse.Size = new System.Drawing.Size(1160, 833);
+            this.GhostMouse.TabIndex = 1;
+            this.GhostMouse.Visible = false;
             // 
             // FSXcontrols
             // 
@@ -100,6 +121,8 @@ namespace FSXcontrols
         private System.Windows.Forms.ToolStripMenuItem mnAircrafts;
         private System.Windows.Forms.Panel pnScreen;
         private AircraftsControl Aircrafts;
+        private System.Windows.Forms.ToolStripMenuItem mnGhostMouse;
+        private GhostMouseControl GhostMouse;
         private System.Windows.Forms.ToolStripLabel lbAircraft;
         private System.Windows.Forms.ToolStripComboBox cbAircraft;
     }

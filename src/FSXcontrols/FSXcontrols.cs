@@ -14,6 +14,7 @@ namespace FSXcontrols
     [Flags]
     public enum MouseFlags : uint                    //hex
     {
+        None = 0,
         Rclk = 0x80000000,
         Mclk = 0x40000000,
         Lclk = 0x20000000,
@@ -102,6 +103,7 @@ namespace FSXcontrols
             Program.MainForm = this;
             ConfigRoot.ReadConfig();
             InitializeComponent();
+            Program.GhostMouseForm = GhostMouse;
             // The first choice is the global one; then one per group, an aircraft without a group
             // having one of its own.
             cbAircraft.Items.Add(mAircraftFilter);
@@ -148,6 +150,12 @@ namespace FSXcontrols
         private void mnAircrafts_Click(object sender, EventArgs e)
         {
             ShowScreen(Aircrafts);
+        }
+
+        /// <summary>Brings the GhostMouse screen to the front (also asked for by other screens).</summary>
+        public void mnGhostMouse_Click(object sender, EventArgs e)
+        {
+            ShowScreen(GhostMouse);
         }
 
         private void cbAircraft_SelectedIndexChanged(object sender, EventArgs e)

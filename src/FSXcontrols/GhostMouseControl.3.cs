@@ -296,15 +296,15 @@ namespace FSXcontrols
                             // Filter are hidden.
                             if (mb.Actions == null && (~(uint)Filter & (uint)mb.Flags) != 0)
                                 continue;
-                            if ((mb.Flags & MouseFlags.Mouse_Look) != 0)
+                            if (((CmdFilterFlags)mb.Flags & CmdFilterFlags.Axis) != 0)
                             {
                                 subnode.ForeColor = Color.Red;
                             }
-                            else if ((mb.Flags & MouseFlags.Mouse_Yoke) != 0)
+                            else if (((CmdFilterFlags)mb.Flags & CmdFilterFlags.MultiEngine) != 0)
                             {
                                 subnode.ForeColor = Color.Green;
                             }
-                            else if ((mb.Flags & MouseFlags.Keyboard) != 0)
+                            else if (((CmdFilterFlags)mb.Flags & CmdFilterFlags.Advanced) != 0)
                             {
                                 subnode.ForeColor = Color.Blue;
                             }

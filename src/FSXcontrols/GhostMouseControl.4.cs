@@ -6,12 +6,9 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
-using Triton.Input;
 
 using System.Xml.Linq;
 
-using F = System.IO.File;
-using FSXInterface;
 
 namespace FSXcontrols
 {
@@ -23,13 +20,6 @@ namespace FSXcontrols
 		Color XMLColor = Color.Aquamarine;
 		Color UnsavedColor = Color.Salmon;
 		Color NonFSXColor = Color.RoyalBlue;
-
-		struct DrawBox
-		{
-			public bool action;
-			public int x, y, w, h;
-			public string tooltip;
-		}
 
 		DrawBox[] Boxes = new DrawBox[0];
 		int MouseBoxUnderCursor = -1;
@@ -383,7 +373,6 @@ namespace FSXcontrols
 		public Dictionary<string,string> Scripts = new Dictionary<string,string> ();
 		
 
-		XDocument XCommands;
 
 		public GhostMouseControl()
 		{
@@ -609,7 +598,7 @@ namespace FSXcontrols
 
         protected virtual void OnCommandTreeChanged(EventArgs e)
         {
-            var handler = CommandTreeChanged;
+            var handler = hs;
 
             if (handler != null)
                 handler(this, e);

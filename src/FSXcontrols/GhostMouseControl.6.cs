@@ -431,7 +431,7 @@ namespace FSXcontrols
 			}
 		}
 
-		private void ShowShortcutUsage(string sc)
+		public void ShowShortcutUsage(string sc)
 		{
 			lvDupes.Tag = sc;
 			FillDupeList();

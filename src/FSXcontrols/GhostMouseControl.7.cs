@@ -6,7 +6,6 @@ using System.Text;
 
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
-using EQCommon;
 
 using System.Xml.Linq;
 

@@ -9,7 +9,7 @@ namespace FSXcontrols
     /// <summary>
     /// Gauge kinds a panel entry can be tagged with: DLL, XML, IMC, simulator or script.
     /// </summary>
-    enum GaugeTypes { Dll, XML, IMC, FSX, Script };
+    enum GaugeTypes { nil, Dll, XML, IMC, FSX, Script, Dump, Model };
     #region components
     private class MDLitem
     {

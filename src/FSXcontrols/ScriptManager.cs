@@ -41,7 +41,7 @@ namespace FSXcontrols
     public void NewScript(string text, string name)
     {
       if (mnAutoFormat.Checked)
-        text = FSXcontrols.Utils.FormatScript(text);
+        text = Utils.FormatScript(text);
       if (mnRevert.Enabled) SaveScript();
       tbScript.Text = text;
       mnRevert.Enabled = false;
@@ -113,7 +113,7 @@ namespace FSXcontrols
         tbName.Text = ScriptToEdit;
         mnRevert.Enabled = false;
       }
-      catch (Exception e) { FSXcontrols.Utils.Ex2Log(e); }
+      catch (Exception e) { Utils.Ex2Log(e); }
     }
 
     private void SaveScript()
@@ -139,7 +139,7 @@ namespace FSXcontrols
         ScriptToEdit = tbName.Text;
         OnScriptChanged(new EventArgs());
       }
-      catch (Exception e) { FSXcontrols.Utils.Ex2Log(e); }
+      catch (Exception e) { Utils.Ex2Log(e); }
     }
 
     private void DeleteScript()
@@ -179,7 +179,7 @@ namespace FSXcontrols
       tbScript.MouseWheel += new MouseEventHandler(tbScript_MouseWheel);
       tbScript.Font = new Font(tbScript.Font.FontFamily, Program.MainForm.FontSize);
       Program.MainForm.FontSizeChanged += new EventHandler(MainForm_FontSizeChanged);
-      mnAutoFormat.Checked = FSXcontrols.Utils.EQmodule.GetInt("FSXcontrols", "FormatScript", 0) != 0;
+      mnAutoFormat.Checked = Utils.EQmodule.GetInt("FSXcontrols", "FormatScript", 0) != 0;
     }
 
     private void MainForm_FontSizeChanged(object sender, EventArgs e)
@@ -227,12 +227,12 @@ namespace FSXcontrols
 
     void mnAutoFormat_CheckedChanged(object sender, EventArgs e)
     {
-      FSXcontrols.Utils.EQmodule.SetString("FSXcontrols", "FormatScript", mnAutoFormat.Checked ? "1" : "0");
+      Utils.EQmodule.SetString("FSXcontrols", "FormatScript", mnAutoFormat.Checked ? "1" : "0");
     }
 
     private void mnReformat_Click(object sender, EventArgs e)
     {
-      tbScript.Text = FSXcontrols.Utils.FormatScript(tbScript.Text);
+      tbScript.Text = Utils.FormatScript(tbScript.Text);
     }
 
     private void mnRevert_EnabledChanged(object sender, EventArgs e)
@@ -257,13 +257,13 @@ namespace FSXcontrols
       e.Handled = true;
     }
 
-    private FSXVariables FSXVarsForm;
+    private VariablePeeker FSXVarsForm;
     private void mnVariables_Click(object sender, EventArgs e)
     {
       // The variables window is created once and reused. Hiding it keeps it alive.
       if (FSXVarsForm == null)
       {
-        FSXVarsForm = new FSXVariables();
+        FSXVarsForm = new VariablePeeker();
         FSXVarsForm.VisibleChanged += new EventHandler(FSXVarsForm_VisibleChanged);
         FSXVarsForm.Owner = this.ParentForm;
         FSXVarsForm.StartPosition = FormStartPosition.Manual;

@@ -31,8 +31,8 @@ namespace FSXcontrols
         public SimConnectTools()
         {
             InitializeComponent();
-            ilCheck.Images.Add(FSXcontrols.Properties.Resources.empty);
-            ilCheck.Images.Add(FSXcontrols.Properties.Resources.player_pause);
+            ilCheck.Images.Add(Properties.Resources.empty);
+            ilCheck.Images.Add(Properties.Resources.player_pause);
             gridVariables.DataSource = Vars;
             Vars.ListChanged += Vars_ListChanged;
         }

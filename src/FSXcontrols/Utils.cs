@@ -93,6 +93,49 @@ namespace FSXcontrols
         }
 
         /// <summary>
+        /// An XML gauge script laid out one statement a line: a line ends after a write such as
+        /// "(>K:GEAR_UP)" and after a token that opens a block ("if{", "els{"), a closing brace
+        /// stands on its own line, and a block's lines are indented with a tab.
+        /// </summary>
+        public static string FormatScript(string script)
+        {
+            var text = new StringBuilder();
+            var line = new StringBuilder();
+            int depth = 0;
+            Action endLine = () =>
+            {
+                if (line.Length > 0)
+                    text.Append('\t', depth).Append(line).Append("\r\n");
+                line.Clear();
+            };
+            foreach (System.Text.RegularExpressions.Match m in
+                System.Text.RegularExpressions.Regex.Matches(script, @"\([^)]*\)|'[^']*'|[^\s()']+"))
+            {
+                string token = m.Value;
+                if (token == "}")
+                {
+                    endLine();
+                    depth = Math.Max(0, depth - 1);
+                    line.Append(token);
+                    endLine();
+                    continue;
+                }
+                if (line.Length > 0)
+                    line.Append(' ');
+                line.Append(token);
+                if (token.EndsWith("{"))
+                {
+                    endLine();
+                    depth++;
+                }
+                else if (token.StartsWith("(>"))
+                    endLine();
+            }
+            endLine();
+            return text.ToString().TrimEnd();
+        }
+
+        /// <summary>
         /// The text of a module's resource of the given type and name (such as a gauge module's
         /// "EQIMC" "Events" list), or null when the module has none.
         /// </summary>

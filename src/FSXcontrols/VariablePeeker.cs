@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using CabFileReader;
 using Utils;
 
 namespace FSXcontrols
@@ -99,7 +98,7 @@ namespace FSXcontrols
                 // scanned once.
                 totalscript.AddRange((from scr in mr.List select scr.Script).Except(totalscript));
             }
-            Utils.CabReader cr;
+            CabReader cr;
 
             // Keeps only XML gauges whose file is listed by an aircraft that passes the filter.
             // Grouping by file path opens each cabinet once for all of its gauges.
@@ -120,7 +119,7 @@ namespace FSXcontrols
                 group new { xg.gref, xg.gname } by xg.gref;
             foreach (var gm in needed)
             {
-                cr = new Utils.CabReader(gm.Key);
+                cr = new CabReader(gm.Key);
                 foreach (var gg in gm)
                 {
                     totalscript.Add(cr.ReadTextFile(gg.gname + ".xml"));
