@@ -41,7 +41,7 @@ namespace FSXcontrols
                     MouseAction action = new MouseAction() { Filter = FilterFlags.AllAC, Shortcut = s, EQCameraFile = inifile.IniFileName, Script = "Camera acceleration activation", Options = 2 };
                     ret.Add(action);
                 }
-                foreach (string fn in Program.MainForm.AircraftFilter.AirFiles.Select(af => { return UnAlias(Path.GetDirectoryName(af.AirPath) + "\\EQcameras.cfg"); }).Distinct())
+                foreach (string fn in Program.MainForm.AircraftFilter.AirFiles.Select(af => { return UnAlias(Path.GetDirectoryName(af.AirPath) + "/EQcameras.cfg"); }).Distinct())
                 {
                     inifile.IniFileName = fn;
                     ReadIniFile(ret, inifile, "Camera ");
@@ -63,9 +63,9 @@ namespace FSXcontrols
             string s=inifile.GetString("Common", "Alias", "");
             if (s != "")
             {
-                string[] parts = fn.Split('\\');
+                string[] parts = fn.Split(Path.DirectorySeparatorChar);
                 parts[parts.Length - 2] = s;
-                return string.Join("\\", parts);
+                return string.Join(Path.DirectorySeparatorChar.ToString(), parts);
             }
             return fn;
         }

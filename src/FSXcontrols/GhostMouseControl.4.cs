@@ -352,7 +352,7 @@ namespace FSXcontrols
 		
 		#endregion
 
-		string XmlFileName = Utils.FSXConfigPath + "Controls\\Standard.xml";
+		string XmlFileName = Utils.FSXConfigPath + "Controls/Standard.xml";
 		DataGridViewCellStyle GMstyle = new DataGridViewCellStyle();
 
 		/// <summary>

@@ -82,9 +82,9 @@ namespace FSXcontrols
 					while (tn.Level > 1) tn = tn.Parent;
 					if (((GaugeHeader)tn.Tag).Ordinal == -2)
 					{
-						// Ordinal -2 marks the model/script headers: the first sibling is the
-						// model entry, any later one is a script.
-						this.GaugeType = tn.PrevNode == null ? GaugeTypes.Model : GaugeTypes.Script;
+						// Ordinal -2 marks the built-in headers: the " FSX" commands, else the
+						// scripts.
+						this.GaugeType = tn.Parent.Text == " FSX" ? GaugeTypes.FSX : GaugeTypes.Script;
 					}
 					else if (((GaugeHeader)tn.Tag).Ordinal == -1)
 					{
@@ -605,7 +605,7 @@ namespace FSXcontrols
 				}
 				else
 				{
-					IniFile dumpList = new IniFile(Utils.FSXConfigPath + "GaugeDump\\GaugeDump.cfg");
+					IniFile dumpList = new IniFile(Utils.FSXConfigPath + "GaugeDump/GaugeDump.cfg");
 					// An existing dump section means the module is blacklisted ("Y"); otherwise
 					// "N" requests a dump on the next aircraft load.
 					if (dumpList.GetSection(key).Length > 0 || Utils.EQmodule.GetSection(key).Length > 0)
@@ -663,7 +663,7 @@ namespace FSXcontrols
 		{
 			OpenFileDialog fd = new OpenFileDialog();
 			fd.Filter = "All images|*.jpg;*.bmp;*.gif;*.tif;*.jpeg;*.tiff";
-			fd.InitialDirectory = Utils.FSXConfigPath + "GaugeDump\\" + this.tvEvents.SelectedNode.Parent.Text;
+			fd.InitialDirectory = Utils.FSXConfigPath + "GaugeDump/" + this.tvEvents.SelectedNode.Parent.Text;
 			fd.Title = "Select image for use as gauge background";
 			fd.CheckFileExists = true;
 			if (DialogResult.OK != fd.ShowDialog())
@@ -726,7 +726,7 @@ namespace FSXcontrols
 									bmpPath = panelCfg.GetString(win.Substring(0, 8), "file", "");
 								if (bmpPath == "")
 									continue;
-								bmpPath = Path.GetDirectoryName(filecfg) + '\\' + bmpPath;
+								bmpPath = Path.Combine(Path.GetDirectoryName(filecfg), bmpPath.Replace('\\', Path.DirectorySeparatorChar));
 
 								Bitmap bg = new Bitmap(bmpPath);
 								// Only the first size_mm value is used. Without a background,
@@ -1039,7 +1039,7 @@ namespace FSXcontrols
 				int mlen = Utils.FSXSetupPath.Length + "SimObjects\\".Length;
 				foreach (var mdlpath in ConfigRoot.Models)
 				{
-					cbModelFile.Items.Add(new MDLitem(mdlpath, mdlpath.IndexOf('\\', mlen) + 1));
+					cbModelFile.Items.Add(new MDLitem(mdlpath, mdlpath.IndexOf(Path.DirectorySeparatorChar, mlen) + 1));
 				}
 				// Loading runs once, guarded by ModelScriptsLoaded, so the filter handler is
 				// attached only once.

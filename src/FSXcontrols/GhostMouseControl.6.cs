@@ -265,7 +265,7 @@ namespace FSXcontrols
 		{
 			if (!AskSave())
 				return;
-			XmlFileName = Utils.FSXConfigPath + @"Controls\Standard.xml";
+			XmlFileName = Utils.FSXConfigPath + "Controls/Standard.xml";
 			if (!File.Exists(XmlFileName))
 			{
 				bnOpen_Click(sender, e);
@@ -273,7 +273,7 @@ namespace FSXcontrols
 			}
 			XCommands = XDocument.Load(XmlFileName);
 
-			ReadConfig(null);
+			bnRevert_Click(sender, e);
 			this.ParentForm.Text = "FSXcontrols - " + XmlFileName;
 		}
 
@@ -287,7 +287,7 @@ namespace FSXcontrols
 				OpenDialog = new OpenFileDialog();
 				OpenDialog.Filter = "FSX controls file|*.xml";
 				OpenDialog.FileName = "Standard.xml";
-				OpenDialog.InitialDirectory = Utils.FSXConfigPath + @"Controls\Standard.xml";
+				OpenDialog.InitialDirectory = Utils.FSXConfigPath + "Controls/Standard.xml";
 			}
 
 			// The dialog reopens after each load until it is cancelled; a file that fails to parse
@@ -297,7 +297,7 @@ namespace FSXcontrols
 				XmlFileName = OpenDialog.FileName;
 				XCommands = XDocument.Load(XmlFileName);
 
-				ReadConfig(null);
+				bnRevert_Click(sender, e);
 				this.ParentForm.Text = "FSXcontrols - " + XmlFileName;
 			}
 		}
@@ -332,7 +332,7 @@ namespace FSXcontrols
 			try
 			{
 				this.ParentForm.Text = "FSXcontrols - Standard.xml";
-				XmlFileName = Utils.FSXConfigPath + @"Controls\Standard.xml";
+				XmlFileName = Utils.FSXConfigPath + "Controls/Standard.xml";
 				ForceSave();
 			}
 			catch { bnSaveAs_Click(sender, e); }

@@ -20,7 +20,7 @@ namespace FSXcontrols
         Path = p;
         // pos must not exceed Path.Length or Substring throws; a path that ends in a separator
         // yields an empty last segment and so an empty file name.
-        string[] s = Path.Substring(pos).Split('\\');
+        string[] s = Path.Substring(pos).Split(System.IO.Path.DirectorySeparatorChar);
         // Shows the first folder below pos and the file name, e.g.
         // "Aircraft\Cessna\model\c172.mdl" with pos 0 gives "Aircraft :: c172.mdl".
         disp = s[0] + " :: " + s[s.Length-1];

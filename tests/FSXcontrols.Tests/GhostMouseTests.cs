@@ -1,0 +1,227 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Xunit;
+
+namespace FSXcontrols.Tests
+{
+    public class GhostMouseTests : IDisposable
+    {
+        static readonly string[] Kept = { "EQmodule.cfg", "EQscripts.cfg", "Controls/Standard.xml" };
+        readonly Dictionary<string, byte[]> saved = new Dictionary<string, byte[]>();
+        FSXcontrols form;
+        GhostMouseControl gm;
+        TreeView tree;
+
+        public GhostMouseTests()
+        {
+            foreach (string f in Kept)
+                if (File.Exists(Utils.FSXConfigPath + f))
+                    saved[f] = File.ReadAllBytes(Utils.FSXConfigPath + f);
+            // Not probed: the probe would start this test runner (Program.LoadTest).
+            Utils.EQmodule.SetString("Blacklist", "StandIn.gau", "N");
+            Open();
+        }
+
+        // The gauges are read once per process; each window reads its bindings into them again.
+        void Open()
+        {
+            ConfigRoot.ReadConfig();
+            foreach (MouseBox mb in GaugeModule.Gauges.SelectMany(m => m.GaugeHeaders).SelectMany(h => h.MouseRects))
+                if (mb.Actions != null) mb.Clear();
+            form = new FSXcontrols();
+            form.Show();
+            Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnGhostMouse").PerformClick();
+            gm = Ui.Find<GhostMouseControl>(form, "GhostMouse");
+            tree = Ui.Find<TreeView>(gm, "tvEvents");
+            Ui.WaitFor(() => false, 100);
+        }
+
+        // A capture still polling would call into the closed window.
+        void Close()
+        {
+            foreach (var f in typeof(GhostMouseControl).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Where(f => f.FieldType == typeof(DXInput)))
+                ((DXInput)f.GetValue(gm)).Active = false;
+            Ui.WaitFor(() => false, 50);
+            form.Close();
+            form.Dispose();
+        }
+
+        public void Dispose()
+        {
+            Close();
+            foreach (string f in Kept)
+                if (saved.ContainsKey(f)) File.WriteAllBytes(Utils.FSXConfigPath + f, saved[f]);
+                else File.Delete(Utils.FSXConfigPath + f);
+        }
+
+        static IEnumerable<TreeNode> All(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
+        }
+
+        TreeNode Node(params string[] path)
+        {
+            TreeNodeCollection nodes = tree.Nodes;
+            TreeNode n = null;
+            foreach (string text in path)
+                nodes = (n = nodes.Cast<TreeNode>().First(c => c.Text == text)).Nodes;
+            return n;
+        }
+
+        T Get<T>(string name) where T : Control
+        {
+            return Ui.Find<T>(gm, name);
+        }
+
+        void Save()
+        {
+            ((ToolStripSplitButton)Get<ToolStrip>("tsFiles").Items["bnSaveStrip"]).PerformButtonClick();
+        }
+
+        void Choose(int aircraftChoice)
+        {
+            form.MainMenuStrip.Items.OfType<ToolStripComboBox>().Single().SelectedIndex = aircraftChoice;
+        }
+
+        // The form's thread keeps running the capture's polls while xdotool works.
+        static void Xdotool(string args)
+        {
+            using (var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
+                while (!p.WaitForExit(10))
+                    Application.DoEvents();
+        }
+
+        // Selects a node and captures a key through the event box as a user does.
+        void Capture(TreeNode node, string key, string text, bool native = true)
+        {
+            tree.SelectedNode = node;
+            if (!native) Get<CheckBox>("cbFSXnative").Checked = false;
+            TextBox ev = Get<TextBox>("tbEvent");
+            Button accept = Get<Button>("bnAccept");
+            tree.Focus();
+            ev.Focus();
+            Xdotool("keydown " + key);
+            Assert.True(Ui.WaitFor(() => accept.Enabled && ev.Text == text));
+            Xdotool("keyup " + key);
+        }
+
+        TreeNode Bind(TreeNode node, string key, string text, bool native = true)
+        {
+            Capture(node, key, text, native);
+            Get<Button>("bnAccept").PerformClick();
+            return tree.SelectedNode;
+        }
+
+        static XElement Entry(XDocument doc, string map, string key)
+        {
+            return doc.Root.Elements("SimControls.Map").Single(m => m.Element("Name").Value == map)
+                .Elements("Entry").SingleOrDefault(e => (string)e.Element("Key") == key);
+        }
+
+        [Fact]
+        public void BrowsesTheGaugesOfTheChosenAircraft()
+        {
+            Assert.Equal(new[] { " FSX", " Scripts" }, tree.Nodes.Cast<TreeNode>().Take(2).Select(n => n.Text));
+            Assert.DoesNotContain(tree.Nodes.Cast<TreeNode>(), n => n.Text == "Cessna.cab");
+            Assert.Equal(new[] { "G => GEAR_TOGGLE", "joystick:0:button:2 => GEAR_TOGGLE" },
+                Node(" FSX", "Landing gear, flaps, brakes", "GEAR_TOGGLE").Nodes.Cast<TreeNode>().Select(n => n.Text));
+            // Blacklisted modules: a dump requested (N) is green, a failed dump (F) red.
+            Assert.Equal(System.Drawing.Color.Red, tree.Nodes.Cast<TreeNode>().Last(n => n.Text == "Failed.gau").ForeColor);
+
+            Choose(1);
+            TreeNode cab = Node("Cessna.cab");
+            Assert.Equal(new[] { "Airspeed", "Clock" }, cab.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            tree.SelectedNode = Node("Cessna.cab", "Clock");
+            Assert.Contains("Cessnas", Get<ComboBox>("cbGroups").Items.Cast<KeyValuePair<int, string>>().Select(g => g.Value));
+        }
+
+        [Fact]
+        public void BindsACapturedKeyNativelyAndSavesAndReloadsIt()
+        {
+            TreeNode box = Node(" FSX", "Lights", "STROBES_TOGGLE");
+            tree.SelectedNode = box;
+            Assert.True(Get<CheckBox>("cbFSXnative").Checked);
+            TreeNode bound = Bind(box, "ctrl+s", "CTRL+S");
+            Assert.Equal("CTRL+S => STROBES_TOGGLE", bound.Text);
+            Assert.Equal("STROBES_TOGGLE", (string)Entry(gm.XCommands, "KEYBOARD_MAIN", "CTRL+S").Element("Down"));
+            Assert.True(gm.IsUnsaved());
+
+            Save();
+            Assert.False(gm.IsUnsaved());
+            Assert.True(File.Exists(Utils.FSXConfigPath + "Controls/Standard.xml.bak"));
+            Assert.NotNull(Entry(XDocument.Load(Utils.FSXConfigPath + "Controls/Standard.xml"), "KEYBOARD_MAIN", "CTRL+S"));
+
+            Close();
+            Open();
+            Assert.Equal(new[] { "CTRL+S => STROBES_TOGGLE" }, Node(" FSX", "Lights", "STROBES_TOGGLE").Nodes.Cast<TreeNode>().Select(n => n.Text));
+        }
+
+        [Fact]
+        public void WarnsOfStandardXmlConflictsAndDuplicatesInAGauge()
+        {
+            tree.SelectedNode = Node(" FSX", "Landing gear, flaps, brakes", "PARKING_BRAKES");
+            TextBox ev = Get<TextBox>("tbEvent");
+            ev.Text = "G";
+            Label error = Get<Label>("stbError");
+            Assert.True(error.Visible);
+            Assert.StartsWith("Conflicts with : GEAR_TOGGLE", error.Text);
+
+            // Not native: a GhostMouse binding, kept in EQmodule.cfg.
+            TreeNode first = Bind(Node(" FSX", "Landing gear, flaps, brakes", "PARKING_BRAKES"), "F7", "F7", false);
+            Assert.Null(((MouseAction)first.Tag).XmlCommand);
+            var texts = Ui.Answer(DialogResult.OK);
+            Bind(Node(" FSX", "Landing gear, flaps, brakes", "BRAKES"), "F7", "F7", false);
+            Assert.Contains("Duplicate or conflict use of 'F7' in this gauge. Please check & resolve ambiguity if one exists.", texts);
+        }
+
+        [Fact]
+        public void EditsCancelsAndDeletesABinding()
+        {
+            TreeNode bound = Bind(Node(" FSX", "Lights", "STROBES_TOGGLE"), "F9", "F9");
+            TextBox ev = Get<TextBox>("tbEvent");
+            // Changed, then cancelled: the binding is shown as it was.
+            Capture(bound, "F10", "F10");
+            Get<Button>("bnCancel").PerformClick();
+            Assert.Equal("F9", ev.Text);
+
+            bound = Bind(bound, "F11", "F11");
+            Assert.Equal("F11 => STROBES_TOGGLE", bound.Text);
+            Assert.Null(Entry(gm.XCommands, "KEYBOARD_MAIN", "F9"));
+            Assert.NotNull(Entry(gm.XCommands, "KEYBOARD_MAIN", "F11"));
+
+            Get<Button>("bnDelete").PerformClick();
+            Assert.Empty(Node(" FSX", "Lights", "STROBES_TOGGLE").Nodes);
+            Assert.Null(Entry(gm.XCommands, "KEYBOARD_MAIN", "F11"));
+        }
+
+        [Fact]
+        public void SavesGhostMouseBindingsToEQmoduleAndReloads()
+        {
+            TreeNode box = Node(" FSX", "Landing gear, flaps, brakes", "PARKING_BRAKES");
+            tree.SelectedNode = box;
+            Get<CheckBox>("cbFSXnative").Checked = false;
+            Get<NumericUpDown>("udParameter").Value = 3;
+            Bind(box, "F7", "F7", false);
+            Save();
+            Assert.Contains("FSX;-2;65752;8137;0;F7;0;3", Utils.EQmodule.GetSection("GMControls"));
+            Assert.True(File.Exists(Utils.FSXConfigPath + "EQmodule.cfg.bak"));
+
+            // Reload drops what was not saved; Open Standard.xml reads the bindings once again.
+            Bind(Node(" FSX", "Lights", "STROBES_TOGGLE"), "F9", "F9", false);
+            Get<ToolStrip>("tsFiles").Items["bnRevert"].PerformClick();
+            Assert.Empty(Node(" FSX", "Lights", "STROBES_TOGGLE").Nodes);
+            ((ToolStripSplitButton)Get<ToolStrip>("tsFiles").Items["bnOpenStrip"]).DropDownItems["bnOpenStd"].PerformClick();
+            Assert.Equal(new[] { "F7 => PARKING_BRAKES" }, Node(" FSX", "Landing gear, flaps, brakes", "PARKING_BRAKES").Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+            Close();
+            Open();
+            TreeNode kept = Node(" FSX", "Landing gear, flaps, brakes", "PARKING_BRAKES").Nodes.Cast<TreeNode>().Single();
+            Assert.Equal("F7 => PARKING_BRAKES", kept.Text);
+            Assert.Equal(3, ((MouseAction)kept.Tag).Options);
+        }
+    }
+}
