@@ -1,7 +1,7 @@
 #!/bin/sh
 # Stand-in set-up, not part of the program: makes a fresh HOME holding the stand-in simulator of
 # stubs/fsx: the install folder in DIR/FSX (with a stand-in fsx.exe that only carries the version),
-# the user folder in DIR/.config/Microsoft/FSX (Mono's ApplicationData; fsx.cfg's @HOME@ becomes DIR),
+# the user folder in DIR/.config/Microsoft/FSX (Mono's ApplicationData; @HOME@ in fsx.cfg and EQmodule.cfg becomes DIR),
 # SimConnect.ini in DIR/Flight Simulator X Files (Mono's Personal folder is HOME), the stand-in
 # joysticks in DIR/dinput8.cfg (read by stubs/native/dinput8.c), the SimConnect client setting in
 # DIR/SimConnect.cfg (the client looks in My Documents, HOME under Mono), and the registry value
@@ -16,6 +16,6 @@ cp -a "$here/fsx/install" "$home/FSX"
 cp -a "$here/fsx/profile" "$home/.config/Microsoft/FSX"
 cp -a "$here/fsx/documents" "$home/Flight Simulator X Files"
 cp "$here/fsx/dinput8.cfg" "$here/fsx/SimConnect.cfg" "$home/"
-sed -i "s|@HOME@|$home|g" "$home/.config/Microsoft/FSX/fsx.cfg"
+sed -i "s|@HOME@|$home|g" "$home/.config/Microsoft/FSX/fsx.cfg" "$home/.config/Microsoft/FSX/EQmodule.cfg"
 mcs -nologo -out:"$home/FSX/fsx.exe" "$here/fsx/install/fsx.cs"
 printf '<values>\n<value name="AppPath" type="string">%s/FSX/</value>\n</values>\n' "$home" > "$reg/values.xml"

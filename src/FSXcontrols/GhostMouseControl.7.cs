@@ -112,7 +112,8 @@ namespace FSXcontrols
 				// enumerate the tree, return all nodes matching the current selection
 				SCNodes = (from m in tvEvents.Nodes.Cast<TreeNode>()
 						   from g in m.Nodes.Cast<TreeNode>()
-						   from k in g.Nodes.Cast<TreeNode>()
+						   from b in g.Nodes.Cast<TreeNode>()
+						   from k in b.Nodes.Cast<TreeNode>()
 						   from sc in cmd
 						   where 0 == string.Compare(((MouseAction)k.Tag).Shortcut, sc, true)
 						   orderby ((MouseAction)k.Tag)

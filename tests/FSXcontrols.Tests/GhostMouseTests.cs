@@ -223,5 +223,116 @@ namespace FSXcontrols.Tests
             Assert.Equal("F7 => PARKING_BRAKES", kept.Text);
             Assert.Equal(3, ((MouseAction)kept.Tag).Options);
         }
+
+        [Fact]
+        public void UsageGridShowsEveryKindOfShortcutAndFindsItsBinding()
+        {
+            Choose(1);
+            var tabs = Get<TabControl>("tabUtilities");
+            tabs.SelectedTab = tabs.TabPages["tpgKeyMap"];
+            DataGridView grid = Get<DataGridView>("gridUsage");
+            Func<string, int, DataGridViewCell> cell = (key, column) =>
+                grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == key).Cells[column];
+            Assert.Equal(1, cell("G", 1).Value);
+            Assert.Equal(1, cell("B", 4).Value);
+            Assert.Equal(System.Drawing.Color.Salmon, cell("B", 4).Style.BackColor);
+            Assert.Equal("Global camera 'Tower overview'", cell("V", 4).ToolTipText);
+
+            // A click on a cell selects the binding in the tree.
+            grid.CurrentCell = cell("G", 1);
+            var click = typeof(GhostMouseControl).GetMethod("gridUsage_CellClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            click.Invoke(gm, new object[] { grid, new DataGridViewCellEventArgs(1, cell("G", 1).RowIndex) });
+            Assert.Equal("G => GEAR_TOGGLE", tree.SelectedNode.Text);
+
+            // A key pressed while the grid has the focus moves to its cell.
+            grid.Focus();
+            Xdotool("keydown ctrl+shift+b");
+            Assert.True(Ui.WaitFor(() => grid.CurrentCell == cell("B", 4)));
+            Xdotool("keyup ctrl+shift+b");
+        }
+
+        [Fact]
+        public void ListsEveryUseOfAShortcutWithConflictsAndCameras()
+        {
+            TreeNode mine = Bind(Node(" FSX", "Landing gear, flaps, brakes", "PARKING_BRAKES"), "g", "G", false);
+            ListView uses = Get<ListView>("lvDupes");
+            Assert.Equal(new[] { "GEAR_TOGGLE", "PARKING_BRAKES" }, uses.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t));
+            ListViewItem native = uses.Items.Cast<ListViewItem>().Single(i => i.Text == "GEAR_TOGGLE");
+            Assert.Equal(System.Drawing.Color.Green, native.ForeColor);
+            Assert.True(uses.Items.Cast<ListViewItem>().Skip(1).Single().Font.Strikeout);
+
+            gm.ShowShortcutUsage("CTRL+SHIFT+V");
+            ListViewItem camera = uses.Items.Cast<ListViewItem>().Single();
+            Assert.Equal("Global camera 'Tower overview'", camera.Text);
+            Assert.Equal(System.Drawing.Color.Blue, camera.ForeColor);
+        }
+
+        [Fact]
+        public void GaugeBackgroundFromThePanelAndBack()
+        {
+            Choose(2);
+            // The stand-in profile gives Bell206's Torque gauge a user image.
+            tree.SelectedNode = Node("Bell206.gau", "Torque");
+            Assert.True(((GaugeHeader)tree.SelectedNode.Tag).UserImage);
+
+            Choose(1);
+            tree.SelectedNode = Node("Cessna.cab", "Airspeed");
+            var gh = (GaugeHeader)tree.SelectedNode.Tag;
+            ContextMenuStrip menu = tree.SelectedNode.ContextMenuStrip;
+            menu.Items["mnPanelImage"].PerformClick();
+            Assert.StartsWith(Utils.FSXSetupPath + "SimObjects/Airplanes/C172/panel/C172_background.bmp|",
+                Utils.EQmodule.GetString("UserImages.Cessna.cab", "0", ""));
+            Assert.True(gh.UserImage);
+
+            menu.Items["mnDefaultImage"].PerformClick();
+            Assert.Equal("", Utils.EQmodule.GetString("UserImages.Cessna.cab", "0", ""));
+            Assert.False(gh.UserImage);
+        }
+
+        [Fact]
+        public void ModuleMenuTakesAModuleOffAndBackOnTheBlacklist()
+        {
+            Choose(2);
+            tree.SelectedNode = Node("Bell206.gau");
+            var load = (ToolStripMenuItem)tree.SelectedNode.ContextMenuStrip.Items["mnLoadDump"];
+            load.Checked = true;    // as the menu shows it for a module read from its dump
+            var asked = Ui.Answer(DialogResult.Yes);
+            load.PerformClick();
+            Assert.Contains("Removing gauge module from blacklist may cause FSXControls fail to load gauge information. Continue?", asked);
+            Assert.Equal("", Utils.EQmodule.GetString("Blacklist", "Bell206.gau", ""));
+
+            load.Checked = false;
+            Ui.Answer(DialogResult.OK);
+            load.PerformClick();
+            // The module has a dump, so it is blacklisted again (read from the dump).
+            Assert.Equal("Y", Utils.EQmodule.GetString("Blacklist", "Bell206.gau", ""));
+        }
+
+        [Fact]
+        public void FiltersSearchesCollapsesAndShowsSlewBindings()
+        {
+            Func<string[]> simulation = () => Node(" FSX", "Simulation").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+            Assert.DoesNotContain("PAUSE_ON", simulation());
+            var advanced = (ToolStripMenuItem)Get<ToolStrip>("tsFiles").Items.Find("mfAdvanced", true).FirstOrDefault()
+                ?? Get<ToolStrip>("tsFiles").Items.OfType<ToolStripDropDownItem>().SelectMany(d => d.DropDownItems.OfType<ToolStripMenuItem>()).Single(i => i.Name == "mfAdvanced");
+            advanced.Checked = true;
+            advanced.PerformClick();
+            Assert.Equal(advanced.Checked, simulation().Contains("PAUSE_ON"));
+
+            var search = Get<ToolStrip>("tsFiles").Items.OfType<ToolStripTextBoxEx>().Single();
+            search.Text = "LANDING_LIGHTS";
+            // Windows passes the typed text's change on from the hosted box; Mono's host does not.
+            typeof(ToolStripItem).GetMethod("OnTextChanged", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(search, new object[] { EventArgs.Empty });
+            Get<ToolStrip>("tsFiles").Items["lbFind"].PerformClick();
+            Assert.Equal("LANDING_LIGHTS_TOGGLE", tree.SelectedNode.Text);
+
+            tree.ExpandAll();
+            tree.ContextMenuStrip.Items["mnCollapse"].PerformClick();
+            Assert.False(Node(" FSX").IsExpanded);
+
+            ((ToolStripButton)Get<ToolStrip>("tsFiles").Items["bnSlew"]).Checked = true;
+            Assert.Equal(new[] { "Q => SLEW_ALTIT_UP_FAST" }, Node(" FSX", "Slew", "SLEW_ALTIT_UP_FAST").Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Assert.Empty(Node(" FSX", "Landing gear, flaps, brakes", "GEAR_TOGGLE").Nodes);
+        }
     }
 }
