@@ -334,5 +334,88 @@ namespace FSXcontrols.Tests
             Assert.Equal(new[] { "Q => SLEW_ALTIT_UP_FAST" }, Node(" FSX", "Slew", "SLEW_ALTIT_UP_FAST").Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.Empty(Node(" FSX", "Landing gear, flaps, brakes", "GEAR_TOGGLE").Nodes);
         }
+
+        MouseAction[] Actions(params string[] box)
+        {
+            return Node(box).Nodes.Cast<TreeNode>().Select(n => (MouseAction)n.Tag).ToArray();
+        }
+
+        [Fact]
+        public void SavedLinesKeepGroupsAndRepeatsAndTheOldSectionIsReadWithoutTheNewOne()
+        {
+            // Without [GMControls] the old [MouseControls] lines are read.
+            Utils.EQmodule.SetSection("GMControls", null);
+            Close();
+            Open();
+            Choose(2);
+            Assert.Equal(new[] { "CTRL+SHIFT+T => Torque indicator" }, Node("Bell206.gau", "Torque", "Torque indicator").Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+            // A repeat on a key is saved as -1 and read back as 1; a group hides the binding from
+            // other aircraft.
+            Choose(1);
+            TreeNode box = Node(" FSX", "Fuel", "FUEL_SELECTOR_ALL");
+            tree.SelectedNode = box;
+            Get<CheckBox>("cbFSXnative").Checked = false;
+            Get<NumericUpDown>("udRepeat").Value = 5;
+            ComboBox groups = Get<ComboBox>("cbGroups");
+            groups.SelectedItem = groups.Items.Cast<KeyValuePair<int, string>>().Single(g => g.Value == "Cessnas");
+            Bind(box, "F8", "F8", false);
+            Save();
+            Assert.Contains("FSX;-2;" + ((MouseBox)box.Tag).Ordinal + ";1;0;F8;-1", Utils.EQmodule.GetSection("GMControls"));
+            Assert.Empty(Utils.EQmodule.GetSection("MouseControls"));
+            MouseAction saved = Actions(" FSX", "Fuel", "FUEL_SELECTOR_ALL").Single();
+            Assert.Equal(1, saved.Repeat);
+            Assert.Equal(1, saved.Group);
+            Choose(0);
+            Assert.Empty(Node(" FSX", "Fuel", "FUEL_SELECTOR_ALL").Nodes);
+        }
+
+        [Fact]
+        public void SaveCutsTheSectionAtTheLastWholeLineBelow32KB()
+        {
+            // The section is read through a 32 KB buffer: one more binding goes past the limit.
+            var lines = Enumerable.Range(0, 1000).Select(i => "FSX;-2;65752;8137;0;CTRL+SHIFT+ALT+K" + i.ToString("D4")).ToArray();
+            Utils.EQmodule.SetSection("GMControls", string.Join("\n", lines));
+            Close();
+            Open();
+            Bind(Node(" FSX", "Lights", "STROBES_TOGGLE"), "F7", "F7", false);
+            var told = Ui.Answer(DialogResult.OK);
+            gm.ForceSave();
+            Assert.Contains("Too many GhostMouse\u00ae command. Some low priority commands will be lost while saving.", told);
+            string[] kept = Utils.EQmodule.GetSection("GMControls");
+            Assert.True(string.Join("\n", kept).Length <= 32 * 1024 - 2);
+            Assert.Equal(lines.Take(kept.Length), kept);
+        }
+
+        [Fact]
+        public void BindsAJoystickButtonToABoxClickedInTheGaugePicture()
+        {
+            Choose(1);
+            tree.SelectedNode = Node("Cessna.cab", "Airspeed");
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+            object first = ((Array)typeof(GhostMouseControl).GetField("Boxes", flags).GetValue(gm)).GetValue(0);
+            Func<string, int> at = f => (int)first.GetType().GetField(f).GetValue(first);
+            typeof(GhostMouseControl).GetMethod("pbBoxes_MouseClick", flags).Invoke(gm, new object[] { null,
+                new MouseEventArgs(MouseButtons.Left, 1, at("x") + at("w") / 2, at("y") + at("h") / 2, 0) });
+
+            // The picture's click starts the capture; the stand-in Saitek stick holds button 4.
+            string joysticks = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "dinput8.cfg");
+            string sticks = File.ReadAllText(joysticks);
+            File.WriteAllText(joysticks, sticks.Replace("Flight Controller;12;", "Flight Controller;12;4"));
+            try
+            {
+                Assert.True(Ui.WaitFor(() => Get<Button>("bnAccept").Enabled));
+            }
+            finally
+            {
+                File.WriteAllText(joysticks, sticks);
+            }
+            Assert.Equal("joystick:0:button:4", Get<TextBox>("tbEvent").Text);
+            Assert.Equal("Saitek X52 Flight Controller", Get<Label>("lbDevice").Text);
+            Get<Button>("bnAccept").PerformClick();
+            var bound = (MouseAction)tree.SelectedNode.Tag;
+            Assert.Equal("joystick:0:button:4 => " + bound.MB.Name, tree.SelectedNode.Text);
+            Assert.Equal("Airspeed", tree.SelectedNode.Parent.Parent.Text);
+        }
     }
 }
