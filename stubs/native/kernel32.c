@@ -3,7 +3,11 @@
 // for running under Mono on Linux. Not part of the program.
 //
 // Build: gcc -shared -fPIC -O2 -o libkernel32stub.so kernel32.c
-// The file is parsed on every call; writes rewrite the whole file with CRLF.
+// The file is parsed on every call; writes rewrite the whole file with CRLF. As in Windows, the
+// calls are safe from several threads: each holds one lock from reading the file to writing it,
+// and a write replaces the file at once, so no reader sees it half written.
+#include <limits.h>
+#include <pthread.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
@@ -64,8 +68,11 @@ static int eqi2(const char *a, size_t an, const char *b, size_t bn)
 }
 
 /* Read and split the file; a missing or unreadable file gives an empty Ini. */
+static pthread_mutex_t profile_lock = PTHREAD_MUTEX_INITIALIZER;
+
 static void load(Ini *ini, const char *file)
 {
+    pthread_mutex_lock(&profile_lock);
     memset(ini, 0, sizeof *ini);
     Buf b = {0};
     FILE *f = file ? fopen(file, "rb") : NULL;
@@ -115,7 +122,7 @@ static void load(Ini *ini, const char *file)
     }
 }
 
-static void unload(Ini *ini) { free(ini->data); free(ini->ln); }
+static void unload(Ini *ini) { free(ini->data); free(ini->ln); pthread_mutex_unlock(&profile_lock); }
 
 /* Index of the first header named sec, or -1. */
 static long find_sec(const Ini *ini, const char *sec)
@@ -275,13 +282,22 @@ EXPORT uint32_t GetPrivateProfileSectionA(const char *section, char *buf, uint32
 /* Write the new content (keeping a BOM if there was one). Returns 1 on success. */
 static int32_t save(const Ini *ini, Buf *out, const char *file)
 {
-    FILE *f = fopen(file, "wb");
+    char *real = realpath(file, NULL);     /* a link keeps pointing at the file it names */
+    if (real) file = real;
+    Buf tmp = {0};
+    put(&tmp, file, strlen(file));
+    putz(&tmp, ".tmp", 4);
+    FILE *f = fopen(tmp.p, "wb");
     int ok = f != NULL;
     if (f) {
         if (ini->bom && fwrite("\xEF\xBB\xBF", 1, 3, f) != 3) ok = 0;
         if (out->n && fwrite(out->p, 1, out->n, f) != out->n) ok = 0;
         if (fclose(f) != 0) ok = 0;
+        if (ok && rename(tmp.p, file) != 0) ok = 0;
+        if (!ok) remove(tmp.p);
     }
+    free(tmp.p);
+    free(real);
     free(out->p);
     return ok;
 }

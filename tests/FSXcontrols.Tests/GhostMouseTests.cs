@@ -43,9 +43,14 @@ namespace FSXcontrols.Tests
         // A capture still polling would call into the closed window.
         void Close()
         {
-            foreach (var f in typeof(GhostMouseControl).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Where(f => f.FieldType == typeof(DXInput)))
-                ((DXInput)f.GetValue(gm)).Active = false;
-            Ui.WaitFor(() => false, 50);
+            // The usage grid's callback starts its capture again, so polls in flight are let finish.
+            DXInput[] captures = typeof(GhostMouseControl).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Where(f => f.FieldType == typeof(DXInput)).Select(f => (DXInput)f.GetValue(gm)).ToArray();
+            do
+            {
+                foreach (DXInput c in captures) c.Active = false;
+                Ui.WaitFor(() => false, 50);
+            } while (captures.Any(c => c.Active));
             form.Close();
             form.Dispose();
         }
