@@ -115,7 +115,7 @@ namespace FSXcontrols
                 join fg in (from af in Program.MainForm.AircraftFilter.AirFiles
                     from gn in af.GaugeList
                     select gn).Distinct()
-                    on xg.gref equals fg
+                    on xg.fgname equals fg
                 group new { xg.gref, xg.gname } by xg.gref;
             foreach (var gm in needed)
             {

@@ -107,11 +107,16 @@ namespace FSXcontrols.Tests
             if (!native) Get<CheckBox>("cbFSXnative").Checked = false;
             TextBox ev = Get<TextBox>("tbEvent");
             Button accept = Get<Button>("bnAccept");
+            // Lists that the pointer enters take the focus, which would end the capture; so do
+            // the panels' layout messages of the selection.
+            Xdotool("mousemove 1275 1020");
+            Ui.WaitFor(() => false, 100);
             tree.Focus();
             ev.Focus();
             Xdotool("keydown " + key);
-            Assert.True(Ui.WaitFor(() => accept.Enabled && ev.Text == text));
+            bool taken = Ui.WaitFor(() => accept.Enabled && ev.Text == text);
             Xdotool("keyup " + key);
+            Assert.True(taken, "captured '" + ev.Text + "', accept " + accept.Enabled + ", box enabled " + ev.Enabled);
         }
 
         TreeNode Bind(TreeNode node, string key, string text, bool native = true)
@@ -318,16 +323,12 @@ namespace FSXcontrols.Tests
         {
             Func<string[]> simulation = () => Node(" FSX", "Simulation").Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
             Assert.DoesNotContain("PAUSE_ON", simulation());
-            var advanced = (ToolStripMenuItem)Get<ToolStrip>("tsFiles").Items.Find("mfAdvanced", true).FirstOrDefault()
-                ?? Get<ToolStrip>("tsFiles").Items.OfType<ToolStripDropDownItem>().SelectMany(d => d.DropDownItems.OfType<ToolStripMenuItem>()).Single(i => i.Name == "mfAdvanced");
-            advanced.Checked = true;
-            advanced.PerformClick();
-            Assert.Equal(advanced.Checked, simulation().Contains("PAUSE_ON"));
+            var advanced = Get<ToolStrip>("tsFiles").Items.OfType<ToolStripDropDownItem>().SelectMany(d => d.DropDownItems.OfType<ToolStripMenuItem>()).Single(i => i.Name == "mfAdvanced");
+            advanced.PerformClick();    // checks itself on a click
+            Assert.Contains("PAUSE_ON", simulation());
 
             var search = Get<ToolStrip>("tsFiles").Items.OfType<ToolStripTextBoxEx>().Single();
-            search.Text = "LANDING_LIGHTS";
-            // Windows passes the typed text's change on from the hosted box; Mono's host does not.
-            typeof(ToolStripItem).GetMethod("OnTextChanged", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(search, new object[] { EventArgs.Empty });
+            Typed(search, "LANDING_LIGHTS_T");
             Get<ToolStrip>("tsFiles").Items["lbFind"].PerformClick();
             Assert.Equal("LANDING_LIGHTS_TOGGLE", tree.SelectedNode.Text);
 
@@ -403,6 +404,10 @@ namespace FSXcontrols.Tests
             typeof(GhostMouseControl).GetMethod("pbBoxes_MouseClick", flags).Invoke(gm, new object[] { null,
                 new MouseEventArgs(MouseButtons.Left, 1, at("x") + at("w") / 2, at("y") + at("h") / 2, 0) });
 
+            // The click opens the XML gauge's script for that area in the editor.
+            Assert.StartsWith("!Cessna.cab!Airspeed:", Editor().Script);
+            Assert.Contains("(>", Ui.Find<TextBox>(Editor(), "tbScript").Text);
+
             // The picture's click starts the capture; the stand-in Saitek stick holds button 4.
             string joysticks = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "dinput8.cfg");
             string sticks = File.ReadAllText(joysticks);
@@ -421,6 +426,139 @@ namespace FSXcontrols.Tests
             var bound = (MouseAction)tree.SelectedNode.Tag;
             Assert.Equal("joystick:0:button:4 => " + bound.MB.Name, tree.SelectedNode.Text);
             Assert.Equal("Airspeed", tree.SelectedNode.Parent.Parent.Text);
+        }
+
+        ScriptManager Editor()
+        {
+            return Get<TabControl>("tabUtilities").TabPages["tpgScript"].Controls.OfType<ScriptManager>().Single();
+        }
+
+        static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(target, args);
+        }
+
+        // Windows passes the typed text's change on from a hosted box; Mono's tool-strip host does not.
+        static void Typed(ToolStripItem box, string text)
+        {
+            box.Text = text;
+            Call(box, "OnTextChanged", EventArgs.Empty);
+        }
+
+        [Fact]
+        public void EditsTheScriptLibraryAndAssignsAScriptToABinding()
+        {
+            ScriptManager editor = Editor();
+            var tools = Ui.Find<ToolStrip>(editor, "tsScriptEditor");
+            TextBox text = Ui.Find<TextBox>(editor, "tbScript");
+            ToolStripItem name = tools.Items["tbName"];
+            const string script = "(L:Flaps,bool) if{ (>K:FLAPS_UP) } els{ (>K:FLAPS_DOWN) }";
+            text.Text = script;
+            tools.Items["mnNameAuto"].PerformClick();
+            Assert.Equal("!0001", name.Text);
+
+            name.Text = "Flaps lever";
+            tools.Items["mnSave"].PerformClick();
+            Assert.Equal(script, gm.Scripts["Flaps lever"]);
+
+            tools.Items["mnReformat"].PerformClick();
+            Assert.Equal("(L:Flaps,bool) if{\r\n\t(>K:FLAPS_UP)\r\n}\r\nels{\r\n\t(>K:FLAPS_DOWN)\r\n}", text.Text);
+            tools.Items["mnRevert"].PerformClick();
+            Assert.Equal(script, text.Text);
+            ((ToolStripButton)tools.Items["mnAutoFormat"]).Checked = true;
+            Assert.Equal(1, Utils.EQmodule.GetInt("FSXcontrols", "FormatScript", 0));
+
+            // Assigned to a key on the script slot, saved into EQscripts.cfg with the bindings.
+            Capture(Node(" Scripts", "Active scripts", "New"), "F6", "F6");
+            tools.Items["mnAssign"].PerformClick();
+            Assert.Equal("Flaps lever", Get<GroupBox>("gbOptions").Controls.Find("tbScript", true).Single().Text);
+            Get<Button>("bnAccept").PerformClick();
+            Assert.Equal(new[] { "F6 => Flaps lever" }, Node(" Scripts", "Active scripts", "Flaps lever").Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Save();
+            Assert.Contains("[Flaps lever]\r\n" + script, File.ReadAllText(Utils.FSXConfigPath + "EQscripts.cfg"));
+            Assert.Contains("Scripts;-2;0;8137;0;F6;0;0;Flaps lever", Utils.EQmodule.GetSection("GMControls"));
+
+            // Brackets and semicolons are refused in a name; a taken name is not saved over.
+            var bracket = new KeyPressEventArgs('[');
+            Call(editor, "tbName_KeyPress", name, bracket);
+            Assert.True(bracket.Handled);
+            name.Text = "Gear toggle";
+            var told = Ui.Answer(DialogResult.OK);
+            tools.Items["mnSave"].PerformClick();
+            Assert.Contains("Script Gear toggle already exists.", told);
+            Assert.StartsWith("(A:GEAR HANDLE POSITION,bool)", gm.Scripts["Gear toggle"]);
+        }
+
+        [Fact]
+        public void ModelScriptsOfTheChosenAircraftOpenWithTheButtonsTheyAccept()
+        {
+            Choose(1);
+            tree.SelectedNode = Node(" Scripts", "Active scripts");
+            var strip = Get<ToolStrip>("tsScriptLib");
+            var models = (ToolStripComboBox)strip.Items["cbModelFile"];
+            Assert.Equal("C172 :: Cessna172SP_interior.mdl", models.SelectedItem.ToString());
+            ListView list = Get<ListView>("lvControls");
+            Assert.Equal(new[] { " Landing gear lever", " Master battery", " RPM bug", "(L:CabinLight, bool) ! (>L:CabinLight, bool)" },
+                list.Items.Cast<ListViewItem>().Select(i => i.Text));
+            list.Items[0].Selected = true;
+            Assert.Equal("!Landing gear lever::Cessnas", Editor().Script);
+            Assert.Equal("(>K:GEAR_TOGGLE)", Ui.Find<TextBox>(Editor(), "tbScript").Text);
+            // A script that names no mouse event takes the left click only (shown once a key is given).
+            Capture(tree.SelectedNode, "F4", "F4");
+            Assert.True(Get<RadioButton>("rbLeft").Enabled && Get<RadioButton>("rbLeft").Checked);
+            Assert.False(Get<RadioButton>("rbRight").Enabled);
+
+            // The user's library, without the anonymous scripts (saved under a '!' name) until asked for.
+            Ui.Find<ToolStrip>(Editor(), "tsScriptEditor").Items["mnAssign"].PerformClick();
+            strip.Items["bnUser"].PerformClick();
+            Assert.DoesNotContain(list.Items.Cast<ListViewItem>(), i => i.Text.StartsWith("!"));
+            list.Items.Cast<ListViewItem>().Single(i => i.Text == "Flaps by mouse").Selected = true;
+            Assert.True(Get<RadioButton>("rbLeft").Enabled && Get<RadioButton>("rbRight").Enabled);
+            Assert.False(Get<RadioButton>("rbMiddle").Enabled);
+            strip.Items["bnAnonym"].PerformClick();     // checks itself on a click
+            Assert.Contains(list.Items.Cast<ListViewItem>(), i => i.Text == "!Landing gear lever::Cessnas");
+            ((ToolStripButton)strip.Items["bnScriptTooltip"]).Checked = true;
+            Assert.True(list.ShowItemToolTips);
+        }
+
+        [Fact]
+        public void PicksAnFsxEventAsTheTriggerFromTheCommandsItFollows()
+        {
+            tree.SelectedNode = Node("Failed.gau", "<IMC>", "ENGINE_START");
+            Get<Button>("bnEvent").PerformClick();
+            EventPeeker peeker = Application.OpenForms.OfType<EventPeeker>().Single();
+            Assert.True(peeker.Visible);
+            TreeView events = Ui.Find<TreeView>(peeker, "tvEvents");
+            Assert.DoesNotContain(events.Nodes.Cast<TreeNode>().SelectMany(c => c.Nodes.Cast<TreeNode>()), e => e.Text == "PAUSE_ON");
+
+            Typed(Ui.Find<ToolStrip>(peeker, "tsEvents").Items["tbSearch"], "GEAR_UP");
+            Assert.Equal("GEAR_UP", events.SelectedNode.Text);
+            Assert.Equal("@GEAR_UP", Get<TextBox>("tbEvent").Text);
+            Get<Button>("bnAccept").PerformClick();
+            Assert.Equal("@GEAR_UP => ENGINE_START", tree.SelectedNode.Text);
+
+            // The picker follows the command filter of the GhostMouse screen.
+            var advanced = Get<ToolStrip>("tsFiles").Items.OfType<ToolStripDropDownItem>().SelectMany(d => d.DropDownItems.OfType<ToolStripMenuItem>()).Single(i => i.Name == "mfAdvanced");
+            advanced.PerformClick();
+            Assert.Contains(events.Nodes.Cast<TreeNode>().SelectMany(c => c.Nodes.Cast<TreeNode>()), e => e.Text == "PAUSE_ON");
+        }
+
+        [Fact]
+        public void VariablesListHasTheLocalVariablesOfTheChosenAircraft()
+        {
+            Choose(1);
+            using (var peeker = new VariablePeeker())
+            {
+                peeker.Show();
+                TreeView vars = Ui.Find<TreeView>(peeker, "tvVariable");
+                Func<string[]> local = () => vars.Nodes["L:"] == null ? new string[0] : vars.Nodes["L:"].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+                // From the interior model's scripts and from the XML gauges of the aircraft's panel.
+                Assert.Contains("BatteryMaster", local());
+                Assert.Contains("ASI bug", local());
+                Assert.Contains(vars.Nodes.Cast<TreeNode>(), c => c.Nodes.Cast<TreeNode>().Any(v => v.Text == "PLANE ALTITUDE"));
+                Choose(3);
+                Assert.DoesNotContain("ASI bug", local());
+            }
         }
     }
 }
