@@ -301,7 +301,7 @@ namespace FSXcontrols
                 var tcat = new TreeNode(tgrp.Key);
                 foreach (var tgvar in tgrp)
                 {
-                    var tfvar = new TreeNode(tgvar.Name);
+                    var tfvar = new TreeNode(tgvar.Indexed ? tgvar.Name + ":1" : tgvar.Name);
                     tfvar.Name = tgvar.Units;
                     tfvar.Tag = tgvar;
                     tfvar.ToolTipText = "[" + tgvar.Units + "]\n" + tgvar.Comment;

@@ -560,5 +560,15 @@ namespace FSXcontrols.Tests
                 Assert.DoesNotContain("ASI bug", local());
             }
         }
+
+        [Fact]
+        public void NewScriptsTakeTheFirstLineOfTheirNameWithoutBracketsAndAFreeSuffix()
+        {
+            ScriptManager editor = Editor();
+            editor.NewScript("(>K:GEAR_UP)", "Gear toggle\nsecond line");
+            Assert.Equal("Gear toggle (1)", editor.Script);
+            editor.NewScript("(>K:GEAR_DOWN)", "A[1];x");
+            Assert.Equal("A(1),x", editor.Script);
+        }
     }
 }

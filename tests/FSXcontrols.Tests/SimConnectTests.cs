@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using FSXSimConnect;
@@ -166,6 +167,83 @@ namespace FSXcontrols.Tests
             link.SendEvent("GEAR_TOGGLE", 0, SIMCONNECT_PRIORITY.HIGHEST_MASKABLE);
             link.Connected = false;
             Assert.Equal(2, changes);
+        }
+
+        [Fact]
+        public void FsxSpySendsCapturesAndWatchesThroughTheMainWindowsLink()
+        {
+            Start();
+            var main = new FSXcontrols();
+            try
+            {
+                main.Show();
+                Ui.Item<ToolStripMenuItem>(main.MainMenuStrip, "mnGhostMouse").PerformClick();
+                var gm = Ui.Find<GhostMouseControl>(main, "GhostMouse");
+                var tabs = Ui.Find<TabControl>(gm, "tabUtilities");
+                tabs.SelectedTab = tabs.TabPages["tpgCommand"];
+                var spy = tabs.SelectedTab.Controls.OfType<SimConnectTools>().Single();
+                var events = Ui.Find<ToolStrip>(spy, "tsSimEvents");
+
+                // The command selected on the GhostMouse screen is sent with its parameter.
+                var tree = Ui.Find<TreeView>(gm, "tvEvents");
+                tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().SelectMany(g => g.Nodes.Cast<TreeNode>()).First(n => n.Text == "FLAPS_DOWN");
+                Assert.Equal("FLAPS_DOWN", events.Items["tbEvent"].Text);
+                events.Items["tbParam"].Text = "2";
+                events.Items["bnSend"].PerformClick();
+                Assert.True(Ui.WaitFor(() => Printed("FLAPS_DOWN 2")));
+
+                // Captured events are counted and logged, paused, and captured again after the
+                // simulator restarts.
+                events.Items["tbEvent"].Text = "GEAR_TOGGLE";
+                events.Items["bnCapture"].PerformClick();
+                ListView list = Ui.Find<ListView>(spy, "lvEvents");
+                TextBox log = Ui.Find<TextBox>(spy, "tbCapturedEvents");
+                Thread.Sleep(300);
+                Command("send GEAR_TOGGLE 4");
+                Assert.True(Ui.WaitFor(() => list.Items[0].SubItems[1].Text == "1"));
+                Assert.EndsWith("GEAR_TOGGLE (4)", log.Text);
+                list.Items[0].Checked = true;
+                Command("send GEAR_TOGGLE 4");
+                Assert.False(Ui.WaitFor(() => list.Items[0].SubItems[1].Text == "1", 500));
+                list.Items[0].Checked = false;
+                Quit();
+                Assert.True(Ui.WaitFor(() => !main.FSXLink.Connected));
+                Start();
+                Assert.True(Ui.WaitFor(() => main.FSXLink.Connected, 8000));
+                Thread.Sleep(300);
+                Command("send GEAR_TOGGLE 0");
+                Assert.True(Ui.WaitFor(() => list.Items[0].SubItems[1].Text == "1"));
+                Assert.EndsWith("GEAR_TOGGLE", log.Text);
+                events.Items["bnClearLog"].PerformClick();
+                Assert.Equal("", log.Text);
+                list.Items[0].Selected = true;
+                ((ContextMenuStrip)list.ContextMenuStrip).Items["mnDeleteEvent"].PerformClick();
+                Assert.Empty(list.Items);
+
+                // Variables picked from the list: an indexed A: variable and a gauge's L: variable.
+                main.MainMenuStrip.Items.OfType<ToolStripComboBox>().Single().SelectedIndex = 1;
+                var vars = Ui.Find<ToolStrip>(spy, "tsVariables");
+                vars.Items["bnPeekVar"].PerformClick();
+                VariablePeeker peeker = Application.OpenForms.OfType<VariablePeeker>().Single();
+                TreeView names = Ui.Find<TreeView>(peeker, "tvVariable");
+                names.SelectedNode = names.Nodes.Cast<TreeNode>().SelectMany(c => c.Nodes.Cast<TreeNode>()).First(n => n.Text == "GENERAL ENG RPM:1");
+                vars.Items["bnIndexUp"].PerformClick();
+                vars.Items["bnIndexUp"].PerformClick();
+                vars.Items["bnIndexDown"].PerformClick();
+                Assert.Equal("GENERAL ENG RPM:2", vars.Items["bnAddVar"].Text);
+                vars.Items["bnAddVar"].PerformClick();
+                names.SelectedNode = names.Nodes["L:"].Nodes.Cast<TreeNode>().First(n => n.Text == "ASI bug");
+                vars.Items["bnAddVar"].PerformClick();
+                DataGridView grid = Ui.Find<DataGridView>(spy, "gridVariables");
+                Command("set A:GENERAL ENG RPM:2 2100");
+                Command("set L:ASI bug 95");
+                Assert.True(Ui.WaitFor(() => (string)grid.Rows[0].Cells[1].Value == "2100" && (string)grid.Rows[1].Cells[1].Value == "95"));
+            }
+            finally
+            {
+                main.Close();
+                main.Dispose();
+            }
         }
     }
 }
