@@ -14,7 +14,7 @@ namespace FSXcontrols
 
         DXInput DXI;
         DXInput DXIuse;
-        FilterFlags Filter;
+        CmdFilterFlags Filter;
         int LFG;                              // Last found group position
         int LFC;                              // Last found command position
         OpenFileDialog OpenDialog;            // Configuration file open dialog
@@ -114,7 +114,7 @@ namespace FSXcontrols
                 lvUseList.Columns[4].Width = lvUseList.Columns[2].Width;
 
                 DXI = new DXInput(DXCallback, this);
-                FSXcfgPath = Utils.FSXConfigPath + "Controls\\";
+                FSXcfgPath = Utils.FSXConfigPath + "Controls/";
 
                 OpenDialog = new OpenFileDialog();
                 OpenDialog.Filter = "FSX controls file|*.xml";
@@ -252,9 +252,9 @@ namespace FSXcontrols
                     // are adjacent. Of each run only the shortest line survives; the others become
                     // empty strings and are skipped when writing. For "a", "bb", "c" with one
                     // name, "a" is kept.
-                    if (cur != cmds[i].Substring(0, CmdLength))
+                    if (cur != cmds[i].Substring(0, GhostMouseControl.CmdLength))
                     {
-                        cur = cmds[i].Substring(0, CmdLength);
+                        cur = cmds[i].Substring(0, GhostMouseControl.CmdLength);
                         idx = i;
                     }
                     else
@@ -287,13 +287,13 @@ namespace FSXcontrols
 
         /// <summary>If focused display command filtered by modifiers</summary>
         /// <param name="f">Filter can be zero or AdanvancedCommands or MultipleEngines</param>
-        public void FilterChanged(FilterFlags f)
+        public void FilterChanged(CmdFilterFlags f)
         {
             // Slew is masked out of the new flags, so toggling only the slew button does not count
             // as a filter change here. The slew state comes from mnSlew instead and is added back
             // on the next line.
-            bool redo = (Filter != (f & (FilterFlags)(~FilterFlags.Slew)));
-            Filter = f | (mnSlew.Checked ? FilterFlags.Slew : 0);
+            bool redo = (Filter != (f & (CmdFilterFlags)(~CmdFilterFlags.Slew)));
+            Filter = f | (mnSlew.Checked ? CmdFilterFlags.Slew : 0);
 
             if (redo) FillCmdList();
             FillUseList();
@@ -420,13 +420,13 @@ namespace FSXcontrols
 
                     // With the Assigned filter set, commands with no binding in the current mode
                     // are left out completely.
-                    if (xnl.Count == 0 && (Filter & FilterFlags.Assigned) != 0) continue;
+                    if (xnl.Count == 0 && (Filter & CmdFilterFlags.Assigned) != 0) continue;
 
-                    FilterFlags cflags = 0;
-                    if (cc[3].IndexOf('a') >= 0) cflags |= FilterFlags.Advanced;
-                    if (cc[3].IndexOf('x') >= 0) cflags |= FilterFlags.Axis;
-                    if (cc[3].IndexOf('m') >= 0) cflags |= FilterFlags.MultiEngine;
-                    if (cc[0] == "Slew") cflags |= FilterFlags.Slew;
+                    CmdFilterFlags cflags = 0;
+                    if (cc[3].IndexOf('a') >= 0) cflags |= CmdFilterFlags.Advanced;
+                    if (cc[3].IndexOf('x') >= 0) cflags |= CmdFilterFlags.Axis;
+                    if (cc[3].IndexOf('m') >= 0) cflags |= CmdFilterFlags.MultiEngine;
+                    if (cc[0] == "Slew") cflags |= CmdFilterFlags.Slew;
 
 
                     TreeNode tncmd = null;
@@ -438,15 +438,15 @@ namespace FSXcontrols
                         // shortcut child keys when searching with Nodes.Find, as GoToPanelToggle
                         // does with "PANEL_ID_TOGGLE~".
                         tncmd = tngrp.Nodes.Add(cc[1] + '~', cc[1]);
-                        if ((cflags & FilterFlags.Axis) != 0)
+                        if ((cflags & CmdFilterFlags.Axis) != 0)
                         {
                             tncmd.ForeColor = System.Drawing.Color.Red;
                         }
-                        else if ((cflags & FilterFlags.MultiEngine) != 0)
+                        else if ((cflags & CmdFilterFlags.MultiEngine) != 0)
                         {
                             tncmd.ForeColor = System.Drawing.Color.Green;
                         }
-                        else if ((cflags & FilterFlags.Advanced) != 0)
+                        else if ((cflags & CmdFilterFlags.Advanced) != 0)
                         {
                             tncmd.ForeColor = System.Drawing.Color.Blue;
                         }
@@ -838,7 +838,7 @@ namespace FSXcontrols
             if (slew) name += "_slew";
             // PadRight leaves a name already 39 characters or longer unchanged, so the name column
             // is only aligned for shorter names.
-            return name.PadRight(CmdLength, ' ');
+            return name.PadRight(GhostMouseControl.CmdLength, ' ');
         }
 
 
@@ -1459,7 +1459,7 @@ namespace FSXcontrols
                     LastJoyGuid = DXInput.GetJoystickGUID(num);
                     LastJoyName = DXInput.GetJoystickName(num);
 
-                    int buttons = DXInput.GetNumberButton(num);
+                    int buttons = DXInput.GetButtonCount(num);
                     for (int i = 0; i < buttons; i++)
                     {
                         ListViewItem lvi = new ListViewItem("joystick:" + num + ":button:" + i);

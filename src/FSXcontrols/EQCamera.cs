@@ -57,6 +57,12 @@ namespace FSXcontrols
             return ret.Distinct().ToList();
         }
 
+        /// <summary>The cameras on the given shortcut, or with sameKey on any shortcut of its key.</summary>
+        public static ShortcutInfo[] EnumShortcuts(string shortcut, bool sameKey)
+        {
+            return ShortcutInfo.From(EnumShortcuts(), shortcut, sameKey, ShortcutInfo.Types.Camera, "Camera");
+        }
+
         private static string UnAlias(string fn)
         {
             IniFile inifile = new IniFile(fn);

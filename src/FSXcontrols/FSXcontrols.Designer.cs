@@ -18,9 +18,16 @@ namespace FSXcontrols
             this.mnMain = new System.Windows.Forms.MenuStrip();
             this.mnAircrafts = new System.Windows.Forms.ToolStripMenuItem();
             this.mnGhostMouse = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnCommands = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnCommandFilter = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnCmdAdvanced = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnCmdMultiEngine = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnCmdAxis = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnCmdAssigned = new System.Windows.Forms.ToolStripMenuItem();
             this.pnScreen = new System.Windows.Forms.Panel();
             this.Aircrafts = new global::FSXcontrols.AircraftsControl();
             this.GhostMouse = new global::FSXcontrols.GhostMouseControl();
+            this.Commands = new global::FSXcontrols.CommandsControl();
             this.lbAircraft = new System.Windows.Forms.ToolStripLabel();
             this.cbAircraft = new System.Windows.Forms.ToolStripComboBox();
             this.mnMain.SuspendLayout();
@@ -32,6 +39,8 @@ namespace FSXcontrols
             this.mnMain.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.mnAircrafts,
             this.mnGhostMouse,
+            this.mnCommands,
+            this.mnCommandFilter,
             this.cbAircraft,
             this.lbAircraft});
             this.mnMain.Location = new System.Drawing.Point(0, 0);
@@ -55,6 +64,58 @@ namespace FSXcontrols
             this.mnGhostMouse.ToolTipText = "Key, button and event bindings of the gauges, FSX commands and scripts";
             this.mnGhostMouse.Click += new System.EventHandler(this.mnGhostMouse_Click);
             // 
+            // mnCommands
+            // 
+            this.mnCommands.Name = "mnCommands";
+            this.mnCommands.Size = new System.Drawing.Size(80, 23);
+            this.mnCommands.Text = "&Commands";
+            this.mnCommands.ToolTipText = "The simulator's own key, joystick and mouse bindings";
+            this.mnCommands.Click += new System.EventHandler(this.mnCommands_Click);
+            // 
+            // mnCommandFilter
+            // 
+            this.mnCommandFilter.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.mnCmdAdvanced,
+            this.mnCmdMultiEngine,
+            this.mnCmdAxis,
+            this.mnCmdAssigned});
+            this.mnCommandFilter.Name = "mnCommandFilter";
+            this.mnCommandFilter.Size = new System.Drawing.Size(110, 23);
+            this.mnCommandFilter.Text = "Command &filter";
+            this.mnCommandFilter.ToolTipText = "Commands shown on the Commands screen";
+            // 
+            // mnCmdAdvanced
+            // 
+            this.mnCmdAdvanced.CheckOnClick = true;
+            this.mnCmdAdvanced.Name = "mnCmdAdvanced";
+            this.mnCmdAdvanced.Size = new System.Drawing.Size(160, 22);
+            this.mnCmdAdvanced.Text = "&Advanced";
+            this.mnCmdAdvanced.Click += new System.EventHandler(this.CommandFilter_Click);
+            // 
+            // mnCmdMultiEngine
+            // 
+            this.mnCmdMultiEngine.CheckOnClick = true;
+            this.mnCmdMultiEngine.Name = "mnCmdMultiEngine";
+            this.mnCmdMultiEngine.Size = new System.Drawing.Size(160, 22);
+            this.mnCmdMultiEngine.Text = "&Multi-engine";
+            this.mnCmdMultiEngine.Click += new System.EventHandler(this.CommandFilter_Click);
+            // 
+            // mnCmdAxis
+            // 
+            this.mnCmdAxis.CheckOnClick = true;
+            this.mnCmdAxis.Name = "mnCmdAxis";
+            this.mnCmdAxis.Size = new System.Drawing.Size(160, 22);
+            this.mnCmdAxis.Text = "A&xis";
+            this.mnCmdAxis.Click += new System.EventHandler(this.CommandFilter_Click);
+            // 
+            // mnCmdAssigned
+            // 
+            this.mnCmdAssigned.CheckOnClick = true;
+            this.mnCmdAssigned.Name = "mnCmdAssigned";
+            this.mnCmdAssigned.Size = new System.Drawing.Size(160, 22);
+            this.mnCmdAssigned.Text = "A&ssigned only";
+            this.mnCmdAssigned.Click += new System.EventHandler(this.CommandFilter_Click);
+            // 
             // lbAircraft
             // 
             this.lbAircraft.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
@@ -75,6 +136,7 @@ namespace FSXcontrols
             // 
             this.pnScreen.Controls.Add(this.Aircrafts);
             this.pnScreen.Controls.Add(this.GhostMouse);
+            this.pnScreen.Controls.Add(this.Commands);
             this.pnScreen.Dock = System.Windows.Forms.DockStyle.Fill;
             this.pnScreen.Location = new System.Drawing.Point(0, 27);
             this.pnScreen.Name = "pnScreen";
@@ -97,6 +159,15 @@ namespace FSXcontrols
             this.GhostMouse.Size = new System.Drawing.Size(1160, 833);
             this.GhostMouse.TabIndex = 1;
             this.GhostMouse.Visible = false;
+            // 
+            // Commands
+            // 
+            this.Commands.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.Commands.Location = new System.Drawing.Point(0, 0);
+            this.Commands.Name = "Commands";
+            this.Commands.Size = new System.Drawing.Size(1160, 833);
+            this.Commands.TabIndex = 2;
+            this.Commands.Visible = false;
             // 
             // FSXcontrols
             // 
@@ -123,6 +194,13 @@ namespace FSXcontrols
         private AircraftsControl Aircrafts;
         private System.Windows.Forms.ToolStripMenuItem mnGhostMouse;
         private GhostMouseControl GhostMouse;
+        private System.Windows.Forms.ToolStripMenuItem mnCommands;
+        private System.Windows.Forms.ToolStripMenuItem mnCommandFilter;
+        private System.Windows.Forms.ToolStripMenuItem mnCmdAdvanced;
+        private System.Windows.Forms.ToolStripMenuItem mnCmdMultiEngine;
+        private System.Windows.Forms.ToolStripMenuItem mnCmdAxis;
+        private System.Windows.Forms.ToolStripMenuItem mnCmdAssigned;
+        private CommandsControl Commands;
         private System.Windows.Forms.ToolStripLabel lbAircraft;
         private System.Windows.Forms.ToolStripComboBox cbAircraft;
     }

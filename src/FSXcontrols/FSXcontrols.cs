@@ -158,6 +158,33 @@ namespace FSXcontrols
             ShowScreen(GhostMouse);
         }
 
+        private void mnCommands_Click(object sender, EventArgs e)
+        {
+            ShowScreen(Commands);
+        }
+
+        /// <summary>The Commands screen's command filter, from the menu's checked items.</summary>
+        private void CommandFilter_Click(object sender, EventArgs e)
+        {
+            CmdFilterFlags f = 0;
+            if (mnCmdAdvanced.Checked) f |= CmdFilterFlags.Advanced;
+            if (mnCmdMultiEngine.Checked) f |= CmdFilterFlags.MultiEngine;
+            if (mnCmdAxis.Checked) f |= CmdFilterFlags.Axis;
+            if (mnCmdAssigned.Checked) f |= CmdFilterFlags.Assigned;
+            Commands.FilterChanged(f);
+        }
+
+        /// <summary>The simulator's command bound to a shortcut, as the Commands screen finds it.</summary>
+        public string GetFSXCommand(string shortcut)
+        {
+            return Commands.GetFSXCommand(shortcut);
+        }
+
+        public string GetFSXCommand(string device, int button)
+        {
+            return Commands.GetFSXCommand(device, button);
+        }
+
         private void cbAircraft_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (cbAircraft.SelectedItem == mAircraftFilter) return;

@@ -105,6 +105,16 @@ namespace FSXcontrols
             }
         }
 
+        /// <summary>
+        /// The GhostMouse bindings (not the simulator's own) on the given shortcut, or with sameKey
+        /// on any shortcut of its key, for the Commands screen's usage list.
+        /// </summary>
+        public static ShortcutInfo[] EnumShortcuts(string shortcut, bool sameKey)
+        {
+            return ShortcutInfo.From(Program.GhostMouseForm.CmdList.Where(ma => ma.XmlCommand == null && ma.IsActiveForAircraft()),
+                shortcut, sameKey, ShortcutInfo.Types.GhostMouse, "GhostMouse");
+        }
+
         public bool IsGroupUsed(int gid)
         {
             return (from ma in MouseBox.AllActions where ma.Group == gid select ma).Any();

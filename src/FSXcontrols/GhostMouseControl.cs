@@ -13,7 +13,7 @@ namespace FSXcontrols
         /// The value 39 is a compile-time constant. Any use of it is fixed when the control is
         /// built, so changing it means rebuilding, not altering a setting.
         /// </summary>
-        private const int CmdLength = 39;
+        internal const int CmdLength = 39;
         private Font AssignedTreeFont;
         private Bitmap Background;
         private Rectangle BitmapRect;
