@@ -178,6 +178,8 @@ namespace FSXSimConnect
             sim.OnRecvEvent += (s, data) => Raise(() => { if (SimEvent != null) SimEvent(this, new SimEventEventArgs((int)data.uEventID, (int)data.dwData)); });
             sim.OnRecvSimobjectData += (s, data) =>
             {
+                // An answer that comes while its definition is being made again has no struct.
+                if (!(data.dwData[0] is Value)) return;
                 double v = ((Value)data.dwData[0]).v;
                 if (data.dwRequestID >= LVarBase)
                     Raise(() => { if (LVarValue != null) LVarValue(this, new VarChangedEventArgs((int)(data.dwRequestID - LVarBase), v)); });

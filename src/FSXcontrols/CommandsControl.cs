@@ -289,11 +289,11 @@ namespace FSXcontrols
         /// <param name="f">Filter can be zero or AdanvancedCommands or MultipleEngines</param>
         public void FilterChanged(CmdFilterFlags f)
         {
-            // Slew is masked out of the new flags, so toggling only the slew button does not count
-            // as a filter change here. The slew state comes from mnSlew instead and is added back
-            // on the next line.
-            bool redo = (Filter != (f & (CmdFilterFlags)(~CmdFilterFlags.Slew)));
-            Filter = f | (mnSlew.Checked ? CmdFilterFlags.Slew : 0);
+            // The slew bit of the new flags is ignored: it comes from mnSlew, so toggling the
+            // slew button counts as a change and rebuilds the tree for the other map.
+            CmdFilterFlags nf = (f & (CmdFilterFlags)(~CmdFilterFlags.Slew)) | (mnSlew.Checked ? CmdFilterFlags.Slew : 0);
+            bool redo = (Filter != nf);
+            Filter = nf;
 
             if (redo) FillCmdList();
             FillUseList();
@@ -849,9 +849,8 @@ namespace FSXcontrols
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         private void mnSlew_CheckedChanged(object sender, EventArgs e)
         {
-            // The current Filter is passed back unchanged, but it already holds the slew bit from
-            // before. The comparison in FilterChanged then sees a difference and rebuilds the tree
-            // for the other slew map.
+            // The current Filter is passed back; FilterChanged takes the slew bit from mnSlew, sees
+            // the difference and rebuilds the tree for the other slew map.
             FilterChanged(Filter);
         }
 
@@ -1073,7 +1072,7 @@ namespace FSXcontrols
                 TreeNode tn = tvEvents.SelectedNode;
                 XmlNode xn = AddAssignment(tn.Text);
 
-                tn = tn.Nodes.Add((cbRelease.Checked ? "^{" : "{") + tbDevice.Tag
+                tn = tn.Nodes.Add(tbDevice.Text == "Keyboard" ? sim : (cbRelease.Checked ? "^{" : "{") + tbDevice.Tag
                                             + "}:button:" + tbInput.Tag, sim);
                 tvEvents.SelectedNode.ImageIndex = tvEvents.SelectedNode.SelectedImageIndex = 6;
                 tn.Tag = xn;

@@ -22,6 +22,7 @@ namespace FSXcontrols.Tests
         {
             form = new FSXcontrols();
             form.Show();
+            Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnAircrafts").PerformClick();
             tree = Ui.Find<TreeView>(form, "tvAircrafts");
             editor = Ui.Find<TextBox>(form, "tbCfgFile");
             tools = Ui.Find<ToolStrip>(form, "tsEditor");
@@ -29,6 +30,12 @@ namespace FSXcontrols.Tests
 
         public void Dispose()
         {
+            Close();
+        }
+
+        void Close()
+        {
+            Ui.StopCaptures(Ui.Find<GhostMouseControl>(form, "GhostMouse"));
             form.Close();
             form.Dispose();
         }
@@ -72,8 +79,7 @@ namespace FSXcontrols.Tests
             variants.Items[1].Checked = false;
             Assert.Contains("panel=float|", File.ReadAllText(cfg));
 
-            form.Close();
-            form.Dispose();
+            Close();
             Open();
             Select("Cessna Skyhawk 172SP");
             variants = Ui.Find<ListView>(form, "lvVariants");

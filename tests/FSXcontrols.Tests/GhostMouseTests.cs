@@ -26,12 +26,9 @@ namespace FSXcontrols.Tests
             Open();
         }
 
-        // The gauges are read once per process; each window reads its bindings into them again.
         void Open()
         {
-            ConfigRoot.ReadConfig();
-            foreach (MouseBox mb in GaugeModule.Gauges.SelectMany(m => m.GaugeHeaders).SelectMany(h => h.MouseRects))
-                if (mb.Actions != null) mb.Clear();
+            Ui.ClearBindings();
             form = new FSXcontrols();
             form.Show();
             Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnGhostMouse").PerformClick();
@@ -43,14 +40,7 @@ namespace FSXcontrols.Tests
         // A capture still polling would call into the closed window.
         void Close()
         {
-            // The usage grid's callback starts its capture again, so polls in flight are let finish.
-            DXInput[] captures = typeof(GhostMouseControl).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                .Where(f => f.FieldType == typeof(DXInput)).Select(f => (DXInput)f.GetValue(gm)).ToArray();
-            do
-            {
-                foreach (DXInput c in captures) c.Active = false;
-                Ui.WaitFor(() => false, 50);
-            } while (captures.Any(c => c.Active));
+            Ui.StopCaptures(gm);
             form.Close();
             form.Dispose();
         }

@@ -83,6 +83,7 @@ namespace FSXcontrols.Tests
                 main.FSXLink.SendEvent("GEAR_TOGGLE", 0, SIMCONNECT_PRIORITY.HIGHEST_MASKABLE);
                 main.FSXLink.SendEvent("AXIS_ELEVATOR_SET", unchecked((uint)-1), SIMCONNECT_PRIORITY.HIGHEST_MASKABLE);
                 Assert.True(Ui.WaitFor(() => Printed("GEAR_TOGGLE 0") && Printed("AXIS_ELEVATOR_SET 4294967295")));
+                Ui.StopCaptures(Ui.Find<GhostMouseControl>(main, "GhostMouse"));
                 main.Close();
                 Assert.False(main.FSXLink.Connected);
             }
@@ -241,6 +242,36 @@ namespace FSXcontrols.Tests
             }
             finally
             {
+                Ui.StopCaptures(Ui.Find<GhostMouseControl>(main, "GhostMouse"));
+                main.Close();
+                main.Dispose();
+            }
+        }
+
+        [Fact]
+        public void CommandsScreenSendsTheSelectedCommand()
+        {
+            Start();
+            var main = new FSXcontrols();
+            try
+            {
+                main.Show();
+                Ui.Item<ToolStripMenuItem>(main.MainMenuStrip, "mnCommands").PerformClick();
+                var commands = Ui.Find<CommandsControl>(main, "Commands");
+                var tabs = Ui.Find<TabControl>(commands, "tabUtilities");
+                tabs.SelectedTab = tabs.TabPages["tpgCommand"];
+                commands.GetType().GetMethod("tabCommand_Enter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    .Invoke(commands, new object[] { tabs.SelectedTab, EventArgs.Empty });
+                Assert.StartsWith("Enter SimConnect command", Ui.Find<Label>(commands, "lbTestMessage").Text);
+                var tree = Ui.Find<TreeView>(commands, "tvEvents");
+                tree.SelectedNode = tree.Nodes.Cast<TreeNode>().SelectMany(g => g.Nodes.Cast<TreeNode>()).First(n => n.Text == "FLAPS_UP");
+                Ui.Find<NumericUpDown>(commands, "udTestParam").Value = 3;
+                Ui.Find<Button>(commands, "bnTestCmd").PerformClick();
+                Assert.True(Ui.WaitFor(() => Printed("FLAPS_UP 3")));
+            }
+            finally
+            {
+                Ui.StopCaptures(Ui.Find<GhostMouseControl>(main, "GhostMouse"));
                 main.Close();
                 main.Dispose();
             }

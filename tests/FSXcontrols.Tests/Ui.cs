@@ -47,5 +47,41 @@ namespace FSXcontrols.Tests
             timer.Start();
             return texts;
         }
+
+        // Types a path into the next file dialog, as a user does, and confirms it.
+        public static void TypeIntoFileDialog(string path)
+        {
+            var timer = new Timer { Interval = 800 };
+            timer.Tick += (s, e) =>
+            {
+                timer.Stop();
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("sh",
+                    "-c \"xdotool type --delay 10 '" + path + "'; xdotool key Return\"") { UseShellExecute = false });
+            };
+            timer.Start();
+        }
+
+        // Ends the key and button captures of a screen; a poll in flight may start one again
+        // (the usage lists' callbacks do), so those are let finish.
+        public static void StopCaptures(Control screen)
+        {
+            var fields = screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(DXInput));
+            DXInput[] captures;
+            do
+            {
+                captures = fields.Select(f => (DXInput)f.GetValue(screen)).Where(c => c != null).ToArray();
+                foreach (DXInput c in captures) c.Active = false;
+                WaitFor(() => false, 50);
+            } while (captures.Any(c => c.Active));
+        }
+
+        // The gauges are read once per process, and each main window reads its GhostMouse
+        // bindings into them again: a test's window starts from none.
+        public static void ClearBindings()
+        {
+            ConfigRoot.ReadConfig();
+            foreach (MouseBox mb in GaugeModule.Gauges.SelectMany(m => m.GaugeHeaders).SelectMany(h => h.MouseRects))
+                if (mb.Actions != null) mb.Clear();
+        }
     }
 }

@@ -1,0 +1,301 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using Xunit;
+
+namespace FSXcontrols.Tests
+{
+    public class CommandsTests : IDisposable
+    {
+        static readonly string[] Kept = { "EQmodule.cfg", "Controls/Standard.xml" };
+        readonly Dictionary<string, byte[]> saved = new Dictionary<string, byte[]>();
+        FSXcontrols form;
+        CommandsControl commands;
+        TreeView tree;
+
+        public CommandsTests()
+        {
+            foreach (string f in Kept)
+                saved[f] = File.ReadAllBytes(Utils.FSXConfigPath + f);
+            // Not probed: the probe would start this test runner (Program.LoadTest).
+            Utils.EQmodule.SetString("Blacklist", "StandIn.gau", "N");
+            Open();
+        }
+
+        void Open()
+        {
+            Ui.ClearBindings();
+            form = new FSXcontrols();
+            form.Show();
+            Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnCommands").PerformClick();
+            commands = Ui.Find<CommandsControl>(form, "Commands");
+            tree = Ui.Find<TreeView>(commands, "tvEvents");
+            Ui.WaitFor(() => false, 100);
+        }
+
+        void Close()
+        {
+            Ui.StopCaptures(commands);
+            Ui.StopCaptures(Ui.Find<GhostMouseControl>(form, "GhostMouse"));
+            form.Close();
+            form.Dispose();
+        }
+
+        public void Dispose()
+        {
+            Close();
+            foreach (string f in Kept)
+                File.WriteAllBytes(Utils.FSXConfigPath + f, saved[f]);
+        }
+
+        TreeNode Node(params string[] path)
+        {
+            TreeNodeCollection nodes = tree.Nodes;
+            TreeNode n = null;
+            foreach (string text in path)
+                nodes = (n = nodes.Cast<TreeNode>().First(c => c.Text == text)).Nodes;
+            return n;
+        }
+
+        static string[] Texts(TreeNode n)
+        {
+            return n.Nodes.Cast<TreeNode>().Select(c => c.Text).ToArray();
+        }
+
+        T Get<T>(string name) where T : Control
+        {
+            return Ui.Find<T>(commands, name);
+        }
+
+        ToolStripItem Tool(string name)
+        {
+            ToolStrip strip = Get<ToolStrip>("toolStrip");
+            return strip.Items.Cast<ToolStripItem>().Concat(strip.Items.OfType<ToolStripDropDownItem>().SelectMany(d => d.DropDownItems.Cast<ToolStripItem>()))
+                .Single(i => i.Name == name);
+        }
+
+        ToolStripMenuItem Filter(string name)
+        {
+            return Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnCommandFilter").DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Name == name);
+        }
+
+        static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(target, args);
+        }
+
+        static void Xdotool(string args)
+        {
+            using (var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
+                while (!p.WaitForExit(10))
+                    Application.DoEvents();
+        }
+
+        // Selects a command and captures a key in the input box as a user does (a click starts it).
+        void Capture(TreeNode command, string key, string text)
+        {
+            tree.SelectedNode = command;
+            Xdotool("mousemove 1275 1020");
+            Ui.WaitFor(() => false, 100);
+            TextBox input = Get<TextBox>("tbInput");
+            input.Focus();
+            Call(commands, "tbInput_Click", input, EventArgs.Empty);
+            Xdotool("keydown " + key);
+            bool taken = Ui.WaitFor(() => input.Text == text && (Get<Button>("bnAdd").Enabled || Get<Button>("bnChange").Enabled));
+            Xdotool("keyup " + key);
+            Assert.True(taken, "captured '" + input.Text + "'");
+        }
+
+        XmlDocument Saved()
+        {
+            var doc = new XmlDocument();
+            doc.Load(Utils.FSXConfigPath + "Controls/Standard.xml");
+            return doc;
+        }
+
+        [Fact]
+        public void BrowsesBindingsFilteredInNormalAndSlewMode()
+        {
+            Assert.Equal(new[] { "G", "{Saitek X52 Flight Controller}:button:2" }, Texts(Node("Landing gear, flaps, brakes", "GEAR_TOGGLE")));
+            TreeNode away = Node("Landing gear, flaps, brakes", "PARKING_BRAKES").Nodes[0];
+            Assert.Equal(System.Drawing.Color.Salmon, away.BackColor);
+            Assert.Contains("{Joystick not connected}", away.ToolTipText);
+            Assert.DoesNotContain("PAUSE_ON", Texts(Node("Simulation")));
+
+            Filter("mnCmdAdvanced").PerformClick();
+            Assert.Contains("PAUSE_ON", Texts(Node("Simulation")));
+            Filter("mnCmdAssigned").PerformClick();
+            Assert.Equal(new[] { "GEAR_TOGGLE", "PARKING_BRAKES" }, Texts(Node("Landing gear, flaps, brakes")));
+            Filter("mnCmdAssigned").PerformClick();
+
+            ((ToolStripButton)Tool("mnSlew")).Checked = true;
+            Assert.Equal(new[] { "Q" }, Texts(Node("Slew", "SLEW_ALTIT_UP_FAST")));
+            Assert.Empty(Node("Landing gear, flaps, brakes", "GEAR_TOGGLE").Nodes);
+        }
+
+        [Fact]
+        public void SearchesACommandByName()
+        {
+            ToolStripItem search = Tool("Search");
+            search.Text = "GEAR_UP";
+            Call(commands, "Search_KeyPress", search, new KeyPressEventArgs('\r'));
+            Assert.Equal("GEAR_UP", tree.SelectedNode.Text);
+        }
+
+        [Fact]
+        public void BindsChangesAndDeletesWithTheDuplicateWarning()
+        {
+            TreeNode strobes = Node("Lights", "STROBES_TOGGLE");
+            Capture(strobes, "g", "G");
+            Assert.Equal("Already assigned to <GEAR_TOGGLE>", ((StatusStrip)Get<StatusStrip>("stbMain")).Items["lbErrMsg"].Text);
+
+            Capture(strobes, "ctrl+F3", "CTRL+F3");
+            Get<NumericUpDown>("udRepeat").Value = 4;
+            Get<Button>("bnAdd").PerformClick();
+            Assert.Equal(new[] { "CTRL+F3" }, Texts(strobes));
+            Assert.Equal("STROBES_TOGGLE [4]", form.GetFSXCommand("CTRL+F3"));
+
+            // Changed to another key, keeping its repeat, then deleted.
+            TreeNode bound = strobes.Nodes[0];
+            Capture(bound, "F2", "F2");
+            Get<Button>("bnChange").PerformClick();
+            Assert.Equal("F2", strobes.Nodes[0].Text);
+            Assert.Equal("STROBES_TOGGLE [4]", form.GetFSXCommand("F2"));
+            tree.SelectedNode = strobes.Nodes[0];
+            Get<Button>("bnDelete").PerformClick();
+            Assert.Empty(strobes.Nodes);
+            Assert.Equal("", form.GetFSXCommand("F2"));
+        }
+
+        [Fact]
+        public void BindsAJoystickButton()
+        {
+            string joysticks = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "dinput8.cfg");
+            string sticks = File.ReadAllText(joysticks);
+            tree.SelectedNode = Node("Lights", "STROBES_TOGGLE");
+            TextBox input = Get<TextBox>("tbInput");
+            input.Focus();
+            Call(commands, "tbInput_Click", input, EventArgs.Empty);
+            File.WriteAllText(joysticks, sticks.Replace("Flight Controller;12;", "Flight Controller;12;5"));
+            try
+            {
+                Assert.True(Ui.WaitFor(() => Get<Button>("bnAdd").Enabled));
+            }
+            finally
+            {
+                File.WriteAllText(joysticks, sticks);
+            }
+            Assert.Equal("Saitek X52 Flight Controller", Get<TextBox>("tbDevice").Text);
+            Get<Button>("bnAdd").PerformClick();
+            Assert.Equal(new[] { "{Saitek X52 Flight Controller}:button:5" }, Texts(Node("Lights", "STROBES_TOGGLE")));
+            // The device's map is found by its GUID; a button number counts from 1 there.
+            Assert.Equal("STROBES_TOGGLE", form.GetFSXCommand("5A1E30B0-9F8B-11E0-8001-444553540000", 4));
+        }
+
+        [Fact]
+        public void SavesAfterABackupAndAsksBeforeOpeningOverChanges()
+        {
+            Capture(Node("Lights", "STROBES_TOGGLE"), "F3", "F3");
+            Get<Button>("bnAdd").PerformClick();
+            var asked = Ui.Answer(DialogResult.No);
+            Tool("OpenStd").PerformClick();
+            Assert.Contains("Configuration was changed. Do you want to save it?", asked);
+            Assert.Empty(Node("Lights", "STROBES_TOGGLE").Nodes);
+
+            Capture(Node("Lights", "STROBES_TOGGLE"), "F3", "F3");
+            Get<Button>("bnAdd").PerformClick();
+            Tool("SaveStrip").PerformClick();
+            Assert.NotNull(Saved().SelectSingleNode("//SimControls.Map[Name='KEYBOARD_MAIN']/Entry[Key='F3']/Down[.='STROBES_TOGGLE']"));
+            Assert.True(File.Exists(Utils.FSXConfigPath + "Controls/Standard.xml.bak"));
+
+            string copy = Path.Combine(Path.GetTempPath(), "fsxcontrols-copy.xml");
+            File.Delete(copy);
+            Ui.TypeIntoFileDialog(copy);
+            Tool("SaveAs").PerformClick();
+            Assert.Contains("STROBES_TOGGLE", File.ReadAllText(copy));
+        }
+
+        [Fact]
+        public void FindsEveryUseOfAKeyAndGoesToTheGhostMouseOnes()
+        {
+            form.MainMenuStrip.Items.OfType<ToolStripComboBox>().Single().SelectedIndex = 1;
+            ListView uses = Get<ListView>("lvUseList");
+            uses.Focus();
+            Xdotool("keydown ctrl+shift+b");
+            bool found = Ui.WaitFor(() => uses.Items.Count > 0);
+            Xdotool("keyup ctrl+shift+b");
+            Assert.True(found);
+            ListViewItem gm = uses.Items.Cast<ListViewItem>().Single(i => i.Text == "CTRL+SHIFT+B");
+            Assert.Equal("X", gm.SubItems[4].Text);
+            Assert.Equal("Airspeed bug", ((MouseAction)((ShortcutInfo)gm.SubItems[4].Tag).Descriptor).Name);
+
+            commands.ShowShortcutUsage("CTRL+SHIFT+V");
+            ListViewItem camera = uses.Items.Cast<ListViewItem>().Single(i => i.Text == "CTRL+SHIFT+V");
+            Assert.Equal("X", camera.SubItems[3].Text);
+            Assert.Equal("Camera: Global camera 'Tower overview'", ((ShortcutInfo)camera.SubItems[3].Tag).Command);
+            commands.ShowShortcutUsage("g");
+            Assert.Equal("X", uses.Items.Cast<ListViewItem>().Single(i => i.Text == "G").SubItems[1].Text);
+
+            // Pointing at the GhostMouse use and clicking shows it on the GhostMouse screen.
+            commands.ShowShortcutUsage("CTRL+SHIFT+B");
+            gm = uses.Items.Cast<ListViewItem>().Single(i => i.Text == "CTRL+SHIFT+B");
+            System.Drawing.Rectangle cell = gm.SubItems[4].Bounds;
+            Call(commands, "lvUseList_MouseMove", uses, new MouseEventArgs(MouseButtons.None, 0, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0));
+            Call(commands, "lvUseList_Click", uses, EventArgs.Empty);
+            var ghost = Ui.Find<GhostMouseControl>(form, "GhostMouse");
+            Assert.True(ghost.Visible);
+            Assert.Equal("Airspeed bug", Ui.Find<ListView>(ghost, "lvDupes").Items.Cast<ListViewItem>().Single().Text);
+        }
+
+        [Fact]
+        public void KeyUsageMapShowsTheModifiersOfEachKey()
+        {
+            ListView map = Get<ListView>("lvKeyUsage");
+            ListViewItem one = map.Items["1"];
+            Assert.Equal(new[] { ".", ".", "X", ".", "." }, one.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Select(c => c.Text));
+            Assert.Equal("X", map.Items["G"].SubItems[1].Text);
+        }
+
+        [Fact]
+        public void SendCommandTabSaysWhenTheSimulatorIsNotRunning()
+        {
+            var tabs = Get<TabControl>("tabUtilities");
+            tabs.SelectedTab = tabs.TabPages["tpgCommand"];
+            Call(commands, "tabCommand_Enter", tabs.SelectedTab, EventArgs.Empty);
+            Label message = Get<Label>("lbTestMessage");
+            Assert.Equal("Please start FSX first and make sure that SimConnect intalled properly.", message.Text);
+            Assert.Equal(System.Drawing.Color.Red, message.ForeColor);
+        }
+
+        [Fact]
+        public void ExportsTheShortestKeyOfEachCommandToACHList()
+        {
+            // A second, longer key for the gear: only "G" is kept.
+            Capture(Node("Landing gear, flaps, brakes", "GEAR_TOGGLE"), "ctrl+shift+F12", "CTRL+SHIFT+F12");
+            Get<Button>("bnAdd").PerformClick();
+            string folder = Path.Combine(Path.GetTempPath(), "fsxcontrols-cmc");
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "FSX.cmc");
+            File.Delete(file);
+            Ui.TypeIntoFileDialog(file);
+            commands.CreateCMCfile();
+            Assert.Equal(new[]
+            {
+                "GearToggle".PadRight(39) + "\tHOLD g ",
+                "PanelIdToggle".PadRight(39) + "\tHOLD SHF 1 ",
+                "SlewAltitUpFast_slew".PadRight(39) + "\tHOLD q ",
+            }, File.ReadAllLines(file));
+            Assert.Equal(folder, Utils.EQmodule.GetString("FSXcontrols", "CMCpath", ""));
+        }
+
+        [Fact]
+        public void GoesToThePanelToggleCommand()
+        {
+            commands.GoToPanelToggle();
+            Assert.Equal("PANEL_ID_TOGGLE", tree.SelectedNode.Text);
+        }
+    }
+}
