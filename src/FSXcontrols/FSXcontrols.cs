@@ -104,8 +104,6 @@ namespace FSXcontrols
             ConfigRoot.ReadConfig();
             InitializeComponent();
             Program.GhostMouseForm = GhostMouse;
-            // The GhostMouse screen comes first; the other screens show it, with what they found.
-            ShowScreen(GhostMouse);
             // The first choice is the global one; then one per group, an aircraft without a group
             // having one of its own.
             cbAircraft.Items.Add(mAircraftFilter);

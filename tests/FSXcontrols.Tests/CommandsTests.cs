@@ -98,7 +98,7 @@ namespace FSXcontrols.Tests
         void Capture(TreeNode command, string key, string text)
         {
             tree.SelectedNode = command;
-            Xdotool("mousemove 1275 1020");
+            Xdotool("mousemove 5 1020");
             Ui.WaitFor(() => false, 100);
             TextBox input = Get<TextBox>("tbInput");
             input.Focus();
@@ -213,7 +213,7 @@ namespace FSXcontrols.Tests
 
             string copy = Path.Combine(Path.GetTempPath(), "fsxcontrols-copy.xml");
             File.Delete(copy);
-            Ui.TypeIntoFileDialog(copy);
+            Ui.TypeIntoFileDialog("Save As", copy);
             Tool("SaveAs").PerformClick();
             Assert.Contains("STROBES_TOGGLE", File.ReadAllText(copy));
         }
@@ -222,6 +222,9 @@ namespace FSXcontrols.Tests
         public void FindsEveryUseOfAKeyAndGoesToTheGhostMouseOnes()
         {
             form.MainMenuStrip.Items.OfType<ToolStripComboBox>().Single().SelectedIndex = 1;
+            // The GhostMouse screen has been shown before (its first showing fills it anew).
+            Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnGhostMouse").PerformClick();
+            Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnCommands").PerformClick();
             ListView uses = Get<ListView>("lvUseList");
             uses.Focus();
             Xdotool("keydown ctrl+shift+b");
@@ -280,7 +283,7 @@ namespace FSXcontrols.Tests
             Directory.CreateDirectory(folder);
             string file = Path.Combine(folder, "FSX.cmc");
             File.Delete(file);
-            Ui.TypeIntoFileDialog(file);
+            Ui.TypeIntoFileDialog("Generate CHProducts Command List File", file);
             commands.CreateCMCfile();
             Assert.Equal(new[]
             {

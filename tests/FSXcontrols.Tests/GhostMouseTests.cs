@@ -29,6 +29,8 @@ namespace FSXcontrols.Tests
         void Open()
         {
             Ui.ClearBindings();
+            // The pointer is kept off the windows: lists take the focus when it enters them.
+            Xdotool("mousemove 5 1020");
             form = new FSXcontrols();
             form.Show();
             Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnGhostMouse").PerformClick();
@@ -99,7 +101,7 @@ namespace FSXcontrols.Tests
             Button accept = Get<Button>("bnAccept");
             // Lists that the pointer enters take the focus, which would end the capture; so do
             // the panels' layout messages of the selection.
-            Xdotool("mousemove 1275 1020");
+            Xdotool("mousemove 5 1020");
             Ui.WaitFor(() => false, 100);
             tree.Focus();
             ev.Focus();

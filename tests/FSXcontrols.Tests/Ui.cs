@@ -48,15 +48,15 @@ namespace FSXcontrols.Tests
             return texts;
         }
 
-        // Types a path into the next file dialog, as a user does, and confirms it.
-        public static void TypeIntoFileDialog(string path)
+        // Types a path into the next file dialog of that title, as a user does, and confirms it.
+        public static void TypeIntoFileDialog(string title, string path)
         {
-            var timer = new Timer { Interval = 800 };
+            var timer = new Timer { Interval = 500 };
             timer.Tick += (s, e) =>
             {
                 timer.Stop();
                 System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("sh",
-                    "-c \"xdotool type --delay 10 '" + path + "'; xdotool key Return\"") { UseShellExecute = false });
+                    "-c \"w=$(xdotool search --sync --name '^" + title + "$' | head -n 1); xdotool windowfocus --sync $w type --delay 10 '" + path + "'; xdotool key Return\"") { UseShellExecute = false });
             };
             timer.Start();
         }
