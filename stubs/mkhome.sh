@@ -17,5 +17,12 @@ cp -a "$here/fsx/profile" "$home/.config/Microsoft/FSX"
 cp -a "$here/fsx/documents" "$home/Flight Simulator X Files"
 cp "$here/fsx/dinput8.cfg" "$here/fsx/SimConnect.cfg" "$home/"
 sed -i "s|@HOME@|$home|g" "$home/.config/Microsoft/FSX/fsx.cfg" "$home/.config/Microsoft/FSX/EQmodule.cfg"
+# Scenery.cfg lives in CommonApplicationData\Microsoft\FSX, which Mono fixes at /usr/share; its
+# paths are relative to the install folder, so one copy serves every HOME.
+if mkdir -p /usr/share/Microsoft/FSX 2>/dev/null && [ -w /usr/share/Microsoft/FSX ]; then
+    cp "$here/fsx/global/Scenery.cfg" /usr/share/Microsoft/FSX/
+else
+    echo "mkhome.sh: /usr/share/Microsoft/FSX is not writable, Scenery.cfg not installed" >&2
+fi
 mcs -nologo -out:"$home/FSX/fsx.exe" "$here/fsx/install/fsx.cs"
 printf '<values>\n<value name="AppPath" type="string">%s/FSX/</value>\n</values>\n' "$home" > "$reg/values.xml"

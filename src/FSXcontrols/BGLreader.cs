@@ -636,16 +636,16 @@ namespace FSXcontrols
             try
             {
                 string sceneryPath = Utils.FSXSetupPath;
-                IniFile scfg = new IniFile(Utils.FSXGlobalDataPath + @"\Scenery.cfg");
+                IniFile scfg = new IniFile(Utils.FSXGlobalDataPath + "Scenery.cfg");
                 // add paths in layer order (if present)
                 bglFiles = scfg.GetSectionList("Area.")
                     .Where(sl => scfg.GetString(sl, "Active", "TRUE").ToUpper() == "TRUE")
                     .OrderBy(sl => scfg.GetInt(sl, "Layer", 0))
                     .Select(sl => scfg.GetString(sl, "Local", scfg.GetString(sl, "Remote", "")))
                     .Where(sd => sd != "")
-                    .Select(sd => Enumerable.Contains(sd, ':') || sd.StartsWith(@"\\") ? sd : sceneryPath + sd)
+                    .Select(sd => (Enumerable.Contains(sd, ':') || sd.StartsWith(@"\\") ? sd : sceneryPath + sd).Replace('\\', Path.DirectorySeparatorChar))
                     .Where(fsd => Directory.Exists(fsd))
-                    .SelectMany(fsd => Directory.GetFiles(fsd + @"\Scenery", "*.bgl", System.IO.SearchOption.AllDirectories), (fsd, sf) => sf);
+                    .SelectMany(fsd => Directory.GetFiles(Path.Combine(fsd, "Scenery"), "*.bgl", System.IO.SearchOption.AllDirectories), (fsd, sf) => sf);
 
                 APs.Clear();
                 ILSs.Clear();
@@ -664,7 +664,7 @@ namespace FSXcontrols
                 }
                 // write out the data
                 string fc;
-                string c = Utils.FSXConfigPath + @"\EQnavDB.bin";
+                string c = Utils.FSXConfigPath + "EQnavDB.bin";
                 // Both writers append, so the old database is deleted first to start from an empty
                 // file.
                 File.Delete(c);

@@ -19,6 +19,10 @@ namespace FSXcontrols
             this.mnAircrafts = new System.Windows.Forms.ToolStripMenuItem();
             this.mnGhostMouse = new System.Windows.Forms.ToolStripMenuItem();
             this.mnCommands = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnTools = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnNavDatabase = new System.Windows.Forms.ToolStripMenuItem();
+            this.stbMain = new System.Windows.Forms.StatusStrip();
+            this.lbStatus = new System.Windows.Forms.ToolStripStatusLabel();
             this.mnCommandFilter = new System.Windows.Forms.ToolStripMenuItem();
             this.mnCmdAdvanced = new System.Windows.Forms.ToolStripMenuItem();
             this.mnCmdMultiEngine = new System.Windows.Forms.ToolStripMenuItem();
@@ -41,6 +45,7 @@ namespace FSXcontrols
             this.mnGhostMouse,
             this.mnCommands,
             this.mnCommandFilter,
+            this.mnTools,
             this.cbAircraft,
             this.lbAircraft});
             this.mnMain.Location = new System.Drawing.Point(0, 0);
@@ -116,6 +121,35 @@ namespace FSXcontrols
             this.mnCmdAssigned.Text = "A&ssigned only";
             this.mnCmdAssigned.Click += new System.EventHandler(this.CommandFilter_Click);
             // 
+            // mnTools
+            // 
+            this.mnTools.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.mnNavDatabase});
+            this.mnTools.Name = "mnTools";
+            this.mnTools.Size = new System.Drawing.Size(46, 23);
+            this.mnTools.Text = "&Tools";
+            // 
+            // mnNavDatabase
+            // 
+            this.mnNavDatabase.Name = "mnNavDatabase";
+            this.mnNavDatabase.Size = new System.Drawing.Size(220, 22);
+            this.mnNavDatabase.Text = "Build &navigation database";
+            this.mnNavDatabase.ToolTipText = "Airports, runways, ILS, VOR and NDB of the scenery library, for EQmodule";
+            this.mnNavDatabase.Click += new System.EventHandler(this.mnNavDatabase_Click);
+            // 
+            // stbMain
+            // 
+            this.stbMain.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.lbStatus});
+            this.stbMain.Name = "stbMain";
+            this.stbMain.Size = new System.Drawing.Size(1160, 22);
+            this.stbMain.TabIndex = 2;
+            // 
+            // lbStatus
+            // 
+            this.lbStatus.Name = "lbStatus";
+            this.lbStatus.Size = new System.Drawing.Size(0, 17);
+            // 
             // lbAircraft
             // 
             this.lbAircraft.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
@@ -175,6 +209,7 @@ namespace FSXcontrols
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(1160, 860);
             this.Controls.Add(this.pnScreen);
+            this.Controls.Add(this.stbMain);
             this.Controls.Add(this.mnMain);
             this.MainMenuStrip = this.mnMain;
             this.Name = "FSXcontrols";
@@ -201,6 +236,10 @@ namespace FSXcontrols
         private System.Windows.Forms.ToolStripMenuItem mnCmdAxis;
         private System.Windows.Forms.ToolStripMenuItem mnCmdAssigned;
         private CommandsControl Commands;
+        private System.Windows.Forms.ToolStripMenuItem mnTools;
+        private System.Windows.Forms.ToolStripMenuItem mnNavDatabase;
+        private System.Windows.Forms.StatusStrip stbMain;
+        private System.Windows.Forms.ToolStripStatusLabel lbStatus;
         private System.Windows.Forms.ToolStripLabel lbAircraft;
         private System.Windows.Forms.ToolStripComboBox cbAircraft;
     }

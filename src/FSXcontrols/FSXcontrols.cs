@@ -185,6 +185,18 @@ namespace FSXcontrols
             return Commands.GetFSXCommand(device, button);
         }
 
+        /// <summary>Writes EQnavDB.bin from the scenery library, its progress in the status line.</summary>
+        private void mnNavDatabase_Click(object sender, EventArgs e)
+        {
+            Cursor = Cursors.WaitCursor;
+            new BGLreader().BGLScan(s =>
+            {
+                lbStatus.Text = s;
+                stbMain.Refresh();
+            });
+            Cursor = Cursors.Default;
+        }
+
         private void cbAircraft_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (cbAircraft.SelectedItem == mAircraftFilter) return;
