@@ -53,11 +53,7 @@ namespace FSXcontrols.Tests
 
         TreeNode Node(params string[] path)
         {
-            TreeNodeCollection nodes = tree.Nodes;
-            TreeNode n = null;
-            foreach (string text in path)
-                nodes = (n = nodes.Cast<TreeNode>().First(c => c.Text == text)).Nodes;
-            return n;
+            return Ui.Node(tree, path);
         }
 
         static string[] Texts(TreeNode n)
@@ -82,30 +78,18 @@ namespace FSXcontrols.Tests
             return Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnCommandFilter").DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Name == name);
         }
 
-        static object Call(object target, string method, params object[] args)
-        {
-            return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(target, args);
-        }
-
-        static void Xdotool(string args)
-        {
-            using (var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
-                while (!p.WaitForExit(10))
-                    Application.DoEvents();
-        }
-
         // Selects a command and captures a key in the input box as a user does (a click starts it).
         void Capture(TreeNode command, string key, string text)
         {
             tree.SelectedNode = command;
-            Xdotool("mousemove 5 1020");
+            Ui.Xdotool("mousemove 5 1020");
             Ui.WaitFor(() => false, 100);
             TextBox input = Get<TextBox>("tbInput");
             input.Focus();
-            Call(commands, "tbInput_Click", input, EventArgs.Empty);
-            Xdotool("keydown " + key);
+            Ui.Call(commands, "tbInput_Click", input, EventArgs.Empty);
+            Ui.Xdotool("keydown " + key);
             bool taken = Ui.WaitFor(() => input.Text == text && (Get<Button>("bnAdd").Enabled || Get<Button>("bnChange").Enabled));
-            Xdotool("keyup " + key);
+            Ui.Xdotool("keyup " + key);
             Assert.True(taken, "captured '" + input.Text + "'");
         }
 
@@ -141,7 +125,7 @@ namespace FSXcontrols.Tests
         {
             ToolStripItem search = Tool("Search");
             search.Text = "GEAR_UP";
-            Call(commands, "Search_KeyPress", search, new KeyPressEventArgs('\r'));
+            Ui.Call(commands, "Search_KeyPress", search, new KeyPressEventArgs('\r'));
             Assert.Equal("GEAR_UP", tree.SelectedNode.Text);
         }
 
@@ -178,7 +162,7 @@ namespace FSXcontrols.Tests
             tree.SelectedNode = Node("Lights", "STROBES_TOGGLE");
             TextBox input = Get<TextBox>("tbInput");
             input.Focus();
-            Call(commands, "tbInput_Click", input, EventArgs.Empty);
+            Ui.Call(commands, "tbInput_Click", input, EventArgs.Empty);
             File.WriteAllText(joysticks, sticks.Replace("Flight Controller;12;", "Flight Controller;12;5"));
             try
             {
@@ -227,9 +211,9 @@ namespace FSXcontrols.Tests
             Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnCommands").PerformClick();
             ListView uses = Get<ListView>("lvUseList");
             uses.Focus();
-            Xdotool("keydown ctrl+shift+b");
+            Ui.Xdotool("keydown ctrl+shift+b");
             bool found = Ui.WaitFor(() => uses.Items.Count > 0);
-            Xdotool("keyup ctrl+shift+b");
+            Ui.Xdotool("keyup ctrl+shift+b");
             Assert.True(found);
             ListViewItem gm = uses.Items.Cast<ListViewItem>().Single(i => i.Text == "CTRL+SHIFT+B");
             Assert.Equal("X", gm.SubItems[4].Text);
@@ -246,8 +230,8 @@ namespace FSXcontrols.Tests
             commands.ShowShortcutUsage("CTRL+SHIFT+B");
             gm = uses.Items.Cast<ListViewItem>().Single(i => i.Text == "CTRL+SHIFT+B");
             System.Drawing.Rectangle cell = gm.SubItems[4].Bounds;
-            Call(commands, "lvUseList_MouseMove", uses, new MouseEventArgs(MouseButtons.None, 0, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0));
-            Call(commands, "lvUseList_Click", uses, EventArgs.Empty);
+            Ui.Call(commands, "lvUseList_MouseMove", uses, new MouseEventArgs(MouseButtons.None, 0, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0));
+            Ui.Call(commands, "lvUseList_Click", uses, EventArgs.Empty);
             var ghost = Ui.Find<GhostMouseControl>(form, "GhostMouse");
             Assert.True(ghost.Visible);
             Assert.Equal("Airspeed bug", Ui.Find<ListView>(ghost, "lvDupes").Items.Cast<ListViewItem>().Single().Text);
@@ -267,7 +251,7 @@ namespace FSXcontrols.Tests
         {
             var tabs = Get<TabControl>("tabUtilities");
             tabs.SelectedTab = tabs.TabPages["tpgCommand"];
-            Call(commands, "tabCommand_Enter", tabs.SelectedTab, EventArgs.Empty);
+            Ui.Call(commands, "tabCommand_Enter", tabs.SelectedTab, EventArgs.Empty);
             Label message = Get<Label>("lbTestMessage");
             Assert.Equal("Please start FSX first and make sure that SimConnect intalled properly.", message.Text);
             Assert.Equal(System.Drawing.Color.Red, message.ForeColor);

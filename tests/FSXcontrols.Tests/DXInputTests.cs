@@ -37,20 +37,12 @@ namespace FSXcontrols.Tests
             DXInput.Reset();
         }
 
-        // The form's thread keeps running the captures' polls while xdotool works.
-        static void Xdotool(string args)
-        {
-            using (Process p = Process.Start(new ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
-                while (!p.WaitForExit(10))
-                    Application.DoEvents();
-        }
-
         // Starts a capture, holds the input with xdotool, and waits for the capture to end.
         string Capture(DXInput dxi, string hold, string release)
         {
             calls = 0;
             dxi.Active = true;
-            Xdotool(hold);
+            Ui.Xdotool(hold);
             try
             {
                 return Ui.WaitFor(() => !dxi.Active, 2000) ? dxi.ToString() : null;
@@ -58,7 +50,7 @@ namespace FSXcontrols.Tests
             finally
             {
                 dxi.Active = false;
-                Xdotool(release);
+                Ui.Xdotool(release);
             }
         }
 

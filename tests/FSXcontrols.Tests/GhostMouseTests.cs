@@ -30,7 +30,7 @@ namespace FSXcontrols.Tests
         {
             Ui.ClearBindings();
             // The pointer is kept off the windows: lists take the focus when it enters them.
-            Xdotool("mousemove 5 1020");
+            Ui.Xdotool("mousemove 5 1020");
             form = new FSXcontrols();
             form.Show();
             Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnGhostMouse").PerformClick();
@@ -62,11 +62,7 @@ namespace FSXcontrols.Tests
 
         TreeNode Node(params string[] path)
         {
-            TreeNodeCollection nodes = tree.Nodes;
-            TreeNode n = null;
-            foreach (string text in path)
-                nodes = (n = nodes.Cast<TreeNode>().First(c => c.Text == text)).Nodes;
-            return n;
+            return Ui.Node(tree, path);
         }
 
         T Get<T>(string name) where T : Control
@@ -84,14 +80,6 @@ namespace FSXcontrols.Tests
             form.MainMenuStrip.Items.OfType<ToolStripComboBox>().Single().SelectedIndex = aircraftChoice;
         }
 
-        // The form's thread keeps running the capture's polls while xdotool works.
-        static void Xdotool(string args)
-        {
-            using (var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
-                while (!p.WaitForExit(10))
-                    Application.DoEvents();
-        }
-
         // Selects a node and captures a key through the event box as a user does.
         void Capture(TreeNode node, string key, string text, bool native = true)
         {
@@ -101,13 +89,13 @@ namespace FSXcontrols.Tests
             Button accept = Get<Button>("bnAccept");
             // Lists that the pointer enters take the focus, which would end the capture; so do
             // the panels' layout messages of the selection.
-            Xdotool("mousemove 5 1020");
+            Ui.Xdotool("mousemove 5 1020");
             Ui.WaitFor(() => false, 100);
             tree.Focus();
             ev.Focus();
-            Xdotool("keydown " + key);
+            Ui.Xdotool("keydown " + key);
             bool taken = Ui.WaitFor(() => accept.Enabled && ev.Text == text);
-            Xdotool("keyup " + key);
+            Ui.Xdotool("keyup " + key);
             Assert.True(taken, "captured '" + ev.Text + "', accept " + accept.Enabled + ", box enabled " + ev.Enabled);
         }
 
@@ -242,15 +230,14 @@ namespace FSXcontrols.Tests
 
             // A click on a cell selects the binding in the tree.
             grid.CurrentCell = cell("G", 1);
-            var click = typeof(GhostMouseControl).GetMethod("gridUsage_CellClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-            click.Invoke(gm, new object[] { grid, new DataGridViewCellEventArgs(1, cell("G", 1).RowIndex) });
+            Ui.Call(gm, "gridUsage_CellClick", grid, new DataGridViewCellEventArgs(1, cell("G", 1).RowIndex));
             Assert.Equal("G => GEAR_TOGGLE", tree.SelectedNode.Text);
 
             // A key pressed while the grid has the focus moves to its cell.
             grid.Focus();
-            Xdotool("keydown ctrl+shift+b");
+            Ui.Xdotool("keydown ctrl+shift+b");
             Assert.True(Ui.WaitFor(() => grid.CurrentCell == cell("B", 4)));
-            Xdotool("keyup ctrl+shift+b");
+            Ui.Xdotool("keyup ctrl+shift+b");
         }
 
         [Fact]
@@ -393,8 +380,7 @@ namespace FSXcontrols.Tests
             var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
             object first = ((Array)typeof(GhostMouseControl).GetField("Boxes", flags).GetValue(gm)).GetValue(0);
             Func<string, int> at = f => (int)first.GetType().GetField(f).GetValue(first);
-            typeof(GhostMouseControl).GetMethod("pbBoxes_MouseClick", flags).Invoke(gm, new object[] { null,
-                new MouseEventArgs(MouseButtons.Left, 1, at("x") + at("w") / 2, at("y") + at("h") / 2, 0) });
+            Ui.Call(gm, "pbBoxes_MouseClick", null, new MouseEventArgs(MouseButtons.Left, 1, at("x") + at("w") / 2, at("y") + at("h") / 2, 0));
 
             // The click opens the XML gauge's script for that area in the editor.
             Assert.StartsWith("!Cessna.cab!Airspeed:", Editor().Script);
@@ -425,16 +411,11 @@ namespace FSXcontrols.Tests
             return Get<TabControl>("tabUtilities").TabPages["tpgScript"].Controls.OfType<ScriptManager>().Single();
         }
 
-        static object Call(object target, string method, params object[] args)
-        {
-            return target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(target, args);
-        }
-
         // Windows passes the typed text's change on from a hosted box; Mono's tool-strip host does not.
         static void Typed(ToolStripItem box, string text)
         {
             box.Text = text;
-            Call(box, "OnTextChanged", EventArgs.Empty);
+            Ui.Call(box, "OnTextChanged", EventArgs.Empty);
         }
 
         [Fact]
@@ -472,7 +453,7 @@ namespace FSXcontrols.Tests
 
             // Brackets and semicolons are refused in a name; a taken name is not saved over.
             var bracket = new KeyPressEventArgs('[');
-            Call(editor, "tbName_KeyPress", name, bracket);
+            Ui.Call(editor, "tbName_KeyPress", name, bracket);
             Assert.True(bracket.Handled);
             name.Text = "Gear toggle";
             var told = Ui.Answer(DialogResult.OK);

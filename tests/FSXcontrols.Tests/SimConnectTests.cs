@@ -260,8 +260,7 @@ namespace FSXcontrols.Tests
                 var commands = Ui.Find<CommandsControl>(main, "Commands");
                 var tabs = Ui.Find<TabControl>(commands, "tabUtilities");
                 tabs.SelectedTab = tabs.TabPages["tpgCommand"];
-                commands.GetType().GetMethod("tabCommand_Enter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                    .Invoke(commands, new object[] { tabs.SelectedTab, EventArgs.Empty });
+                Ui.Call(commands, "tabCommand_Enter", tabs.SelectedTab, EventArgs.Empty);
                 Assert.StartsWith("Enter SimConnect command", Ui.Find<Label>(commands, "lbTestMessage").Text);
                 var tree = Ui.Find<TreeView>(commands, "tvEvents");
                 tree.SelectedNode = tree.Nodes.Cast<TreeNode>().SelectMany(g => g.Nodes.Cast<TreeNode>()).First(n => n.Text == "FLAPS_UP");

@@ -83,5 +83,29 @@ namespace FSXcontrols.Tests
             foreach (MouseBox mb in GaugeModule.Gauges.SelectMany(m => m.GaugeHeaders).SelectMany(h => h.MouseRects))
                 if (mb.Actions != null) mb.Clear();
         }
+
+        // The node at the end of a path of texts from the tree's roots.
+        public static TreeNode Node(TreeView tree, params string[] path)
+        {
+            TreeNodeCollection nodes = tree.Nodes;
+            TreeNode n = null;
+            foreach (string text in path)
+                nodes = (n = nodes.Cast<TreeNode>().First(c => c.Text == text)).Nodes;
+            return n;
+        }
+
+        // Runs a screen's own handler, as the event it is wired to would.
+        public static object Call(object target, string method, params object[] args)
+        {
+            return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+        }
+
+        // The form's thread keeps running the captures' polls while xdotool works.
+        public static void Xdotool(string args)
+        {
+            using (var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdotool", args) { UseShellExecute = false }))
+                while (!p.WaitForExit(10))
+                    Application.DoEvents();
+        }
     }
 }
