@@ -35,9 +35,7 @@ namespace FSXcontrols.Tests
 
         void Close()
         {
-            Ui.StopCaptures(Ui.Find<GhostMouseControl>(form, "GhostMouse"));
-            form.Close();
-            form.Dispose();
+            Ui.Close(form);
         }
 
         TreeNode Node(string text)

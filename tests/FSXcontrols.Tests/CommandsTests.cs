@@ -38,10 +38,7 @@ namespace FSXcontrols.Tests
 
         void Close()
         {
-            Ui.StopCaptures(commands);
-            Ui.StopCaptures(Ui.Find<GhostMouseControl>(form, "GhostMouse"));
-            form.Close();
-            form.Dispose();
+            Ui.Close(form);
         }
 
         public void Dispose()

@@ -42,9 +42,7 @@ namespace FSXcontrols.Tests
         // A capture still polling would call into the closed window.
         void Close()
         {
-            Ui.StopCaptures(gm);
-            form.Close();
-            form.Dispose();
+            Ui.Close(form);
         }
 
         public void Dispose()

@@ -83,8 +83,7 @@ namespace FSXcontrols.Tests
                 main.FSXLink.SendEvent("GEAR_TOGGLE", 0, SIMCONNECT_PRIORITY.HIGHEST_MASKABLE);
                 main.FSXLink.SendEvent("AXIS_ELEVATOR_SET", unchecked((uint)-1), SIMCONNECT_PRIORITY.HIGHEST_MASKABLE);
                 Assert.True(Ui.WaitFor(() => Printed("GEAR_TOGGLE 0") && Printed("AXIS_ELEVATOR_SET 4294967295")));
-                Ui.StopCaptures(Ui.Find<GhostMouseControl>(main, "GhostMouse"));
-                main.Close();
+                Ui.Close(main);
                 Assert.False(main.FSXLink.Connected);
             }
         }
@@ -242,9 +241,7 @@ namespace FSXcontrols.Tests
             }
             finally
             {
-                Ui.StopCaptures(Ui.Find<GhostMouseControl>(main, "GhostMouse"));
-                main.Close();
-                main.Dispose();
+                Ui.Close(main);
             }
         }
 
@@ -270,9 +267,7 @@ namespace FSXcontrols.Tests
             }
             finally
             {
-                Ui.StopCaptures(Ui.Find<GhostMouseControl>(main, "GhostMouse"));
-                main.Close();
-                main.Dispose();
+                Ui.Close(main);
             }
         }
     }

@@ -107,5 +107,14 @@ namespace FSXcontrols.Tests
                 while (!p.WaitForExit(10))
                     Application.DoEvents();
         }
+
+        // Closes a main window after ending its screens' captures.
+        public static void Close(FSXcontrols form)
+        {
+            StopCaptures(Find<GhostMouseControl>(form, "GhostMouse"));
+            StopCaptures(Find<CommandsControl>(form, "Commands"));
+            form.Close();
+            form.Dispose();
+        }
     }
 }
