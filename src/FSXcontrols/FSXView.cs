@@ -516,21 +516,21 @@ namespace FSXcontrols
             {
                 // Slot 0 of Acfg is always the global Cameras.cfg. Slot i lines up with cbAC item
                 // i, whose first entry is the global views text.
-                Acfg[0] = new IniFile(Utils.FSXConfigPath()+"Cameras.cfg");
+                Acfg[0] = new IniFile(Utils.FSXConfigPath+"Cameras.cfg");
                 int i = 1;
-                string fs = Utils.FSXSetupPath();
-                foreach (string s in new string[] { @"SimObjects\Airplanes\", @"SimObjects\Rotorcraft\" })
+                string fs = Utils.FSXSetupPath;
+                foreach (string s in new string[] { Path.Combine("SimObjects", "Airplanes"), Path.Combine("SimObjects", "Rotorcraft") })
                 {
                     foreach (string d in Directory.GetDirectories(fs + s))
                     {
                         IniFile icfg;
                         // aircraft.cfg wins over sim.cfg. Folders with neither are skipped.
-                        if (File.Exists(d + @"\aircraft.cfg")) icfg = new IniFile(d + @"\aircraft.cfg");
-                        else if (File.Exists(d + @"\sim.cfg")) icfg = new IniFile(d + @"\sim.cfg");
+                        if (File.Exists(Path.Combine(d, "aircraft.cfg"))) icfg = new IniFile(Path.Combine(d, "aircraft.cfg"));
+                        else if (File.Exists(Path.Combine(d, "sim.cfg"))) icfg = new IniFile(Path.Combine(d, "sim.cfg"));
                         else continue;
 
                         // Only aircraft that have a panel.cfg are listed.
-                        if (File.Exists(d + @"\panel\panel.cfg"))
+                        if (File.Exists(Path.Combine(d, "panel", "panel.cfg")))
                         {
                             // The literal " (" makes n never empty, so this check never skips an
                             // aircraft.

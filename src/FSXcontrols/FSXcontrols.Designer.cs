@@ -20,7 +20,10 @@ namespace FSXcontrols
             this.mnGhostMouse = new System.Windows.Forms.ToolStripMenuItem();
             this.mnCommands = new System.Windows.Forms.ToolStripMenuItem();
             this.mnTools = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnDevices = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnQuickViews = new System.Windows.Forms.ToolStripMenuItem();
             this.mnNavDatabase = new System.Windows.Forms.ToolStripMenuItem();
+            this.mnCMCfile = new System.Windows.Forms.ToolStripMenuItem();
             this.stbMain = new System.Windows.Forms.StatusStrip();
             this.lbStatus = new System.Windows.Forms.ToolStripStatusLabel();
             this.mnCommandFilter = new System.Windows.Forms.ToolStripMenuItem();
@@ -124,10 +127,29 @@ namespace FSXcontrols
             // mnTools
             // 
             this.mnTools.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.mnNavDatabase});
+            this.mnDevices,
+            this.mnQuickViews,
+            this.mnNavDatabase,
+            this.mnCMCfile});
             this.mnTools.Name = "mnTools";
             this.mnTools.Size = new System.Drawing.Size(46, 23);
             this.mnTools.Text = "&Tools";
+            // 
+            // mnDevices
+            // 
+            this.mnDevices.Name = "mnDevices";
+            this.mnDevices.Size = new System.Drawing.Size(220, 22);
+            this.mnDevices.Text = "&Devices...";
+            this.mnDevices.ToolTipText = "The device sections of the controls file";
+            this.mnDevices.Click += new System.EventHandler(this.mnDevices_Click);
+            // 
+            // mnQuickViews
+            // 
+            this.mnQuickViews.Name = "mnQuickViews";
+            this.mnQuickViews.Size = new System.Drawing.Size(220, 22);
+            this.mnQuickViews.Text = "&Quick views...";
+            this.mnQuickViews.ToolTipText = "Keys 1-0 for cameras, eye point and pan settings";
+            this.mnQuickViews.Click += new System.EventHandler(this.mnQuickViews_Click);
             // 
             // mnNavDatabase
             // 
@@ -136,6 +158,14 @@ namespace FSXcontrols
             this.mnNavDatabase.Text = "Build &navigation database";
             this.mnNavDatabase.ToolTipText = "Airports, runways, ILS, VOR and NDB of the scenery library, for EQmodule";
             this.mnNavDatabase.Click += new System.EventHandler(this.mnNavDatabase_Click);
+            // 
+            // mnCMCfile
+            // 
+            this.mnCMCfile.Name = "mnCMCfile";
+            this.mnCMCfile.Size = new System.Drawing.Size(220, 22);
+            this.mnCMCfile.Text = "&CH command list...";
+            this.mnCMCfile.ToolTipText = "The keyboard commands of the controls file for CH Control Manager";
+            this.mnCMCfile.Click += new System.EventHandler(this.mnCMCfile_Click);
             // 
             // stbMain
             // 
@@ -214,6 +244,7 @@ namespace FSXcontrols
             this.MainMenuStrip = this.mnMain;
             this.Name = "FSXcontrols";
             this.Text = "FSXcontrols";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FSXcontrols_FormClosing);
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.FSXcontrols_FormClosed);
             this.Load += new System.EventHandler(this.FSXcontrols_Load);
             this.mnMain.ResumeLayout(false);
@@ -237,7 +268,10 @@ namespace FSXcontrols
         private System.Windows.Forms.ToolStripMenuItem mnCmdAssigned;
         private CommandsControl Commands;
         private System.Windows.Forms.ToolStripMenuItem mnTools;
+        private System.Windows.Forms.ToolStripMenuItem mnDevices;
+        private System.Windows.Forms.ToolStripMenuItem mnQuickViews;
         private System.Windows.Forms.ToolStripMenuItem mnNavDatabase;
+        private System.Windows.Forms.ToolStripMenuItem mnCMCfile;
         private System.Windows.Forms.StatusStrip stbMain;
         private System.Windows.Forms.ToolStripStatusLabel lbStatus;
         private System.Windows.Forms.ToolStripLabel lbAircraft;

@@ -92,6 +92,7 @@ namespace FSXcontrols
     {
         private AircraftSelector mAircraftFilter = new AircraftSelector(0);
         private float mFontSize = 8.25F;
+        private FSXView mQuickViews;
 
         public event EventHandler AircraftFilterChanged;
         public event EventHandler FontSizeChanged;
@@ -134,6 +135,27 @@ namespace FSXcontrols
         {
             FSXLink = new FSXConnect("FSXcontrols", this);
             FSXLink.Connected = true;
+        }
+
+        /// <summary>Asks to save each screen's changes; Cancel keeps the window open.</summary>
+        private void FSXcontrols_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            // The Aircrafts screen asks about its file itself.
+            if (Aircrafts.IsUnsaved()) Aircrafts.ForceSave();
+            e.Cancel = !AskSave("Commands", Commands.IsUnsaved(), Commands.ForceSave)
+                || !AskSave("GhostMouse", GhostMouse.IsUnsaved(), GhostMouse.ForceSave);
+        }
+
+        private static bool AskSave(string screen, bool unsaved, Action save)
+        {
+            if (unsaved)
+                switch (MessageBox.Show("The " + screen + " configuration was changed. Do you want to save it?", "Save on exit",
+                    MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button3))
+                {
+                    case DialogResult.Cancel: return false;
+                    case DialogResult.Yes: save(); break;
+                }
+            return true;
         }
 
         private void FSXcontrols_FormClosed(object sender, FormClosedEventArgs e)
@@ -183,6 +205,25 @@ namespace FSXcontrols
         public string GetFSXCommand(string device, int button)
         {
             return Commands.GetFSXCommand(device, button);
+        }
+
+        private void mnDevices_Click(object sender, EventArgs e)
+        {
+            using (DeviceManager devices = new DeviceManager())
+                devices.ShowDialog(this);
+        }
+
+        /// <summary>One quick views window; closing it only hides it.</summary>
+        private void mnQuickViews_Click(object sender, EventArgs e)
+        {
+            if (mQuickViews == null) mQuickViews = new FSXView();
+            mQuickViews.Show();
+            mQuickViews.Activate();
+        }
+
+        private void mnCMCfile_Click(object sender, EventArgs e)
+        {
+            GhostMouse.CreateCMCfile();
         }
 
         /// <summary>Writes EQnavDB.bin from the scenery library, its progress in the status line.</summary>

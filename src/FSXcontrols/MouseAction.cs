@@ -29,6 +29,11 @@ namespace FSXcontrols
         public XElement XmlCommand { get; set; }
         /// <summary>The EQcameras.cfg the camera comes from; null for any other action.</summary>
         public string EQCameraFile { get; set; }
+        /// <summary>Keys of an old [MouseControls] line, read and written by MouseControl: the
+        /// module file name, the gauge ordinal and the box ordinal.</summary>
+        public string Module { get; set; }
+        public int GHindex { get; set; }
+        public int MBindex { get; set; }
 
         public MouseAction()
         {

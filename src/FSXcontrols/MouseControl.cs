@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 
 using IniFiles;
@@ -11,7 +12,7 @@ namespace FSXcontrols
 {
   public partial class MouseControl : Form
   {
-    private Gauge[] Gauges;
+    private GaugeModule[] Gauges;
     private DXInput DXI;
 
     public MouseControl()
@@ -63,7 +64,7 @@ namespace FSXcontrols
           // If the node is an command, load it in to the controls of the right split panel
           if (node.Level == 2)
           {
-            flags = ((MouseAction)node.Tag).Action;
+            flags = (UInt32)((MouseAction)node.Tag).Action;
             // Each mask covers both the click and the release bit of one button, so a saved
             // command maps back to its button whichever of the two it holds.
             rbLeft.Checked = ((flags & 0x20020000) != 0);
@@ -72,11 +73,11 @@ namespace FSXcontrols
             tbShortcut.Text = ((MouseAction)node.Tag).Shortcut;
             gbMouse.Enabled = false;
             // Modifier keys are the same with the box, so get them
-            flags = ((GaugeHeader)node.Parent.Tag).MouseRects[value].Flags;
+            flags = (UInt32)((GaugeHeader)node.Parent.Tag).MouseRects[value].Flags;
           }
           else
           {
-            flags = ((GaugeHeader)node.Tag).MouseRects[value].Flags;
+            flags = (UInt32)((GaugeHeader)node.Tag).MouseRects[value].Flags;
             // Load events able to trigger from the box in the the controls of the right split panel
             rbLeft.Checked = rbMiddle.Checked = rbRight.Checked = false;
             // Folding release bits onto click bits lets a box that accepts only a release still
@@ -116,7 +117,7 @@ namespace FSXcontrols
       {
         CmdList.Clear();
         //Read the cfg file
-        IniFile ini = new IniFile(Utils.FSXConfigPath() + "\\EQmodule.cfg");
+        IniFile ini = new IniFile(Utils.FSXConfigPath + "\\EQmodule.cfg");
         ini.BufferSize = 0x8000;
         string[] cmds = ini.GetSection("MouseControls");
 
@@ -135,18 +136,18 @@ namespace FSXcontrols
             ma.GHindex = Convert.ToInt32(words[1]);
             ma.MBindex = Convert.ToInt32(words[2]);
             // Action is hex without a prefix, as written by bnSave with format X08.
-            ma.Action = Convert.ToUInt32(words[3], 16);
+            ma.Action = (MouseFlags)Convert.ToUInt32(words[3], 16);
             ma.Shortcut = words[4];
             // Repeat and Options are optional trailing fields, so older five-field lines still
             // load with their defaults.
             if (words.Length > 5)
               ma.Repeat = Convert.ToInt32(words[5]);
             if (words.Length > 6)
-              ma.Options = Convert.ToUInt32(words[6], 16);
+              ma.Options = (int)Convert.ToUInt32(words[6], 16);
           }
           catch (Exception e) { Utils.Ex2Log(e); continue; }
           // Check the gauge the command belongs to
-          foreach (Gauge g in Gauges)
+          foreach (GaugeModule g in Gauges)
             if (g.ModuleName == ma.Module)
               foreach (GaugeHeader gh in g.GaugeHeaders)
                 if (gh.Ordinal == ma.GHindex)
@@ -154,8 +155,7 @@ namespace FSXcontrols
                     if (mb.Ordinal == ma.MBindex)
                     {
                       // Add the command to the gauge name to box style association
-                      if (mb.Actions == null) mb.Actions = new List<MouseAction>();
-                      mb.Actions.Add(ma);
+                      mb.Add(ma);
                       // Add the command to the command list
                       CmdList.Add(ma);
                       // Only the first box whose module, header ordinal and box ordinal all match
@@ -168,7 +168,7 @@ namespace FSXcontrols
         //create the tree with gauges mousecontrolboxes and controls
         tvBoxes.BeginUpdate();
         tvBoxes.Nodes.Clear();
-        foreach (Gauge g in Gauges)
+        foreach (GaugeModule g in Gauges)
         {
           if (g.GaugeHeaders.Length != 0)
           {
@@ -182,7 +182,7 @@ namespace FSXcontrols
               TreeNode boxnode = node.Nodes.Add(gh.Ordinal.ToString(), gh.Name);
               boxnode.Tag = gh;
               foreach (MouseBox mb in gh.MouseRects)
-                if (mb.Actions != null && mb.Actions.Count > 0)
+                if (mb.Actions != null && mb.Actions.Any())
                 {
                   // Blue on both the header and the module node shows where commands exist.
                   boxnode.ForeColor = node.ForeColor = Color.Blue;
@@ -203,7 +203,7 @@ namespace FSXcontrols
     {
       try
       {
-        Gauges = Gauge.ReadAllGauges(Utils.FSXSetupPath() + "\\Gauges");
+        Gauges = GaugeModule.Gauges;
         ReadConfig();
         
       }
@@ -366,7 +366,7 @@ namespace FSXcontrols
         {
           TreeNode Node = e.Node;
           if (Node.Level == 2) Node = Node.Parent;
-          Background = Gauge.GetBGimage((Gauge)Node.Parent.Tag, Node.Index);
+          Background = ((GaugeHeader)Node.Tag).BGimage;
           if (Background != null)
             Background.MakeTransparent(Color.Black);
           int l = ((GaugeHeader)Node.Tag).MouseRects.Length;
@@ -408,7 +408,7 @@ namespace FSXcontrols
             // A joystick shortcut splits into four colon-separated parts. Part 1 is the joystick
             // id and part 3 the button number.
             if (joy.Length == 4)
-              lStatus.Text = Program.MainForm.GetFSXCommand(DXI.GetJoystickName(
+              lStatus.Text = Program.MainForm.GetFSXCommand(DXInput.GetJoystickName(
                 Convert.ToInt32(joy[1])), Convert.ToInt32(joy[3]));
           }
           else
@@ -460,13 +460,13 @@ namespace FSXcontrols
         MouseAction act = new MouseAction();
         act.Action = 0;
         if (rbLeft.Checked)
-          act.Action |= mb.Flags & 0x20020000;
+          act.Action |= mb.Flags & (MouseFlags)0x20020000;
         if (rbMiddle.Checked)
-          act.Action |= mb.Flags & 0x40040000;
+          act.Action |= mb.Flags & (MouseFlags)0x40040000;
         if (rbRight.Checked)
-          act.Action |= mb.Flags & 0x80080000;
+          act.Action |= mb.Flags & (MouseFlags)0x80080000;
         if (act.Action != 0)
-          act.Action |= mb.Flags & 0x00200000;
+          act.Action |= mb.Flags & (MouseFlags)0x00200000;
         string s = tbShortcut.Text.Trim();
         act.Shortcut = s;
         act.Repeat = (int)udRepeat.Value;
@@ -485,8 +485,7 @@ namespace FSXcontrols
         }
 
         CmdList.Add(act);
-        if (mb.Actions == null) mb.Actions = new List<MouseAction>();
-        mb.Actions.Add(act);
+        mb.Add(act);
         // Red marks nodes with unsaved changes. ReadConfig colours nodes with saved commands blue.
         tvBoxes.SelectedNode.Parent.ForeColor =
           tvBoxes.SelectedNode.ForeColor = Color.Red;
@@ -504,14 +503,14 @@ namespace FSXcontrols
       {
         TreeNode nod = tvBoxes.SelectedNode;
         MouseAction cmd = (MouseAction)nod.Tag;
-        foreach (Gauge g in Gauges)
+        foreach (GaugeModule g in Gauges)
           if (g.ModuleName == cmd.Module)
             foreach (GaugeHeader gh in g.GaugeHeaders)
               if (gh.Ordinal == cmd.GHindex)
                 foreach (MouseBox mb in gh.MouseRects)
                   if (mb.Ordinal == cmd.MBindex)
                   {
-                    mb.Actions.Remove(cmd);
+                    mb.Remove(cmd);
                     CmdList.Remove(cmd);
                     goto Found;
                   }
@@ -530,11 +529,10 @@ namespace FSXcontrols
       {
         // Drop every box's command list before ReadConfig re-adds them; otherwise loaded commands
         // would be doubled.
-        foreach (Gauge g in Gauges)
+        foreach (GaugeModule g in Gauges)
           foreach (GaugeHeader gh in g.GaugeHeaders)
             foreach (MouseBox mb in gh.MouseRects)
-              if (mb.Actions != null)
-                mb.Actions = null;
+              mb.Clear();
         TreeNode Node = tvBoxes.SelectedNode;
         if (Node.Level == 2) Node = Node.Parent;
         int cmd = -1;
@@ -571,7 +569,7 @@ namespace FSXcontrols
             s += ";" + act.Options.ToString("X");
           s += '\n';
         }
-        IniFile ini = new IniFile(Utils.FSXConfigPath() + "\\EQmodule.cfg");
+        IniFile ini = new IniFile(Utils.FSXConfigPath + "\\EQmodule.cfg");
         // Clear the section first so that commands deleted since the last load do not survive in
         // the file.
         ini.SetSection("MouseControls", null);
@@ -618,7 +616,7 @@ namespace FSXcontrols
       if (!DXI.Active)
       {
         if (DXI.ButtonID >= 0)
-          lStatus.Text = Program.MainForm.GetFSXCommand(DXI.GetJoystickName(DXI.JoystickID), DXI.ButtonID);
+          lStatus.Text = Program.MainForm.GetFSXCommand(DXInput.GetJoystickName(DXI.JoystickID), DXI.ButtonID);
         else
           lStatus.Text = Program.MainForm.GetFSXCommand(tbShortcut.Text);
       }
@@ -667,8 +665,8 @@ namespace FSXcontrols
     {
       try
       {
-        IniFile cfg = new IniFile(Utils.FSXConfigPath() + "\\EQmodule.cfg");
-        Gauge g = (Gauge)tvBoxes.SelectedNode.Tag;
+        IniFile cfg = new IniFile(Utils.FSXConfigPath + "\\EQmodule.cfg");
+        GaugeModule g = (GaugeModule)tvBoxes.SelectedNode.Tag;
         if (LoadDump.Checked)
         {
           if (DialogResult.Yes == MessageBox.Show("Removing gauge module from blacklist " +
@@ -683,7 +681,7 @@ namespace FSXcontrols
         }
         else
         {
-          IniFile dump = new IniFile(Utils.FSXConfigPath() + "GaugeDump\\GaugeDump.cfg");
+          IniFile dump = new IniFile(Utils.FSXConfigPath + "GaugeDump\\GaugeDump.cfg");
           // Blacklist with "Y" only when a dump section already exists. Otherwise "N" is written,
           // and the user is told the dump is created when an aircraft using the module loads.
           if (dump.GetSection(g.ModuleName).Length > 0 ||
@@ -804,7 +802,7 @@ namespace FSXcontrols
         if (cbRBAccelerator.Checked)
           ((MouseAction)tvBoxes.SelectedNode.Tag).Options |= 1;
         else
-          ((MouseAction)tvBoxes.SelectedNode.Tag).Options &= ~1u;
+          ((MouseAction)tvBoxes.SelectedNode.Tag).Options &= ~1;
         // Same rule as for repeat: a programmatic Checked change does not count as an edit.
         bnRevert.Enabled = bnSave.Enabled = cbRBAccelerator.Focused || bnSave.Enabled;
       }

@@ -109,7 +109,7 @@ namespace FSXcontrols.Tests
             Filter("mnCmdAdvanced").PerformClick();
             Assert.Contains("PAUSE_ON", Texts(Node("Simulation")));
             Filter("mnCmdAssigned").PerformClick();
-            Assert.Equal(new[] { "GEAR_TOGGLE", "PARKING_BRAKES" }, Texts(Node("Landing gear, flaps, brakes")));
+            Assert.Equal(new[] { "GEAR_TOGGLE", "BRAKES", "PARKING_BRAKES" }, Texts(Node("Landing gear, flaps, brakes")));
             Filter("mnCmdAssigned").PerformClick();
 
             ((ToolStripButton)Tool("mnSlew")).Checked = true;

@@ -22,10 +22,43 @@ namespace FSXcontrols.Tests
                 Assert.Equal("1 AP; 1 ILS; 1 WS 1 VOR; 0 DME; 1 NDB;  in 1 from 1 files.", status.Text);
                 form.Close();
             }
-            // The airport with its name and runway ILS, the VOR and the NDB.
-            string text = Encoding.ASCII.GetString(File.ReadAllBytes(db));
-            foreach (string record in new[] { "KSTB", "Stand-in Field", "27 ", "STB", "Stand-In", "TB", "Testbed" })
-                Assert.Contains(record, text);
+            using (var r = new BinaryReader(File.OpenRead(db), Encoding.ASCII))
+            {
+                // Airport: type 2, ICAO, latitude, longitude, weather station frequency (kHz) and
+                // kind, elevation (ft), name.
+                Assert.Equal(2, r.ReadByte());
+                Assert.Equal("KSTB", Code(r));
+                Assert.Equal(new[] { 47.5f, -122f }, new[] { r.ReadSingle(), r.ReadSingle() });
+                Assert.Equal(127250u, r.ReadUInt32());
+                Assert.Equal("ATIS", Code(r));
+                Assert.Equal(433, r.ReadInt16());
+                Assert.Equal("Stand-in Field", r.ReadString());
+                // Its runway end with the ILS: type 3, number, magnetic heading, length and width
+                // (ft), ILS frequency (10 kHz), magnetic course, glide slope, DME.
+                Assert.Equal(3, r.ReadByte());
+                Assert.Equal("27 ", Code(r));
+                Assert.Equal(new short[] { 270, 5263, 98, 11030, 270, 3 }, Enumerable.Range(0, 6).Select(i => r.ReadInt16()));
+                Assert.Equal('D', (char)r.ReadByte());
+                // Navaids: type 1, ident, position, frequency (10 Hz units of its band), kind,
+                // range (nm), name in mixed case.
+                foreach (var nav in new[] { new { Id = "STB", Lat = 47.55f, Lon = -122.1f, Freq = 11390u, Kind = "V/D", Range = 40, Name = "Stand-In" },
+                                            new { Id = "TB", Lat = 47.45f, Lon = -121.9f, Freq = 35000u, Kind = "NDB", Range = 25, Name = "Testbed" } })
+                {
+                    Assert.Equal(1, r.ReadByte());
+                    Assert.Equal(nav.Id, Code(r));
+                    Assert.Equal(new[] { nav.Lat, nav.Lon }, new[] { r.ReadSingle(), r.ReadSingle() });
+                    Assert.Equal(nav.Freq, r.ReadUInt32());
+                    Assert.Equal(nav.Kind, Code(r));
+                    Assert.Equal(nav.Range, r.ReadInt16());
+                    Assert.Equal(nav.Name, r.ReadString());
+                }
+                Assert.Equal(r.BaseStream.Length, r.BaseStream.Position);
+            }
+        }
+
+        static string Code(BinaryReader r)
+        {
+            return new string(r.ReadChars(4)).TrimEnd('\0');
         }
     }
 }

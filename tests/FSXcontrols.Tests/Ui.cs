@@ -30,19 +30,23 @@ namespace FSXcontrols.Tests
             return condition();
         }
 
-        // Closes the next message box with the given answer; the returned list gets its texts.
-        public static List<string> Answer(DialogResult answer)
+        // Closes the next message boxes with the given answers, one each; the returned list gets
+        // their texts.
+        public static List<string> Answer(params DialogResult[] answers)
         {
             var texts = new List<string>();
+            int next = 0;
+            Form last = null;
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
-                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f != last);
                 if (box == null) return;
-                timer.Stop();
+                last = box;
+                if (++next == answers.Length) timer.Stop();
                 texts.AddRange(box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
                     .Where(f => f.FieldType == typeof(string)).Select(f => (string)f.GetValue(box)).Where(t => t != null));
-                box.DialogResult = answer;
+                box.DialogResult = answers[next - 1];
             };
             timer.Start();
             return texts;
@@ -108,12 +112,21 @@ namespace FSXcontrols.Tests
                     Application.DoEvents();
         }
 
-        // Closes a main window after ending its screens' captures.
-        public static void Close(FSXcontrols form)
+        // Closes a main window after ending its screens' captures, answering its questions about
+        // saving (by default declining to save what a test left changed).
+        public static void Close(FSXcontrols form, DialogResult answer = DialogResult.No)
         {
             StopCaptures(Find<GhostMouseControl>(form, "GhostMouse"));
             StopCaptures(Find<CommandsControl>(form, "Commands"));
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                    box.DialogResult = answer;
+            };
+            timer.Start();
             form.Close();
+            timer.Stop();
             form.Dispose();
         }
     }
