@@ -518,7 +518,8 @@ namespace FSXcontrols.Tests
         public void VariablesListHasTheLocalVariablesOfTheChosenAircraft()
         {
             Choose(1);
-            using (var peeker = new VariablePeeker())
+            // Owned by the main window, as the screens that open it have it.
+            using (var peeker = new VariablePeeker { Owner = form })
             {
                 peeker.Show();
                 TreeView vars = Ui.Find<TreeView>(peeker, "tvVariable");
