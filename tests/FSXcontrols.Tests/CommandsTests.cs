@@ -10,16 +10,13 @@ namespace FSXcontrols.Tests
 {
     public class CommandsTests : IDisposable
     {
-        static readonly string[] Kept = { "EQmodule.cfg", "Controls/Standard.xml" };
-        readonly Dictionary<string, byte[]> saved = new Dictionary<string, byte[]>();
+        readonly KeptFiles kept = new KeptFiles(Utils.FSXConfigPath + "EQmodule.cfg", Utils.FSXConfigPath + "Controls/Standard.xml");
         FSXcontrols form;
         CommandsControl commands;
         TreeView tree;
 
         public CommandsTests()
         {
-            foreach (string f in Kept)
-                saved[f] = File.ReadAllBytes(Utils.FSXConfigPath + f);
             // Not probed: the probe would start this test runner (Program.LoadTest).
             Utils.EQmodule.SetString("Blacklist", "StandIn.gau", "N");
             Open();
@@ -44,8 +41,7 @@ namespace FSXcontrols.Tests
         public void Dispose()
         {
             Close();
-            foreach (string f in Kept)
-                File.WriteAllBytes(Utils.FSXConfigPath + f, saved[f]);
+            kept.Dispose();
         }
 
         TreeNode Node(params string[] path)
@@ -261,17 +257,13 @@ namespace FSXcontrols.Tests
             Capture(Node("Landing gear, flaps, brakes", "GEAR_TOGGLE"), "ctrl+shift+F12", "CTRL+SHIFT+F12");
             Get<Button>("bnAdd").PerformClick();
             string folder = Path.Combine(Path.GetTempPath(), "fsxcontrols-cmc");
-            Directory.CreateDirectory(folder);
-            string file = Path.Combine(folder, "FSX.cmc");
-            File.Delete(file);
-            Ui.TypeIntoFileDialog("Generate CHProducts Command List File", file);
-            commands.CreateCMCfile();
+            string[] lines = Ui.ExportCHList(folder, commands.CreateCMCfile);
             Assert.Equal(new[]
             {
                 "GearToggle".PadRight(39) + "\tHOLD g ",
                 "PanelIdToggle".PadRight(39) + "\tHOLD SHF 1 ",
                 "SlewAltitUpFast_slew".PadRight(39) + "\tHOLD q ",
-            }, File.ReadAllLines(file));
+            }, lines);
             Assert.Equal(folder, Utils.EQmodule.GetString("FSXcontrols", "CMCpath", ""));
         }
 

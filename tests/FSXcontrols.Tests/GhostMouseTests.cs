@@ -10,17 +10,14 @@ namespace FSXcontrols.Tests
 {
     public class GhostMouseTests : IDisposable
     {
-        static readonly string[] Kept = { "EQmodule.cfg", "EQscripts.cfg", "Controls/Standard.xml" };
-        readonly Dictionary<string, byte[]> saved = new Dictionary<string, byte[]>();
+        readonly KeptFiles kept = new KeptFiles(Utils.FSXConfigPath + "EQmodule.cfg", Utils.FSXConfigPath + "EQscripts.cfg",
+            Utils.FSXConfigPath + "Controls/Standard.xml");
         FSXcontrols form;
         GhostMouseControl gm;
         TreeView tree;
 
         public GhostMouseTests()
         {
-            foreach (string f in Kept)
-                if (File.Exists(Utils.FSXConfigPath + f))
-                    saved[f] = File.ReadAllBytes(Utils.FSXConfigPath + f);
             // Not probed: the probe would start this test runner (Program.LoadTest).
             Utils.EQmodule.SetString("Blacklist", "StandIn.gau", "N");
             Open();
@@ -48,9 +45,7 @@ namespace FSXcontrols.Tests
         public void Dispose()
         {
             Close();
-            foreach (string f in Kept)
-                if (saved.ContainsKey(f)) File.WriteAllBytes(Utils.FSXConfigPath + f, saved[f]);
-                else File.Delete(Utils.FSXConfigPath + f);
+            kept.Dispose();
         }
 
         static IEnumerable<TreeNode> All(TreeNodeCollection nodes)

@@ -17,15 +17,12 @@ namespace FSXcontrols.Tests
         const string Old = "3F1D0A20-5C6E-11DF-8001-444553540000", Pedals = "8E2B7C40-1D3F-11E1-8002-444553540000",
             Saitek = "5A1E30B0-9F8B-11E0-8001-444553540000", Logitech = "0C3A1E70-2B4D-11E2-8003-444553540000";
         static readonly string C172 = Utils.FSXSetupPath + "SimObjects/Airplanes/C172/aircraft.cfg";
-        static readonly string[] Kept = { Utils.FSXConfigPath + "EQmodule.cfg", Utils.FSXConfigPath + "Controls/Standard.xml",
-            Utils.FSXConfigPath + "cameras.cfg", Utils.FSXConfigPath + "fsx.cfg", C172 };
-        readonly Dictionary<string, byte[]> saved = new Dictionary<string, byte[]>();
+        readonly KeptFiles kept = new KeptFiles(Utils.FSXConfigPath + "EQmodule.cfg", Utils.FSXConfigPath + "Controls/Standard.xml",
+            Utils.FSXConfigPath + "cameras.cfg", Utils.FSXConfigPath + "fsx.cfg", C172);
         FSXcontrols form;
 
         public ToolsTests()
         {
-            foreach (string f in Kept)
-                saved[f] = File.ReadAllBytes(f);
             // Not probed: the probe would start this test runner (Program.LoadTest).
             Utils.EQmodule.SetString("Blacklist", "StandIn.gau", "N");
             Ui.ClearBindings();
@@ -38,8 +35,7 @@ namespace FSXcontrols.Tests
             FSXView views = QuickViews;
             if (views != null) views.Dispose();
             if (!form.IsDisposed) Ui.Close(form);
-            foreach (string f in Kept)
-                File.WriteAllBytes(f, saved[f]);
+            kept.Dispose();
         }
 
         void Tool(string item)
@@ -253,17 +249,13 @@ namespace FSXcontrols.Tests
         public void WritesTheCHCommandList()
         {
             string folder = Path.Combine(Path.GetTempPath(), "fsxcontrols-gm-cmc");
-            Directory.CreateDirectory(folder);
-            string file = Path.Combine(folder, "FSX.cmc");
-            File.Delete(file);
-            Ui.TypeIntoFileDialog("Generate CHProducts Command List File", file);
-            Tool("mnCMCfile");
+            string[] lines = Ui.ExportCHList(folder, () => Tool("mnCMCfile"));
             Assert.Equal(new[]
             {
                 "GearToggle".PadRight(39) + "\tHOLD g ",
                 "PanelIdToggle".PadRight(39) + "\tHOLD SHF 1 ",
                 "SlewAltitUpFast_slew".PadRight(39) + "\tHOLD q ",
-            }, File.ReadAllLines(file));
+            }, lines);
             Assert.Equal(folder, Utils.EQmodule.GetString("FSXcontrols", "CMCpath", ""));
         }
 

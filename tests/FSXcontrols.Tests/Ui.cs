@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -65,6 +67,18 @@ namespace FSXcontrols.Tests
             timer.Start();
         }
 
+        // Runs a CH command list export, picking FSX.cmc in a folder of its own in the save dialog
+        // as a user does; the lines written.
+        public static string[] ExportCHList(string folder, System.Action export)
+        {
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "FSX.cmc");
+            File.Delete(file);
+            TypeIntoFileDialog("Generate CHProducts Command List File", file);
+            export();
+            return File.ReadAllLines(file);
+        }
+
         // Ends the key and button captures of a screen; a poll in flight may start one again
         // (the usage lists' callbacks do), so those are let finish.
         public static void StopCaptures(Control screen)
@@ -128,6 +142,25 @@ namespace FSXcontrols.Tests
             form.Close();
             timer.Stop();
             form.Dispose();
+        }
+    }
+
+    // Files a test changes, put back as they were (or deleted when there was none) on Dispose.
+    sealed class KeptFiles : IDisposable
+    {
+        readonly Dictionary<string, byte[]> saved = new Dictionary<string, byte[]>();
+
+        public KeptFiles(params string[] paths)
+        {
+            foreach (string p in paths)
+                saved[p] = File.Exists(p) ? File.ReadAllBytes(p) : null;
+        }
+
+        public void Dispose()
+        {
+            foreach (var f in saved)
+                if (f.Value != null) File.WriteAllBytes(f.Key, f.Value);
+                else File.Delete(f.Key);
         }
     }
 }
