@@ -11,10 +11,17 @@ home=${FSX_HOME:-/tmp/fsxcontrols-home}
 [ -d "$home" ] || "$here/mkhome.sh" "$home"
 if [ -z "$FSX_NOSIM" ]; then
     HOME="$home" python3 "$here/simulator/fsxsim.py" < /dev/null &
-    trap 'kill $! 2>/dev/null' EXIT
+    sim=$!
+    trap 'kill $sim 2>/dev/null' EXIT
 fi
-if [ -n "$DISPLAY" ]; then
-    HOME="$home" mono "$exe" "$@"
-else
-    HOME="$home" xvfb-run -a -s "-screen 0 1280x1024x24" mono "$exe" "$@"
+if [ -z "$DISPLAY" ]; then
+    # Xvfb prints its display number on -displayfd once it takes connections.
+    display=$(mktemp)
+    Xvfb -displayfd 3 -screen 0 1280x1024x24 -nolisten tcp 3>"$display" 2>/dev/null &
+    xvfb=$!
+    trap 'kill $xvfb ${sim:-} 2>/dev/null' EXIT
+    for i in $(seq 300); do grep -q . "$display" && break; sleep 0.1; done
+    DISPLAY=:$(cat "$display")
+    export DISPLAY
 fi
+HOME="$home" mono "$exe" "$@"

@@ -54,15 +54,19 @@ namespace FSXcontrols.Tests
             return texts;
         }
 
-        // Types a path into the next file dialog of that title, as a user does, and confirms it.
+        // Puts a path into the file name box of the next file dialog of that title, where a user
+        // types it, and confirms it with the dialog's default button. (Keys sent from outside
+        // went now and then to the window that had the focus before the dialog.)
         public static void TypeIntoFileDialog(string title, string path)
         {
-            var timer = new Timer { Interval = 500 };
+            var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == title);
+                if (dialog == null || dialog.ActiveControl == null) return;
                 timer.Stop();
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("sh",
-                    "-c \"w=$(xdotool search --sync --name '^" + title + "$' | head -n 1); xdotool windowfocus --sync $w type --delay 10 '" + path + "'; xdotool key Return\"") { UseShellExecute = false });
+                dialog.ActiveControl.Text = path;
+                ((IButtonControl)dialog.AcceptButton).PerformClick();
             };
             timer.Start();
         }
@@ -127,11 +131,15 @@ namespace FSXcontrols.Tests
         }
 
         // Closes a main window after ending its screens' captures, answering its questions about
-        // saving (by default declining to save what a test left changed).
+        // saving (by default declining to save what a test left changed). Its owned windows go
+        // with it, as the framework closes them (Mono leaves them open without an owner, and the
+        // variables window's MouseLeave then throws in a later test).
         public static void Close(FSXcontrols form, DialogResult answer = DialogResult.No)
         {
             StopCaptures(Find<GhostMouseControl>(form, "GhostMouse"));
             StopCaptures(Find<CommandsControl>(form, "Commands"));
+            foreach (Form owned in form.OwnedForms)
+                owned.Dispose();
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
