@@ -263,7 +263,7 @@ namespace FSXcontrols
             this.OpenStrip.Name = "OpenStrip";
             this.OpenStrip.Size = new System.Drawing.Size(32, 22);
             this.OpenStrip.Text = "&Open";
-            this.OpenStrip.Click += new System.EventHandler(this.OpenStrip_ButtonClick);
+            this.OpenStrip.ButtonClick += new System.EventHandler(this.OpenStrip_ButtonClick);
             // 
             // OpenStd
             // 
@@ -296,7 +296,7 @@ namespace FSXcontrols
             this.SaveStrip.Size = new System.Drawing.Size(32, 22);
             this.SaveStrip.Text = "&Save";
             this.SaveStrip.ToolTipText = "Save configuration";
-            this.SaveStrip.Click += new System.EventHandler(this.SaveStrip_ButtonClick);
+            this.SaveStrip.ButtonClick += new System.EventHandler(this.SaveStrip_ButtonClick);
             // 
             // SaveStd
             // 

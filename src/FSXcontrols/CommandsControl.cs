@@ -958,6 +958,7 @@ namespace FSXcontrols
                 {
                     Utils.Backup(sd.FileName);
                     XmlCmd.Save(sd.FileName);
+                    FileName = sd.FileName;
                     this.Text = "FSXcontrols - " + Path.GetFileName(sd.FileName);
                     Modified = false;
                 }
@@ -1055,14 +1056,13 @@ namespace FSXcontrols
                 }
                 else
                 {
-                    // Device bindings here are built with the device name and the zero-based Tag.
-                    // This can differ from tree names built from the GUID and the XML Index.
+                    // Device bindings are shown with the device name and the zero-based Tag.
                     sim += '{' + tbDevice.Text + "}:button:" + tbInput.Tag;
                 }
 
-                // Any existing binding with the same text is removed first, so a shortcut stays
+                // Any existing binding with the same key is removed first, so a shortcut stays
                 // bound to only one command.
-                TreeNode[] tna = tvEvents.Nodes.Find(sim, true);
+                TreeNode[] tna = tvEvents.Nodes.Find(InputKey(), true);
                 foreach (TreeNode n in tna)
                 {
                     DeleteAssignment((XmlNode)n.Tag);
@@ -1072,8 +1072,7 @@ namespace FSXcontrols
                 TreeNode tn = tvEvents.SelectedNode;
                 XmlNode xn = AddAssignment(tn.Text);
 
-                tn = tn.Nodes.Add(tbDevice.Text == "Keyboard" ? sim : (cbRelease.Checked ? "^{" : "{") + tbDevice.Tag
-                                            + "}:button:" + tbInput.Tag, sim);
+                tn = tn.Nodes.Add(InputKey(), sim);
                 tvEvents.SelectedNode.ImageIndex = tvEvents.SelectedNode.SelectedImageIndex = 6;
                 tn.Tag = xn;
 
@@ -1092,6 +1091,14 @@ namespace FSXcontrols
 
             }
             catch (Exception ex) { Utils.Ex2Log(ex); }
+        }
+
+        /// <summary>Tree key of the shortcut in the input fields, as FillCmdList keys its binding node</summary>
+        private string InputKey()
+        {
+            if (tbDevice.Text == "Keyboard") return (cbRelease.Checked ? "^" : "") + tbInput.Text;
+            return (cbRelease.Checked ? "^{" : "{") + (tbDevice.Text.StartsWith("Mouse") ? tbDevice.Text : tbDevice.Tag)
+                + "}:button:" + tbInput.Tag;
         }
 
         /// <summary>Dis the change.</summary>
@@ -1119,12 +1126,11 @@ namespace FSXcontrols
                 }
                 else
                 {
-                    // The button number is parsed from the text after the last ':' and incremented
-                    // by one.
-                    sim += '{' + tbDevice.Text + "}:button:" + (Convert.ToInt16(tbInput.Text.Substring(tbInput.Text.LastIndexOf(':') + 1)) + 1);
+                    sim += '{' + tbDevice.Text + "}:button:" + tbInput.Tag;
                 }
 
-                tn.Name = tn.Text = sim;
+                tn.Text = sim;
+                tn.Name = InputKey();
                 RefreshKeyMap();
 
             }

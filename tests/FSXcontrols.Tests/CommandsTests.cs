@@ -86,6 +86,31 @@ namespace FSXcontrols.Tests
             Assert.True(taken, "captured '" + input.Text + "'");
         }
 
+        // Selects a node and presses a button of the stand-in Saitek stick while the input box captures.
+        void CaptureButton(TreeNode node, int button)
+        {
+            string joysticks = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "dinput8.cfg");
+            string sticks = File.ReadAllText(joysticks);
+            tree.SelectedNode = node;
+            TextBox input = Get<TextBox>("tbInput");
+            input.Focus();
+            Ui.Call(commands, "tbInput_Click", input, EventArgs.Empty);
+            File.WriteAllText(joysticks, sticks.Replace("Flight Controller;12;", "Flight Controller;12;" + button));
+            try
+            {
+                Assert.True(Ui.WaitFor(() => Get<Button>("bnAdd").Enabled || Get<Button>("bnChange").Enabled));
+            }
+            finally
+            {
+                File.WriteAllText(joysticks, sticks);
+            }
+        }
+
+        void Save()
+        {
+            ((ToolStripSplitButton)Tool("SaveStrip")).PerformButtonClick();
+        }
+
         XmlDocument Saved()
         {
             var doc = new XmlDocument();
@@ -150,26 +175,30 @@ namespace FSXcontrols.Tests
         [Fact]
         public void BindsAJoystickButton()
         {
-            string joysticks = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "dinput8.cfg");
-            string sticks = File.ReadAllText(joysticks);
-            tree.SelectedNode = Node("Lights", "STROBES_TOGGLE");
-            TextBox input = Get<TextBox>("tbInput");
-            input.Focus();
-            Ui.Call(commands, "tbInput_Click", input, EventArgs.Empty);
-            File.WriteAllText(joysticks, sticks.Replace("Flight Controller;12;", "Flight Controller;12;5"));
-            try
-            {
-                Assert.True(Ui.WaitFor(() => Get<Button>("bnAdd").Enabled));
-            }
-            finally
-            {
-                File.WriteAllText(joysticks, sticks);
-            }
+            CaptureButton(Node("Lights", "STROBES_TOGGLE"), 5);
             Assert.Equal("Saitek X52 Flight Controller", Get<TextBox>("tbDevice").Text);
             Get<Button>("bnAdd").PerformClick();
             Assert.Equal(new[] { "{Saitek X52 Flight Controller}:button:5" }, Texts(Node("Lights", "STROBES_TOGGLE")));
             // The device's map is found by its GUID; a button number counts from 1 there.
             Assert.Equal("STROBES_TOGGLE", form.GetFSXCommand("5A1E30B0-9F8B-11E0-8001-444553540000", 4));
+        }
+
+        [Fact]
+        public void AReboundJoystickButtonKeepsOneBindingAndAChangedOneIsFoundByItsKey()
+        {
+            // Button 2 is bound to GEAR_TOGGLE: adding it to FLAPS_DOWN moves it there.
+            CaptureButton(Node("Landing gear, flaps, brakes", "FLAPS_DOWN"), 2);
+            Get<Button>("bnAdd").PerformClick();
+            Assert.Equal(new[] { "G" }, Texts(Node("Landing gear, flaps, brakes", "GEAR_TOGGLE")));
+            Save();
+            XmlNode entry = Saved().SelectSingleNode("//SimControls.Map[contains(Name,'Saitek X52 Flight Controller{')]/Entry[Index='2']");
+            Assert.Equal(new[] { "FLAPS_DOWN" }, entry.SelectNodes("Down").Cast<XmlNode>().Select(d => d.InnerText));
+
+            CaptureButton(Node("Landing gear, flaps, brakes", "FLAPS_DOWN").Nodes[0], 7);
+            Get<Button>("bnChange").PerformClick();
+            TreeNode changed = tree.Nodes.Find("{5A1E30B0-9F8B-11E0-8001-444553540000}:button:7", true).Single();
+            Assert.Equal("{Saitek X52 Flight Controller}:button:7", changed.Text);
+            Assert.Equal("FLAPS_DOWN", changed.Parent.Text);
         }
 
         [Fact]
@@ -184,7 +213,7 @@ namespace FSXcontrols.Tests
 
             Capture(Node("Lights", "STROBES_TOGGLE"), "F3", "F3");
             Get<Button>("bnAdd").PerformClick();
-            Tool("SaveStrip").PerformClick();
+            Save();
             Assert.NotNull(Saved().SelectSingleNode("//SimControls.Map[Name='KEYBOARD_MAIN']/Entry[Key='F3']/Down[.='STROBES_TOGGLE']"));
             Assert.True(File.Exists(Utils.FSXConfigPath + "Controls/Standard.xml.bak"));
 
@@ -193,6 +222,12 @@ namespace FSXcontrols.Tests
             Ui.TypeIntoFileDialog("Save As", copy);
             Tool("SaveAs").PerformClick();
             Assert.Contains("STROBES_TOGGLE", File.ReadAllText(copy));
+            // Save goes on writing the file saved as.
+            tree.SelectedNode = Node("Lights", "STROBES_TOGGLE").Nodes[0];
+            Get<Button>("bnDelete").PerformClick();
+            Save();
+            Assert.DoesNotContain("STROBES_TOGGLE", File.ReadAllText(copy));
+            Assert.NotNull(Saved().SelectSingleNode("//Entry[Key='F3']/Down[.='STROBES_TOGGLE']"));
         }
 
         [Fact]
