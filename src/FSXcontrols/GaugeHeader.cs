@@ -53,6 +53,11 @@ namespace FSXcontrols
                         {
                             var UI = IUser.Split('|');
                             IBg = new Bitmap(UI[0]);
+                            if (UI.Length == 1)
+                            {
+                                UserImage = true;
+                                return IBg;
+                            }
                             if (UI.Length > 1)
                             {
                                 IUser = UI[1];

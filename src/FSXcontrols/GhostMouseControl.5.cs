@@ -216,6 +216,16 @@ namespace FSXcontrols
 			tvEvents.SelectedNode = e.Node;
 		}
 		/// <summary>
+		/// A right press selects its node before the node's menu opens (Mono opens it before NodeMouseClick)
+		/// </summary>
+		/// <param name="sender"></param>
+		/// <param name="e"></param>
+		private void tvEvents_MouseDown(object sender, MouseEventArgs e)
+		{
+			TreeNode tn = tvEvents.GetNodeAt(e.Location);
+			if (e.Button == MouseButtons.Right && tn != null) tvEvents.SelectedNode = tn;
+		}
+		/// <summary>
 		/// Focus to event assignment text box after double click
 		/// </summary>
 		/// <param name="sender"></param>

@@ -282,6 +282,7 @@ namespace FSXcontrols {
 			tvEvents.BeforeSelect += new System.Windows.Forms.TreeViewCancelEventHandler(this.tvEvents_BeforeSelect);
 			tvEvents.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.tvEvents_AfterSelect);
 			tvEvents.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.tvEvents_NodeMouseClick);
+			tvEvents.MouseDown += new System.Windows.Forms.MouseEventHandler(this.tvEvents_MouseDown);
 			tvEvents.NodeMouseDoubleClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.tvEvents_NodeMouseDoubleClick);
 			tvEvents.KeyDown += new System.Windows.Forms.KeyEventHandler(this.tvEvents_KeyDown);
 			// 

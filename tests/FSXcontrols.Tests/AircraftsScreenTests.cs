@@ -98,10 +98,8 @@ namespace FSXcontrols.Tests
                 Select("Trusted");
                 Assert.StartsWith("[Trusted]", editor.SelectedText);
                 Assert.DoesNotContain("[DISPLAY]", editor.SelectedText);
-                // Mono's tool strip host does not pass on the box's TextChanged, so the search
-                // runs from the Find button, as Enter does.
-                Ui.Item<ToolStripItem>(tools, "tbSearch").Text = "upper_frame";
-                Ui.Item<ToolStripItem>(tools, "lbFind").PerformClick();
+                // The search runs as the text is typed.
+                Ui.Item<ToolStripTextBoxEx>(tools, "tbSearch").TextBox.Text = "upper_frame";
                 Assert.Equal("UPPER_FRAME", editor.SelectedText);
 
                 Select("fsx.cfg");

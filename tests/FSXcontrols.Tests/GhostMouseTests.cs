@@ -272,6 +272,42 @@ namespace FSXcontrols.Tests
         }
 
         [Fact]
+        public void RightClickedGaugeShowsItsMenuAndAPlainUserImageIsItsBackground()
+        {
+            Choose(1);
+            TreeNode clock = Node("Cessna.cab", "Clock");
+            var gh = (GaugeHeader)clock.Tag;
+            string image = Utils.FSXSetupPath + "SimObjects/Airplanes/C172/panel/C172_background.bmp";
+            Utils.EQmodule.SetString("UserImages.Cessna.cab", gh.Ordinal.ToString(), image);
+            using (var bm = new System.Drawing.Bitmap(image))
+                Assert.Equal(bm.Size, gh.BGimage.Size);
+
+            // A box of another gauge is selected; the right-clicked gauge is selected as its menu opens.
+            tree.SelectedNode = Node("Cessna.cab", "Airspeed").Nodes[0];
+            clock.EnsureVisible();
+            System.Drawing.Point p = tree.PointToScreen(new System.Drawing.Point(clock.Bounds.X + 5, clock.Bounds.Y + clock.Bounds.Height / 2));
+            Ui.Xdotool("mousemove " + p.X + " " + p.Y + " click 3");
+            ContextMenuStrip menu = clock.ContextMenuStrip;
+            bool shown = Ui.WaitFor(() => menu.Visible);
+            menu.Close();
+            Ui.Xdotool("mousemove 5 1020");
+            Assert.True(shown);
+            Assert.Same(clock, tree.SelectedNode);
+            Assert.True(menu.Items["mnDefaultImage"].Enabled);
+        }
+
+        [Fact]
+        public void PanelCommandsBindTheModulesBoxesTenAndEleven()
+        {
+            Assert.Null(gm.SetupPanelsCommand("CTRL+SHIFT+1", "CTRL+SHIFT+2"));
+            Assert.Equal(new[] { "EQ_MENU", "COMMAND_VIEW", "COMMAND_AUTOPILOT" }, Node("EQmodule.dll", "<IMC>").Nodes.Cast<TreeNode>().Select(n => n.Text));
+            Save();
+            string[] saved = Utils.EQmodule.GetSection("GMControls");
+            Assert.Contains(saved, l => l.StartsWith("EQmodule.dll;-1;10;") && l.Contains(";CTRL+SHIFT+1"));
+            Assert.Contains(saved, l => l.StartsWith("EQmodule.dll;-1;11;") && l.Contains(";CTRL+SHIFT+2"));
+        }
+
+        [Fact]
         public void ModuleMenuTakesAModuleOffAndBackOnTheBlacklist()
         {
             Choose(2);
@@ -299,9 +335,13 @@ namespace FSXcontrols.Tests
             advanced.PerformClick();    // checks itself on a click
             Assert.Contains("PAUSE_ON", simulation());
 
+            // Text typed into the search box raises the tool-strip item's TextChanged once.
             var search = Get<ToolStrip>("tsFiles").Items.OfType<ToolStripTextBoxEx>().Single();
-            Typed(search, "LANDING_LIGHTS_T");
-            Get<ToolStrip>("tsFiles").Items["lbFind"].PerformClick();
+            int changes = 0;
+            search.TextChanged += (s, e) => changes++;
+            search.TextBox.Text = "LANDING_LIGHTS_T";
+            Assert.Equal(1, changes);
+            Ui.Call(gm, "tbSearch_KeyPress", search, new KeyPressEventArgs('\r'));
             Assert.Equal("LANDING_LIGHTS_TOGGLE", tree.SelectedNode.Text);
 
             tree.ExpandAll();
@@ -407,8 +447,7 @@ namespace FSXcontrols.Tests
         // Windows passes the typed text's change on from a hosted box; Mono's tool-strip host does not.
         static void Typed(ToolStripItem box, string text)
         {
-            box.Text = text;
-            Ui.Call(box, "OnTextChanged", EventArgs.Empty);
+            ((ToolStripTextBoxEx)box).TextBox.Text = text;
         }
 
         [Fact]

@@ -4,6 +4,7 @@
 #   Gauges/Bell206.gau  32-bit DLL, Linkage starts with 19
 #   Gauges/Broken.gau   not a PE file
 #   language.dll        32-bit resource-only DLL with a STRINGTABLE (language.rc)
+#   Modules/EQmodule.dll  32-bit resource-only DLL, no Linkage, EQIMC/Events resource (eqmodule.rc)
 # Not part of the program. No timestamps are written, so rebuilding gives the same bytes.
 set -e
 cd "$(dirname "$0")"
@@ -12,8 +13,10 @@ tmp=$(mktemp -d); trap 'rm -rf "$tmp"' EXIT
 cc="i686-w64-mingw32-gcc -Os -s -shared -nostdlib -Wl,--no-insert-timestamp"
 i686-w64-mingw32-windres -O coff standin.rc -o "$tmp/standin.res"
 i686-w64-mingw32-windres -O coff language.rc -o "$tmp/language.res"
-mkdir -p "$out/Gauges"
+i686-w64-mingw32-windres -O coff eqmodule.rc -o "$tmp/eqmodule.res"
+mkdir -p "$out/Gauges" "$out/Modules"
 $cc -DFIRST=0 -Wl,-e,_DllMainCRTStartup@12 -o "$out/Gauges/StandIn.gau" gauge.c gauge.def "$tmp/standin.res"
 $cc -DFIRST=19 -Wl,-e,_DllMainCRTStartup@12 -o "$out/Gauges/Bell206.gau" gauge.c gauge.def
 $cc -Wl,-e,0 -o "$out/language.dll" "$tmp/language.res"
+$cc -Wl,-e,0 -o "$out/Modules/EQmodule.dll" "$tmp/eqmodule.res"
 printf 'not a gauge\r\n' > "$out/Gauges/Broken.gau"

@@ -193,6 +193,25 @@ namespace System.Windows.Forms
 	{
 		public ToolStripTextBoxEx() : base(new TextBoxEx())
 		{
+			Control.TextChanged += new EventHandler(TextBox_TextChanged);
+		}
+
+		/// <summary>
+		/// The box's text when TextChanged was last raised: raised once for each text of the box,
+		/// as the framework's host does (Mono's host does not pass the box's TextChanged on).
+		/// </summary>
+		string RaisedText = "";
+
+		void TextBox_TextChanged(object sender, EventArgs e)
+		{
+			OnTextChanged(e);
+		}
+
+		protected override void OnTextChanged(EventArgs e)
+		{
+			if(RaisedText==Control.Text) return;
+			RaisedText = Control.Text;
+			base.OnTextChanged(e);
 		}
 
 		[Browsable(false)]
