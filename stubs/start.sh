@@ -17,7 +17,7 @@ fi
 if [ -z "$DISPLAY" ]; then
     # Xvfb prints its display number on -displayfd once it takes connections.
     display=$(mktemp)
-    Xvfb -displayfd 3 -screen 0 1280x1024x24 -nolisten tcp 3>"$display" 2>/dev/null &
+    Xvfb -displayfd 3 -screen 0 1600x1200x24 -nolisten tcp 3>"$display" 2>/dev/null &
     xvfb=$!
     trap 'kill $xvfb ${sim:-} 2>/dev/null' EXIT
     for i in $(seq 300); do grep -q . "$display" && break; sleep 0.1; done

@@ -237,6 +237,9 @@ namespace FSXcontrols
         }
         public bool IsUnsaved()
         {
+            // A hidden editor disables its tool strip, and Save then reads disabled with a change
+            // pending: the strip is enabled for this check and the save that follows.
+            tsEditor.Enabled = true;
             // With auto-save on, pending changes are written first, so only a failed or declined
             // save reports the file as unsaved.
             if (bnAutoCommit.Checked)
@@ -249,7 +252,9 @@ namespace FSXcontrols
                 return;
             if (bnAutoCommit.Checked || DialogResult.Yes == MessageBox.Show("File " + EditedCfgFile.Name + " was changed. Save it?", "Save changes", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1))
                 bnSave_Click(null, null);
-            lbStatus.Text = lbStatus.Text.Substring(0, lbStatus.Text.Length - 2);
+            // A hidden editor leaves the selected node's tool tip in the status, maybe empty.
+            if (lbStatus.Text.Length >= 2)
+                lbStatus.Text = lbStatus.Text.Substring(0, lbStatus.Text.Length - 2);
         }
         private void tvAircrafts_BeforeSelect(object sender, TreeViewCancelEventArgs e)
         {
@@ -464,15 +469,13 @@ namespace FSXcontrols
                     // The read-only attribute is cleared so that the write below can succeed.
                     if (File.Exists(EditedCfgFile.FilePath) && ((File.GetAttributes(EditedCfgFile.FilePath) & FileAttributes.ReadOnly) != 0))
                         File.SetAttributes(EditedCfgFile.FilePath, File.GetAttributes(EditedCfgFile.FilePath) & ~FileAttributes.ReadOnly);
-                    TreeNode tn = tvAircrafts.SelectedNode;
-                    if (tn.Level == 2)
-                        tn = tn.Parent;
                     // The backup flag belongs to the ConfigFile object, so each file is backed up
-                    // at most once while its tree node exists.
-                    if (!((ConfigFile)tn.Tag).HasBackUp)
+                    // at most once while its tree node exists. The edited file is saved even when
+                    // another node is selected (on exit).
+                    if (!EditedCfgFile.HasBackUp)
                     {
                         Utils.Backup(EditedCfgFile.FilePath);
-                        ((ConfigFile)tn.Tag).HasBackUp = true;
+                        EditedCfgFile.HasBackUp = true;
                     }
                     File.WriteAllText(EditedCfgFile.FilePath, tbCfgFile.Text);
                     // The write time is refreshed after saving, so this save is not reported as an

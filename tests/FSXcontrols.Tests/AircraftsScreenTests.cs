@@ -164,6 +164,23 @@ namespace FSXcontrols.Tests
         }
 
         [Fact]
+        public void AnEditLeftInTheHiddenEditorIsAskedForOnExit()
+        {
+            TreeNode file = Select("cameras.cfg");
+            using (new KeptFiles(file.Name))
+            {
+                editor.Text += "[CameraDefinition.99]\r\nTitle=Test\r\n";
+                Select(" Flight Simulator X");
+                Assert.False(editor.Visible);
+                var asked = Ui.Answer(DialogResult.Yes);
+                Close();
+                Assert.Contains("File cameras.cfg was changed. Save it?", asked);
+                Assert.Contains("Title=Test", File.ReadAllText(file.Name));
+                Open();
+            }
+        }
+
+        [Fact]
         public void OpeningAFoldersFailureIsCaught()
         {
             TreeNode file = Select("fsx.cfg");
