@@ -102,6 +102,7 @@ namespace FSXcontrols
             this.tbName.BackColor = System.Drawing.SystemColors.Info;
             this.tbName.Name = "tbName";
             this.tbName.Size = new System.Drawing.Size(200, 25);
+            this.tbName.TextBox.MinimumSize = new System.Drawing.Size(200, 0);   // Mono sizes a tool-strip box to its text
             this.tbName.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.tbName_KeyPress);
             this.tbName.TextChanged += new System.EventHandler(this.tbName_TextChanged);
             // 

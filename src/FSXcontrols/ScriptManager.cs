@@ -176,8 +176,6 @@ namespace FSXcontrols
     public ScriptManager()
     {
       InitializeComponent();
-      // Mono sizes a tool-strip text box to its text; its box keeps the designed width.
-      tbName.TextBox.MinimumSize = new Size(tbName.Width, 0);
       tbScript.MouseWheel += new MouseEventHandler(tbScript_MouseWheel);
       tbScript.Font = new Font(tbScript.Font.FontFamily, Program.MainForm.FontSize);
       Program.MainForm.FontSizeChanged += new EventHandler(MainForm_FontSizeChanged);

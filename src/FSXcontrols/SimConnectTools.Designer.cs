@@ -201,6 +201,7 @@ namespace FSXcontrols
             this.tbEvent.CharacterCasing = System.Windows.Forms.CharacterCasing.Lower;
             this.tbEvent.Name = "tbEvent";
             this.tbEvent.Size = new System.Drawing.Size(200, 25);
+            this.tbEvent.TextBox.MinimumSize = new System.Drawing.Size(200, 0);   // Mono sizes a tool-strip box to its text
             this.tbEvent.ToolTipText = "Pick FSX event from tree or enter custom event name";
             this.tbEvent.TextChanged += new System.EventHandler(this.tbEvent_TextChanged);
             // 
@@ -235,6 +236,7 @@ namespace FSXcontrols
             this.tbParam.Alignment = System.Windows.Forms.ToolStripItemAlignment.Right;
             this.tbParam.Name = "tbParam";
             this.tbParam.Size = new System.Drawing.Size(60, 25);
+            this.tbParam.TextBox.MinimumSize = new System.Drawing.Size(60, 0);   // Mono sizes a tool-strip box to its text
             this.tbParam.ToolTipText = "Parameter value (number)";
             this.tbParam.Validating += new System.ComponentModel.CancelEventHandler(this.tbParam_Validating);
             // 

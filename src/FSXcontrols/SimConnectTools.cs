@@ -31,9 +31,6 @@ namespace FSXcontrols
         public SimConnectTools()
         {
             InitializeComponent();
-            // Mono sizes a tool-strip text box to its text; its box keeps the designed width.
-            tbEvent.TextBox.MinimumSize = new System.Drawing.Size(tbEvent.Width, 0);
-            tbParam.TextBox.MinimumSize = new System.Drawing.Size(tbParam.Width, 0);
             ilCheck.Images.Add(Properties.Resources.empty);
             ilCheck.Images.Add(Properties.Resources.player_pause);
             gridVariables.DataSource = Vars;

@@ -457,6 +457,8 @@ namespace FSXcontrols.Tests
             var tools = Ui.Find<ToolStrip>(editor, "tsScriptEditor");
             TextBox text = Ui.Find<TextBox>(editor, "tbScript");
             ToolStripItem name = tools.Items["tbName"];
+            // The empty name box keeps its designed width (Mono sizes a tool-strip box to its text).
+            Assert.Equal(200, ((ToolStripTextBox)name).TextBox.Width);
             const string script = "(L:Flaps,bool) if{ (>K:FLAPS_UP) } els{ (>K:FLAPS_DOWN) }";
             text.Text = script;
             tools.Items["mnNameAuto"].PerformClick();
