@@ -482,7 +482,7 @@ namespace FSXcontrols
                         else
                         {
                             string joyinfo = xnl[i].SelectSingleNode("../../Name").InnerText;
-                            // A joystick map Name such as "X {guid}" or "X SLEW {guid}" splits
+                            // A joystick map Name such as "X {guid}" or "X SLEW{guid}" splits
                             // into the device name and the GUID. Mouse maps have no braces, so
                             // only one part remains.
                             String[] joyguid = joyinfo.Split(new string[] { " SLEW", "{", "}" }, StringSplitOptions.RemoveEmptyEntries);
@@ -712,8 +712,8 @@ namespace FSXcontrols
             else
             {
                 // Joystick maps are found by the GUID in tbDevice.Tag, in the form "{guid}" or
-                // "SLEW {guid}" as it appears in the Name.
-                xroot = XmlCmd.DocumentElement.SelectSingleNode("/*/*[contains(Name,'" + (mnSlew.Checked ? "SLEW {" : "{") + tbDevice.Tag + "}')]");
+                // "SLEW{guid}" as it appears in the Name.
+                xroot = XmlCmd.DocumentElement.SelectSingleNode("/*/*[contains(Name,'" + (mnSlew.Checked ? "SLEW{" : "{") + tbDevice.Tag + "}')]");
             }
 
             if (tbDevice.Text == "Keyboard")
@@ -1491,7 +1491,7 @@ namespace FSXcontrols
                     }
 
                     XmlNodeList xnl = XmlCmd.SelectNodes("/*/*[contains(Name,'" 
-                                      + (mnSlew.Checked ? "SLEW {" : "{") + LastJoyGuid + "}')]/Entry/Index");
+                                      + (mnSlew.Checked ? "SLEW{" : "{") + LastJoyGuid + "}')]/Entry/Index");
                     foreach (XmlNode xn in xnl)
                     {
                         // The Index is used straight as the row number. An index at or above the

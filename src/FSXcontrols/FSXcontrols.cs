@@ -161,6 +161,9 @@ namespace FSXcontrols
         private void FSXcontrols_FormClosed(object sender, FormClosedEventArgs e)
         {
             FSXLink.Connected = false;
+            // The framework closes the windows this one owns (the pickers, hidden when closed by
+            // the user); Mono leaves them to its finalizers, which fail on their tool strips.
+            foreach (Form owned in OwnedForms) owned.Dispose();
         }
 
         private void ShowScreen(Control screen)

@@ -207,7 +207,7 @@ namespace FSXcontrols
 
 		private void FindNext(bool back)
 		{
-			if (FoundNodes.Length == 0) return;
+			if (FoundNodes == null || FoundNodes.Length == 0) return;
 			// The index wraps around: forward past the end goes to the first match, back before
 			// the start goes to the last.
 			FoundIndex += back ? -1 : 1;

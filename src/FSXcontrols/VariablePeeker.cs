@@ -63,7 +63,7 @@ namespace FSXcontrols
         /// </summary>
         private void FindNext(bool back)
         {
-            if (FoundNodes.Length == 0)
+            if (FoundNodes == null || FoundNodes.Length == 0)
                 return;
             FoundIndex += back ? -1 : 1;
             if (FoundIndex < 0 || FoundIndex >= FoundNodes.Length)

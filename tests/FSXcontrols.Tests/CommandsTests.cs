@@ -184,6 +184,18 @@ namespace FSXcontrols.Tests
         }
 
         [Fact]
+        public void ASlewModeJoystickButtonIsBoundInTheDevicesSlewMap()
+        {
+            ((ToolStripButton)Tool("mnSlew")).Checked = true;
+            CaptureButton(Node("Slew", "SLEW_LEFT"), 5);
+            Get<Button>("bnAdd").PerformClick();
+            Assert.Equal(new[] { "{Saitek X52 Flight Controller}:button:5" }, Texts(Node("Slew", "SLEW_LEFT")));
+            Save();
+            XmlNode map = Saved().SelectSingleNode("//SimControls.Map[Name='Saitek X52 Flight Controller SLEW{5A1E30B0-9F8B-11E0-8001-444553540000}']");
+            Assert.Equal("SLEW_LEFT", map.SelectSingleNode("Entry[Index='5']/Down").InnerText);
+        }
+
+        [Fact]
         public void AReboundJoystickButtonKeepsOneBindingAndAChangedOneIsFoundByItsKey()
         {
             // Button 2 is bound to GEAR_TOGGLE: adding it to FLAPS_DOWN moves it there.

@@ -337,6 +337,10 @@ namespace FSXcontrols.Tests
 
             // Text typed into the search box raises the tool-strip item's TextChanged once.
             var search = Get<ToolStrip>("tsFiles").Items.OfType<ToolStripTextBoxEx>().Single();
+            // Enter in the untouched box finds nothing and leaves the selection.
+            TreeNode selected = tree.SelectedNode;
+            Ui.Call(gm, "tbSearch_KeyPress", search, new KeyPressEventArgs('\r'));
+            Assert.Same(selected, tree.SelectedNode);
             int changes = 0;
             search.TextChanged += (s, e) => changes++;
             search.TextBox.Text = "LANDING_LIGHTS_T";
@@ -559,6 +563,8 @@ namespace FSXcontrols.Tests
             {
                 peeker.Show();
                 TreeView vars = Ui.Find<TreeView>(peeker, "tvVariable");
+                // Enter in the untouched search box finds nothing.
+                Ui.Call(peeker, "tbSearch_KeyPress", null, new KeyPressEventArgs('\r'));
                 Func<string[]> local = () => vars.Nodes["L:"] == null ? new string[0] : vars.Nodes["L:"].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
                 // From the interior model's scripts and from the XML gauges of the aircraft's panel.
                 Assert.Contains("BatteryMaster", local());

@@ -131,15 +131,11 @@ namespace FSXcontrols.Tests
         }
 
         // Closes a main window after ending its screens' captures, answering its questions about
-        // saving (by default declining to save what a test left changed). Its owned windows go
-        // with it, as the framework closes them (Mono leaves them open without an owner, and the
-        // variables window's MouseLeave then throws in a later test).
+        // saving (by default declining to save what a test left changed).
         public static void Close(FSXcontrols form, DialogResult answer = DialogResult.No)
         {
             StopCaptures(Find<GhostMouseControl>(form, "GhostMouse"));
             StopCaptures(Find<CommandsControl>(form, "Commands"));
-            foreach (Form owned in form.OwnedForms)
-                owned.Dispose();
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
