@@ -60,9 +60,8 @@ namespace Microsoft.FlightSimulator.SimConnect
             try
             {
                 tcp = new TcpClient(v6 ? AddressFamily.InterNetworkV6 : AddressFamily.InterNetwork);
-                IAsyncResult ar = tcp.BeginConnect(address.Trim(), port, null, null);
-                if (!ar.AsyncWaitHandle.WaitOne(5000)) throw new TimeoutException();
-                tcp.EndConnect(ar);
+                // Not through the thread pool: a program's timers can hold all its threads.
+                tcp.Connect(address.Trim(), port);
                 tcp.NoDelay = true;
                 NetworkStream stream = tcp.GetStream();
                 writer = new StreamWriter(stream, new UTF8Encoding(false)) { NewLine = "\n", AutoFlush = true };
