@@ -335,12 +335,12 @@ namespace FSXcontrols.Tests
             advanced.PerformClick();    // checks itself on a click
             Assert.Contains("PAUSE_ON", simulation());
 
-            // Text typed into the search box raises the tool-strip item's TextChanged once.
             var search = Get<ToolStrip>("tsFiles").Items.OfType<ToolStripTextBoxEx>().Single();
             // Enter in the untouched box finds nothing and leaves the selection.
             TreeNode selected = tree.SelectedNode;
             Ui.Call(gm, "tbSearch_KeyPress", search, new KeyPressEventArgs('\r'));
             Assert.Same(selected, tree.SelectedNode);
+            // Text typed into the search box raises the tool-strip item's TextChanged once.
             int changes = 0;
             search.TextChanged += (s, e) => changes++;
             search.TextBox.Text = "LANDING_LIGHTS_T";
@@ -448,7 +448,7 @@ namespace FSXcontrols.Tests
             return Get<TabControl>("tabUtilities").TabPages["tpgScript"].Controls.OfType<ScriptManager>().Single();
         }
 
-        // Windows passes the typed text's change on from a hosted box; Mono's tool-strip host does not.
+        // Puts the text into the hosted box, as typing does.
         static void Typed(ToolStripItem box, string text)
         {
             ((ToolStripTextBoxEx)box).TextBox.Text = text;
