@@ -712,8 +712,9 @@ namespace FSXcontrols
             else
             {
                 // Joystick maps are found by the GUID in tbDevice.Tag, in the form "{guid}" or
-                // "SLEW{guid}" as it appears in the Name.
-                xroot = XmlCmd.DocumentElement.SelectSingleNode("/*/*[contains(Name,'" + (mnSlew.Checked ? "SLEW{" : "{") + tbDevice.Tag + "}')]");
+                // "SLEW{guid}" as it appears in the Name; normal mode skips the SLEW map.
+                xroot = XmlCmd.DocumentElement.SelectSingleNode("/*/*[contains(Name,'" + (mnSlew.Checked ? "SLEW{" : "{") + tbDevice.Tag + "}')"
+                    + (mnSlew.Checked ? "" : " and not(contains(Name,'SLEW'))") + "]");
             }
 
             if (tbDevice.Text == "Keyboard")
@@ -1491,7 +1492,8 @@ namespace FSXcontrols
                     }
 
                     XmlNodeList xnl = XmlCmd.SelectNodes("/*/*[contains(Name,'" 
-                                      + (mnSlew.Checked ? "SLEW{" : "{") + LastJoyGuid + "}')]/Entry/Index");
+                                      + (mnSlew.Checked ? "SLEW{" : "{") + LastJoyGuid + "}')"
+                                      + (mnSlew.Checked ? "" : " and not(contains(Name,'SLEW'))") + "]/Entry/Index");
                     foreach (XmlNode xn in xnl)
                     {
                         // The Index is used straight as the row number. An index at or above the

@@ -140,6 +140,9 @@ namespace FSXcontrols
                     CalledBackForm = form;
                     OnTimer = ReadInput;
                     timer = new System.Threading.Timer(TimerCallback);
+                    // A capture ends when its field loses the focus, which closing the window does not
+                    // take away; it ends as well when the window goes, as its ticks invoke on it.
+                    if (form != null) form.HandleDestroyed += (s, e) => Active = false;
                 }
             }
             catch { }

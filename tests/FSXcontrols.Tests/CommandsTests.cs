@@ -196,6 +196,18 @@ namespace FSXcontrols.Tests
         }
 
         [Fact]
+        public void TheNormalModeUsageListLeavesASlewOnlyButtonUnmarked()
+        {
+            Close();
+            string file = Utils.FSXConfigPath + "Controls/Standard.xml";
+            File.WriteAllText(file, File.ReadAllText(file).Replace("SLEW{5A1E30B0-9F8B-11E0-8001-444553540000}</Name>",
+                "SLEW{5A1E30B0-9F8B-11E0-8001-444553540000}</Name><Entry><Index>5</Index><Down>SLEW_LEFT</Down></Entry>"));
+            Open();
+            commands.ShowShortcutUsage("joystick:0:button:5");
+            Assert.Equal(new[] { 2 }, Get<ListView>("lvUseList").Items.Cast<ListViewItem>().Where(i => i.SubItems[1].Text == "X").Select(i => i.Index));
+        }
+
+        [Fact]
         public void AReboundJoystickButtonKeepsOneBindingAndAChangedOneIsFoundByItsKey()
         {
             // Button 2 is bound to GEAR_TOGGLE: adding it to FLAPS_DOWN moves it there.
@@ -275,6 +287,16 @@ namespace FSXcontrols.Tests
             var ghost = Ui.Find<GhostMouseControl>(form, "GhostMouse");
             Assert.True(ghost.Visible);
             Assert.Equal("Airspeed bug", Ui.Find<ListView>(ghost, "lvDupes").Items.Cast<ListViewItem>().Single().Text);
+        }
+
+        [Fact]
+        public void ClosingTheWindowEndsTheCaptureOfTheFocusedList()
+        {
+            Get<ListView>("lvUseList").Focus();
+            Close();
+            // A capture left running would invoke on the closed window from its timer thread: the
+            // exception ends this run.
+            Ui.WaitFor(() => false, 300);
         }
 
         [Fact]

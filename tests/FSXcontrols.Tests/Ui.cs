@@ -83,20 +83,6 @@ namespace FSXcontrols.Tests
             return File.ReadAllLines(file);
         }
 
-        // Ends the key and button captures of a screen; a poll in flight may start one again
-        // (the usage lists' callbacks do), so those are let finish.
-        public static void StopCaptures(Control screen)
-        {
-            var fields = screen.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(DXInput));
-            DXInput[] captures;
-            do
-            {
-                captures = fields.Select(f => (DXInput)f.GetValue(screen)).Where(c => c != null).ToArray();
-                foreach (DXInput c in captures) c.Active = false;
-                WaitFor(() => false, 50);
-            } while (captures.Any(c => c.Active));
-        }
-
         // The gauges are read once per process, and each main window reads its GhostMouse
         // bindings into them again: a test's window starts from none.
         public static void ClearBindings()
@@ -130,12 +116,10 @@ namespace FSXcontrols.Tests
                     Application.DoEvents();
         }
 
-        // Closes a main window after ending its screens' captures, answering its questions about
-        // saving (by default declining to save what a test left changed).
+        // Closes a main window, answering its questions about saving (by default declining to
+        // save what a test left changed).
         public static void Close(FSXcontrols form, DialogResult answer = DialogResult.No)
         {
-            StopCaptures(Find<GhostMouseControl>(form, "GhostMouse"));
-            StopCaptures(Find<CommandsControl>(form, "Commands"));
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
