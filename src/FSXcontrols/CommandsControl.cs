@@ -711,10 +711,8 @@ namespace FSXcontrols
             }
             else
             {
-                // Joystick maps are found by the GUID in tbDevice.Tag, in the form "{guid}" or
-                // "SLEW{guid}" as it appears in the Name; normal mode skips the SLEW map.
-                xroot = XmlCmd.DocumentElement.SelectSingleNode("/*/*[contains(Name,'" + (mnSlew.Checked ? "SLEW{" : "{") + tbDevice.Tag + "}')"
-                    + (mnSlew.Checked ? "" : " and not(contains(Name,'SLEW'))") + "]");
+                // Joystick maps are found by the GUID in tbDevice.Tag.
+                xroot = XmlCmd.DocumentElement.SelectSingleNode(JoystickMap(tbDevice.Tag as string));
             }
 
             if (tbDevice.Text == "Keyboard")
@@ -1092,6 +1090,14 @@ namespace FSXcontrols
 
             }
             catch (Exception ex) { Utils.Ex2Log(ex); }
+        }
+
+        /// <summary>Path of a joystick's map in the current mode: in slew mode the one named
+        /// "... SLEW{guid}", in normal mode its other map, whose Name holds "{guid}" too</summary>
+        private string JoystickMap(string guid)
+        {
+            return "/*/*[contains(Name,'" + (mnSlew.Checked ? "SLEW{" : "{") + guid + "}')"
+                + (mnSlew.Checked ? "" : " and not(contains(Name,'SLEW'))") + "]";
         }
 
         /// <summary>Tree key of the shortcut in the input fields, as FillCmdList keys its binding node</summary>
@@ -1491,9 +1497,7 @@ namespace FSXcontrols
                         lvUseList.Items.Add(lvi);
                     }
 
-                    XmlNodeList xnl = XmlCmd.SelectNodes("/*/*[contains(Name,'" 
-                                      + (mnSlew.Checked ? "SLEW{" : "{") + LastJoyGuid + "}')"
-                                      + (mnSlew.Checked ? "" : " and not(contains(Name,'SLEW'))") + "]/Entry/Index");
+                    XmlNodeList xnl = XmlCmd.SelectNodes(JoystickMap(LastJoyGuid) + "/Entry/Index");
                     foreach (XmlNode xn in xnl)
                     {
                         // The Index is used straight as the row number. An index at or above the
