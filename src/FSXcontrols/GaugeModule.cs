@@ -1026,7 +1026,7 @@ namespace FSXcontrols
                     response += "\t[" + mb.Ordinal.ToString("d02") + "] (" +
                         mb.Box.x.ToString("d03") + ',' + mb.Box.y.ToString("d03") +
                         ',' + mb.Box.w.ToString("d03") + ',' + mb.Box.h.ToString("d03") +
-                        ")\t" + mb.Flags.ToString("x8") + ';';
+                        ")\t" + ((uint)mb.Flags).ToString("x8") + ';';
                     UInt32 fb = 0x80000000;
                     for (int i = 0; i < cf.Length; i++)
                     {

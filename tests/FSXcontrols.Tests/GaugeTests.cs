@@ -45,6 +45,7 @@ namespace FSXcontrols.Tests
             Assert.Equal(new[] { 2, 42, 18, 18 }, new[] { bug.Box.x, bug.Box.y, bug.Box.w, bug.Box.h });
             Assert.Equal(MouseFlags.Lrel | MouseFlags.Lclk, cessna.GaugeHeaders[0].MouseRects[2].Flags);
             Assert.Equal(new System.Drawing.Size(64, 64), cessna.GaugeHeaders[1].BGimage.Size);
+            Assert.Contains("\t[00] (002,042,018,018)\ta0200000;R_S L_S rpt \n", cessna.ToString());
 
             // Marked Y: read from GaugeDump.cfg, tooltips from the language library by #id, from a
             // help area around the box, or as written; the picture from GaugeDump.
