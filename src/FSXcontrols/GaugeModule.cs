@@ -475,6 +475,7 @@ namespace FSXcontrols
                     {
                         if (gauge.Element("Mouse") == null)
                         {
+                            i++;
                             return true;        // no mouse events
                         }
                         // Width and height of -1 mean the whole gauge. Nested Area offsets below

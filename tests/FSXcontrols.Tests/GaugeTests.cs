@@ -2,6 +2,8 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text;
 using Xunit;
 
 namespace FSXcontrols.Tests
@@ -77,6 +79,46 @@ namespace FSXcontrols.Tests
             cab.StreamFiles(new[] { "clock_face.bmp", "missing.bmp" }, (name, content) => { seen.Add(name); return true; });
             Assert.Equal(new[] { "clock_face.bmp" }, seen);
             Assert.Empty(new global::Utils.CabReader(Gauges + "Broken.gau").Directory);
+        }
+
+        // Reads one module as the gauge scan does.
+        static GaugeModule Module(string file)
+        {
+            return (GaugeModule)Activator.CreateInstance(typeof(GaugeModule), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { file }, null);
+        }
+
+        // Writes an uncompressed cabinet of the given name, text, name, text... in that order.
+        static string WriteCab(params string[] files)
+        {
+            var entries = new BinaryWriter(new MemoryStream());
+            var body = new MemoryStream();
+            for (int f = 0; f < files.Length; f += 2)
+            {
+                byte[] text = Encoding.ASCII.GetBytes(files[f + 1]);
+                entries.Write(text.Length); entries.Write((int)body.Length); entries.Write(0); entries.Write(0x00200000);
+                entries.Write(Encoding.ASCII.GetBytes(files[f] + "\0"));
+                body.Write(text, 0, text.Length);
+            }
+            int data = 44 + (int)entries.BaseStream.Length;
+            string path = Path.Combine(Path.GetTempPath(), "Test" + Guid.NewGuid().ToString("N") + ".cab");
+            using (var w = new BinaryWriter(File.Create(path)))
+            {
+                w.Write(Encoding.ASCII.GetBytes("MSCF")); w.Write(0); w.Write(data + 8 + (int)body.Length); w.Write(0);
+                w.Write(36); w.Write(0); w.Write((short)0x103); w.Write((short)1); w.Write((short)(files.Length / 2));
+                w.Write(0); w.Write((short)0); w.Write(data); w.Write((short)1); w.Write((short)0);
+                w.Write(((MemoryStream)entries.BaseStream).ToArray());
+                w.Write(0); w.Write((short)body.Length); w.Write((short)body.Length); w.Write(body.ToArray());
+            }
+            return path;
+        }
+
+        [Fact]
+        public void AGaugeWithoutMouseKeepsItsPlaceInTheCabinet()
+        {
+            string cab = WriteCab("Lamp.xml", "<Gauge Name=\"Lamp\"/>",
+                "Knob.xml", "<Gauge Name=\"Knob\"><Mouse><Click Event=\"GEAR_TOGGLE\"/></Mouse></Gauge>");
+            Assert.Equal(1, Module(cab).GaugeHeaders.Single().Ordinal);
+            File.Delete(cab);
         }
 
         [Fact]
