@@ -983,6 +983,7 @@ namespace FSXcontrols
                             lmb.Clear();
                         }
                     }
+                    lmu.Clear();
                     try
                     {
                         GH.GM = this;

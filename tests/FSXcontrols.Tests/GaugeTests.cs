@@ -122,6 +122,19 @@ namespace FSXcontrols.Tests
         }
 
         [Fact]
+        public void HelpAreasOfADumpedGaugeStayWithIt()
+        {
+            string dump = Utils.FSXConfigPath + "GaugeDump/GaugeDump.cfg";
+            using (new KeptFiles(dump))
+            {
+                File.WriteAllText(dump, "[Bell206.gau]\nTorque;200;0;0\n!;0;0;0;0;200;200;Torque help\n.;1;20000000;10;10;50;50\n" +
+                    "Rotor;200;1;0\n.;1;20000000;10;10;50;50\n");
+                GaugeHeader[] ghs = Module(Gauges + "Bell206.gau").GaugeHeaders;
+                Assert.Equal(new[] { "Torque help", "Rotor" }, ghs.Select(gh => gh.MouseRects.Single().ToolTip));
+            }
+        }
+
+        [Fact]
         public void ProbeMapsAGaugeLibraryInAChildProcess()
         {
             // Program.LoadTest starts the program itself with /probe; 193 tells the file mapped.
