@@ -29,6 +29,8 @@ namespace FSXcontrols
         static extern IntPtr GetProcAddress(IntPtr hModule, string lpProcName);
         [DllImport("user32.dll")]
         static extern IntPtr LoadBitmap(IntPtr hInstance, int uID);
+        [DllImport("gdi32.dll")]
+        static extern bool DeleteObject(IntPtr hObject);
         [DllImport("user32.dll", EntryPoint = "LoadStringW", CharSet = CharSet.Unicode)]
         private static extern int LoadString(IntPtr hInstance, int uID, [Out] char[] lpBuffer, int nBufferMax);
         /// <summary>
@@ -116,6 +118,7 @@ namespace FSXcontrols
                         if (hInst == IntPtr.Zero) return null;
                         var hBitmap = LoadBitmap(hInst, ResID);
                         IBg = hBitmap == IntPtr.Zero ? null : Image.FromHbitmap(hBitmap);
+                        if (hBitmap != IntPtr.Zero) DeleteObject(hBitmap);
                         // The module handle is freed only after Image.FromHbitmap has copied the
                         // bitmap.
                         FreeLibrary(hInst);
