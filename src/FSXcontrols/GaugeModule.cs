@@ -542,11 +542,10 @@ namespace FSXcontrols
                                 }
                             }
                             // The tooltip comes from the nearest ancestor that has a Name
-                            // attribute. If no ancestor has one, this throws and the enclosing
-                            // catch ends the whole cab scan.
+                            // attribute. If no ancestor has one, the tooltip is empty.
                             mb.ToolTip = (from p in c.Ancestors() 
-                                          select new { ttt=p, ttb=p.Attribute ("Name")}).Where (a=> a.ttb != null).Select (a=> a.ttb)
-                                        .FirstOrDefault ().Value;
+                                          select new { ttt=p, ttb=p.Attribute ("Name")}).Where (a=> a.ttb != null).Select (a=> a.ttb.Value)
+                                        .FirstOrDefault () ?? "";
                             if (mb.ToolTip.Length == 0 || mb.ToolTip == GH.Name)
                             {
                                 mb.Name = '[' + mb.Ordinal.ToString("00") + ']';
@@ -572,8 +571,8 @@ namespace FSXcontrols
                             MouseBox mb = new MouseBox();
                             mb.GH = GH;
                             mb.Ordinal = ci++;
-                            string[] xygh = c.Element("Size").Value.Split(',');
-                            if (xygh.Length > 0) 
+                            string[] xygh = ((string)c.Element("Size") ?? "").Split(',');
+                            if (xygh[0] != "") 
                             {
                                 mb.Box.w = (int)float.Parse(xygh[0], NumberFormatInfo.InvariantInfo);   
                             } 
@@ -608,7 +607,7 @@ namespace FSXcontrols
 
                             // The area's id is used as the tooltip, falling back to the gauge's
                             // id.
-                            mb.ToolTip = (c.Attribute ("id") ?? c.Ancestors("SimGauge.Gauge").First().Attribute("id")).Value;
+                            mb.ToolTip = (string)(c.Attribute ("id") ?? c.Ancestors("SimGauge.Gauge").First().Attribute("id")) ?? "";
                             if (mb.ToolTip.Length == 0 || mb.ToolTip == GH.Name)
                             {
                                 mb.Name = '[' + mb.Ordinal.ToString("00") + ']';
