@@ -255,6 +255,7 @@ namespace FSXcontrols
         /// </summary>
         private GaugeModule(string GaugeFileName)
         {
+            IntPtr hResDLL = IntPtr.Zero;
             try
             {
                 if (GaugeFileName == "|fsx")
@@ -271,9 +272,8 @@ namespace FSXcontrols
                 }
                 Name = Path.GetFileNameWithoutExtension(GaugeFileName);
                 // The language resource library is loaded with flag 1 so that only its string
-                // resources are used by LoadToolTip. The early returns for cab files and failed
-                // loads never free it.
-                IntPtr hResDLL = LoadLibraryEx(Utils.FSXSetupPath + "language", IntPtr.Zero, 1);
+                // resources are used by LoadToolTip. It is freed when the module has been read.
+                hResDLL = LoadLibraryEx(Utils.FSXSetupPath + "language", IntPtr.Zero, 1);
                 dllName = GaugeFileName;
                 string CabFileExt = ".cab";
                 if (GaugeFileName.EndsWith (CabFileExt, StringComparison.InvariantCultureIgnoreCase)) 
@@ -367,10 +367,7 @@ namespace FSXcontrols
                     {
                         LoadGaugeDump(ghs, GaugeList, hResDLL);
                     }
-                    if (hResDLL != IntPtr.Zero)
-                    {
-                        FreeLibrary(hResDLL);
-                    }
+                    FreeLibrary(hModule);
                     hModule = IntPtr.Zero;
                     return;
                 }
@@ -421,16 +418,16 @@ namespace FSXcontrols
                     // Gauge extraction worked, promote in status
                     Utils.EQmodule.SetString("Blacklist", ModuleName, "N");
                 }
-                if (hResDLL!= IntPtr.Zero)
-                {
-                    FreeLibrary(hResDLL);
-                }
             }
             finally
             {
                 if (hModule != IntPtr.Zero)
                 {
                     FreeLibrary(hModule);
+                }
+                if (hResDLL!= IntPtr.Zero)
+                {
+                    FreeLibrary(hResDLL);
                 }
             }
         }
