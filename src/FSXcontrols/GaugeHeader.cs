@@ -75,8 +75,10 @@ namespace FSXcontrols
                                     // empty, Clone throws, and the code falls through to the
                                     // packaged sources.
                                     r1.Intersect(new Rectangle(0, 0, IBg.Width, IBg.Height));
+                                    var IFile = IBg;
                                     if (UI.Length >= 6) IBg = new Bitmap(IBg.Clone(r1, IBg.PixelFormat), int.Parse(UI[4]), int.Parse(UI[5]));
                                     else IBg = IBg.Clone(r1, IBg.PixelFormat);
+                                    IFile.Dispose();
                                     UserImage = true;
                                     return IBg;
                                 }
@@ -97,6 +99,7 @@ namespace FSXcontrols
                             // sizeX records the composed width so callers can scale the gauge.
                             sizeX = bg.Width;
                             IBg = new Bitmap(bg);
+                            bg.Dispose();
                         }
                         catch { }
                     }
@@ -303,8 +306,9 @@ namespace FSXcontrols
                     img.MakeTransparent(Color.Black);
                     gr.DrawImage(img, new PointF(Lx - AAx, Ly - AAy));
                 }
-                catch { return null; }
+                catch { if (gr != null) gr.Dispose(); return null; }
             }
+            if (gr != null) gr.Dispose();
             return all;
             #endregion
         }
@@ -319,7 +323,9 @@ namespace FSXcontrols
                 x = cab.StreamFile(name = "640\\" + name);
             if (x == null) return null;
             // Copying into a new Bitmap detaches it from the source stream.
-            return new Bitmap(Image.FromStream(x));
+            using (x)
+            using (var im = Image.FromStream(x))
+                return new Bitmap(im);
         }
         public string GetXml()
         {
