@@ -62,7 +62,9 @@ namespace FSXcontrols
             }
             // Only the distinct exit code counts as success, so a probe that crashes or is killed
             // while loading the gauge reports failure.
-            return process.ExitCode == SuccessExitCode;
+            int exitCode = process.ExitCode;
+            process.Dispose();
+            return exitCode == SuccessExitCode;
         }
         private static bool GaugeTestLoad(string path)
         {
