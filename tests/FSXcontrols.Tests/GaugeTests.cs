@@ -87,7 +87,8 @@ namespace FSXcontrols.Tests
             return (GaugeModule)Activator.CreateInstance(typeof(GaugeModule), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { file }, null);
         }
 
-        // Writes an uncompressed cabinet of the given name, text, name, text... in that order.
+        // Writes an uncompressed cabinet (one folder, one data block) of the files given as name,
+        // text, name, text..., in that order, and returns its path.
         static string WriteCab(params string[] files)
         {
             var entries = new BinaryWriter(new MemoryStream());
