@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.IO;
+using System.Text;
 
 namespace IniFiles
 {
@@ -50,6 +51,11 @@ namespace IniFiles
            string szSection,
            string szString,
            string szFile);
+
+        // The A functions keep the file in the encoding that ANSI strings are marshalled in: the
+        // system ANSI code page on Windows, UTF-8 under Mono (whose Encoding.Default follows the
+        // locale instead). SetSection and GetSectionText read and write the file text in it too.
+        static readonly Encoding AnsiFile = Type.GetType("Mono.Runtime") == null ? Encoding.Default : new UTF8Encoding(false);
 
         // Properties - basic
         public uint BufferSize { get; set; }
@@ -127,7 +133,7 @@ namespace IniFiles
         // Get the list of entries within the specified section as text
         public string GetSectionText(string section)
         {
-            string[] file = File.ReadAllLines(IniFileName);
+            string[] file = File.ReadAllLines(IniFileName, AnsiFile);
             string sectName = "[" + section + "]";
             bool inSection = false;
             string text = "";
@@ -160,7 +166,7 @@ namespace IniFiles
         {
             // The old section is removed by hand first, so the write below fully replaces it
             // instead of merging keys into it.
-            string content = File.ReadAllText(IniFileName);
+            string content = File.ReadAllText(IniFileName, AnsiFile);
             int sectIdx = 0;
 
             // A section on the first line has no preceding newline, so that case is checked
@@ -184,7 +190,7 @@ namespace IniFiles
                     content = content.Remove(sectIdx);
             }
 
-            File.WriteAllText(IniFileName, content);
+            File.WriteAllText(IniFileName, content, AnsiFile);
             // When the section was not found, nothing is removed and the API appends it as a new
             // section.
             return WritePrivateProfileSectionA(section, data, IniFileName);
