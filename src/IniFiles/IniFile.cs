@@ -149,7 +149,7 @@ namespace IniFiles
                 }
                 // Tested after the inSection block so the header line itself is not added to the
                 // text.
-                if (li.StartsWith(sectName))
+                if (li.StartsWith(sectName, StringComparison.OrdinalIgnoreCase))
                     inSection = true;
             }
             return text;
