@@ -231,8 +231,8 @@ namespace Utils
                             return 1;
                         }
                     }
-                        // Empty FilesToExtract means extract all files
-                    else if (FilesToExtract == null || FilesToExtract.Length == 0)
+                        // No FilesToExtract (Directory) means list all files; an empty one extracts none
+                    else if (FilesToExtract == null)
                     {
                         // Only list the names in Directory mode
                         FileList.Add(pfdin.psz1); 
@@ -365,7 +365,7 @@ namespace Utils
                 if (FileList == null)
                 {
                     FileList = new List<string>();
-                    FilesToExtract = null; // Empty means extract/list all the files
+                    FilesToExtract = null; // None means list all the files
 
                     // This call will populate the FileList object
                     FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar,

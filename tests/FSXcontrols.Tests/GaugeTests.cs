@@ -75,6 +75,10 @@ namespace FSXcontrols.Tests
             seen.Clear();
             cab.StreamFiles(new[] { "clock_face.bmp", "missing.bmp" }, (name, content) => { seen.Add(name); return true; });
             Assert.Equal(new[] { "clock_face.bmp" }, seen);
+            // An empty name list extracts nothing, and lists nothing into Directory again.
+            cab.StreamFiles(new string[0], (name, content) => { seen.Add(name); return true; });
+            Assert.Equal(new[] { "clock_face.bmp" }, seen);
+            Assert.Equal(cab.Directory.Distinct(), cab.Directory);
             Assert.Empty(new global::Utils.CabReader(Gauges + "Broken.gau").Directory);
         }
 
