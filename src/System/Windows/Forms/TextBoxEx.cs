@@ -74,13 +74,13 @@ namespace System.Windows.Forms
 				// text.
 				if(!Focused && Text.Length==0 && BackText!=null)
 				{
-					Graphics g = Graphics.FromHwnd(Handle);
+					using(Graphics g = Graphics.FromHwnd(Handle))
 					using(Brush brush = new SolidBrush(SystemColors.ControlDark))
 						g.DrawString(BackText, Font, brush, GetPositionFromCharIndex(0));
 				}
 				else if(DragMode)
 				{
-					Graphics g = Graphics.FromHwnd(Handle);
+					using(Graphics g = Graphics.FromHwnd(Handle))
 					using(Pen pen = new Pen(SystemColors.Highlight))
 						g.DrawLine(pen, DragCharPosition, DragCharPosition + new Size(0,CaretHeight));
 				}
