@@ -181,8 +181,12 @@ namespace System.Windows.Forms
 
 		protected override void OnQueryContinueDrag(QueryContinueDragEventArgs qcdevent)
 		{
-			if(qcdevent.Action==DragAction.Drop)
+			// A drag ends on a drop or a cancel (Escape); the repaint wipes the drop marker.
+			if(qcdevent.Action!=DragAction.Continue)
+			{
 				DragMode = false;
+				Invalidate();
+			}
 			base.OnQueryContinueDrag (qcdevent);
 		}
 	}
