@@ -421,8 +421,14 @@ namespace Utils
             Array.Sort(FilesToExtract);
 
             MemBuf = null;
-            FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar, 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
-            ReadCallBack = null;
+            try
+            {
+                FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar, 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
+            }
+            finally
+            {
+                ReadCallBack = null;
+            }
         }
 
         public void StreamFiles(string regexp, CabReadCallBack f)
@@ -431,11 +437,17 @@ namespace Utils
             FileMask = new Regex(regexp, RegexOptions.IgnoreCase);
 
             MemBuf = null;
-            FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar, 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
-            // Mask and callback are reset afterwards, otherwise later Directory or ReadFile calls
-            // would still filter by the mask.
-            FileMask = null;
-            ReadCallBack = null;
+            try
+            {
+                FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar, 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
+            }
+            finally
+            {
+                // Mask and callback are reset afterwards, also when the callback throws, otherwise
+                // later Directory or ReadFile calls would still filter by the mask.
+                FileMask = null;
+                ReadCallBack = null;
+            }
         }
 
 #endregion
