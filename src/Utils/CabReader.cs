@@ -367,9 +367,11 @@ namespace Utils
                     FileList = new List<string>();
                     FilesToExtract = null; // None means list all the files
 
-                    // This call will populate the FileList object
-                    FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar,
-                        0, fnNotify, IntPtr.Zero, IntPtr.Zero);
+                    // This call will populate the FileList object; a cabinet it cannot read gives
+                    // null, as ReadFile does, and is tried again on the next read
+                    if (FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar,
+                        0, fnNotify, IntPtr.Zero, IntPtr.Zero) == 0)
+                        FileList = null;
                 }
                 return FileList;
             }

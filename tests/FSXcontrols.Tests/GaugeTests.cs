@@ -79,7 +79,7 @@ namespace FSXcontrols.Tests
             cab.StreamFiles(new string[0], (name, content) => { seen.Add(name); return true; });
             Assert.Equal(new[] { "clock_face.bmp" }, seen);
             Assert.Equal(cab.Directory.Distinct(), cab.Directory);
-            Assert.Empty(new global::Utils.CabReader(Gauges + "Broken.gau").Directory);
+            Assert.Null(new global::Utils.CabReader(Gauges + "Broken.gau").Directory);
         }
 
         [Fact]
