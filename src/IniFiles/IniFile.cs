@@ -15,7 +15,7 @@ namespace IniFiles
            string szSection,
            string szKey,
            string szDefault,
-           [Out] char[] szReturn,
+           [Out] byte[] szReturn,
            uint dwsize,
            string szFile);
 
@@ -28,14 +28,14 @@ namespace IniFiles
 
         [DllImport("kernel32.dll", CharSet = CharSet.Ansi)]
         private static extern uint GetPrivateProfileSectionNamesA(
-           [Out] char[] szReturn,
+           [Out] byte[] szReturn,
            uint dwsize,
            string szFile);
 
         [DllImport("kernel32.dll", CharSet = CharSet.Ansi)]
         private static extern uint GetPrivateProfileSectionA(
            string szSection,
-           [Out] char[] szReturn,
+           [Out] byte[] szReturn,
            uint dwsize,
            string szFile);
 
@@ -54,7 +54,8 @@ namespace IniFiles
 
         // The A functions keep the file in the encoding that ANSI strings are marshalled in: the
         // system ANSI code page on Windows, UTF-8 under Mono (whose Encoding.Default follows the
-        // locale instead). SetSection and GetSectionText read and write the file text in it too.
+        // locale instead). The text they return is decoded, and SetSection and GetSectionText read
+        // and write the file text, in it too (Mono's char[] marshalling took each byte as a char).
         static readonly Encoding AnsiFile = Type.GetType("Mono.Runtime") == null ? Encoding.Default : new UTF8Encoding(false);
 
         // Properties - basic
@@ -73,11 +74,11 @@ namespace IniFiles
         {
             // The API truncates values that do not fit, so at the default 256 a longer value comes
             // back cut short.
-            char[] buffer = new char[BufferSize];
+            byte[] buffer = new byte[BufferSize];
             // The return count excludes the terminating null, so it can be used directly as the
-            // string length.
+            // text's length in bytes.
             ulong c = GetPrivateProfileStringA(section, key, def, buffer, BufferSize, IniFileName);
-            return new string(buffer, 0, (int)c);
+            return AnsiFile.GetString(buffer, 0, (int)c);
         }
 
         // Get an int from an INI file defaulting to def if it doesn't exist
@@ -91,13 +92,13 @@ namespace IniFiles
         {
             // Section names come back as a list of null-terminated strings ending in an extra
             // null, so "A\0B\0\0" gives c = 4.
-            char[] buffer = new char[32768];
+            byte[] buffer = new byte[32768];
             ulong c = GetPrivateProfileSectionNamesA(buffer, 32768, IniFileName);
             if (c == 0)
                 return new string[0];
             // Dropping the final null before splitting stops Split from yielding an empty last
             // entry; the result for "A\0B\0\0" is {"A","B"}.
-            string text = new string(buffer, 0, (int)c-1);	// chop off final null
+            string text = AnsiFile.GetString(buffer, 0, (int)c-1);	// chop off final null
             return text.Split('\0');
         }
 
@@ -120,13 +121,13 @@ namespace IniFiles
         // Get the list of entries within the specified section
         public string[] GetSection(string section)
         {
-            char[] buffer = new char[32768];
+            byte[] buffer = new byte[32768];
             // Each entry is returned as a "key=value" string, separated by nulls in the same
             // double-null layout as section names.
             ulong c = GetPrivateProfileSectionA(section, buffer, 32768, IniFileName);
             if (c == 0)
                 return new string[0];
-            string text = new string(buffer, 0, (int)c - 1);	// chop off final null
+            string text = AnsiFile.GetString(buffer, 0, (int)c - 1);	// chop off final null
             return text.Split('\0');
         }
 

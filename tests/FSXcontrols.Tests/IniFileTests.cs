@@ -27,6 +27,11 @@ namespace FSXcontrols.Tests
             ini.SetString("Groups", "2", null);
             Assert.Equal(7, ini.GetInt("Other", "m", 0));
             Assert.Equal("?", ini.GetString("Groups", "2", "?"));
+            // Non-ASCII text comes back as it was written (Mono's char[] marshalling took the bytes
+            // as Latin-1).
+            ini.SetString("Groups", "3", "Hélicoptères");
+            Assert.Equal("Hélicoptères", ini.GetString("Groups", "3", ""));
+            Assert.Equal(new[] { "3=Hélicoptères" }, ini.GetSection("Groups"));
 
             ini.SetSection("Script.B", "1 2 +\n3");
             Assert.Equal(new[] { "1 2 +", "3" }, ini.GetSection("Script.B"));
