@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.IO;
+using System.Text;
 
 namespace IniFiles
 {
@@ -14,7 +15,7 @@ namespace IniFiles
            string szSection,
            string szKey,
            string szDefault,
-           [Out] char[] szReturn,
+           [Out] byte[] szReturn,
            uint dwsize,
            string szFile);
 
@@ -27,14 +28,14 @@ namespace IniFiles
 
         [DllImport("kernel32.dll", CharSet = CharSet.Ansi)]
         private static extern uint GetPrivateProfileSectionNamesA(
-           [Out] char[] szReturn,
+           [Out] byte[] szReturn,
            uint dwsize,
            string szFile);
 
         [DllImport("kernel32.dll", CharSet = CharSet.Ansi)]
         private static extern uint GetPrivateProfileSectionA(
            string szSection,
-           [Out] char[] szReturn,
+           [Out] byte[] szReturn,
            uint dwsize,
            string szFile);
 
@@ -50,6 +51,12 @@ namespace IniFiles
            string szSection,
            string szString,
            string szFile);
+
+        // The A functions keep the file in the encoding that ANSI strings are marshalled in: the
+        // system ANSI code page on Windows, UTF-8 under Mono (whose Encoding.Default follows the
+        // locale instead). The text they return is decoded, and SetSection and GetSectionText read
+        // and write the file text, in it too (Mono's char[] marshalling took each byte as a char).
+        static readonly Encoding AnsiFile = Type.GetType("Mono.Runtime") == null ? Encoding.Default : new UTF8Encoding(false);
 
         // Properties - basic
         public uint BufferSize { get; set; }
@@ -67,11 +74,11 @@ namespace IniFiles
         {
             // The API truncates values that do not fit, so at the default 256 a longer value comes
             // back cut short.
-            char[] buffer = new char[BufferSize];
+            byte[] buffer = new byte[BufferSize];
             // The return count excludes the terminating null, so it can be used directly as the
-            // string length.
+            // text's length in bytes.
             ulong c = GetPrivateProfileStringA(section, key, def, buffer, BufferSize, IniFileName);
-            return new string(buffer, 0, (int)c);
+            return AnsiFile.GetString(buffer, 0, (int)c);
         }
 
         // Get an int from an INI file defaulting to def if it doesn't exist
@@ -85,13 +92,13 @@ namespace IniFiles
         {
             // Section names come back as a list of null-terminated strings ending in an extra
             // null, so "A\0B\0\0" gives c = 4.
-            char[] buffer = new char[32768];
+            byte[] buffer = new byte[32768];
             ulong c = GetPrivateProfileSectionNamesA(buffer, 32768, IniFileName);
             if (c == 0)
                 return new string[0];
             // Dropping the final null before splitting stops Split from yielding an empty last
             // entry; the result for "A\0B\0\0" is {"A","B"}.
-            string text = new string(buffer, 0, (int)c-1);	// chop off final null
+            string text = AnsiFile.GetString(buffer, 0, (int)c-1);	// chop off final null
             return text.Split('\0');
         }
 
@@ -114,20 +121,20 @@ namespace IniFiles
         // Get the list of entries within the specified section
         public string[] GetSection(string section)
         {
-            char[] buffer = new char[32768];
+            byte[] buffer = new byte[32768];
             // Each entry is returned as a "key=value" string, separated by nulls in the same
             // double-null layout as section names.
             ulong c = GetPrivateProfileSectionA(section, buffer, 32768, IniFileName);
             if (c == 0)
                 return new string[0];
-            string text = new string(buffer, 0, (int)c - 1);	// chop off final null
+            string text = AnsiFile.GetString(buffer, 0, (int)c - 1);	// chop off final null
             return text.Split('\0');
         }
 
         // Get the list of entries within the specified section as text
         public string GetSectionText(string section)
         {
-            string[] file = File.ReadAllLines(IniFileName);
+            string[] file = File.ReadAllLines(IniFileName, AnsiFile);
             string sectName = "[" + section + "]";
             bool inSection = false;
             string text = "";
@@ -143,7 +150,7 @@ namespace IniFiles
                 }
                 // Tested after the inSection block so the header line itself is not added to the
                 // text.
-                if (li.StartsWith(sectName))
+                if (li.StartsWith(sectName, StringComparison.OrdinalIgnoreCase))
                     inSection = true;
             }
             return text;
@@ -160,7 +167,7 @@ namespace IniFiles
         {
             // The old section is removed by hand first, so the write below fully replaces it
             // instead of merging keys into it.
-            string content = File.ReadAllText(IniFileName);
+            string content = File.ReadAllText(IniFileName, AnsiFile);
             int sectIdx = 0;
 
             // A section on the first line has no preceding newline, so that case is checked
@@ -184,7 +191,7 @@ namespace IniFiles
                     content = content.Remove(sectIdx);
             }
 
-            File.WriteAllText(IniFileName, content);
+            File.WriteAllText(IniFileName, content, AnsiFile);
             // When the section was not found, nothing is removed and the API appends it as a new
             // section.
             return WritePrivateProfileSectionA(section, data, IniFileName);

@@ -231,8 +231,8 @@ namespace Utils
                             return 1;
                         }
                     }
-                        // Empty FilesToExtract means extract all files
-                    else if (FilesToExtract == null || FilesToExtract.Length == 0)
+                        // No FilesToExtract (Directory) means list all files; an empty one extracts none
+                    else if (FilesToExtract == null)
                     {
                         // Only list the names in Directory mode
                         FileList.Add(pfdin.psz1); 
@@ -365,11 +365,13 @@ namespace Utils
                 if (FileList == null)
                 {
                     FileList = new List<string>();
-                    FilesToExtract = null; // Empty means extract/list all the files
+                    FilesToExtract = null; // None means list all the files
 
-                    // This call will populate the FileList object
-                    FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar,
-                        0, fnNotify, IntPtr.Zero, IntPtr.Zero);
+                    // This call will populate the FileList object; a cabinet it cannot read gives
+                    // null, as ReadFile does, and is tried again on the next read
+                    if (FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar,
+                        0, fnNotify, IntPtr.Zero, IntPtr.Zero) == 0)
+                        FileList = null;
                 }
                 return FileList;
             }
@@ -421,8 +423,14 @@ namespace Utils
             Array.Sort(FilesToExtract);
 
             MemBuf = null;
-            FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar, 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
-            ReadCallBack = null;
+            try
+            {
+                FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar, 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
+            }
+            finally
+            {
+                ReadCallBack = null;
+            }
         }
 
         public void StreamFiles(string regexp, CabReadCallBack f)
@@ -431,11 +439,17 @@ namespace Utils
             FileMask = new Regex(regexp, RegexOptions.IgnoreCase);
 
             MemBuf = null;
-            FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar, 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
-            // Mask and callback are reset afterwards, otherwise later Directory or ReadFile calls
-            // would still filter by the mask.
-            FileMask = null;
-            ReadCallBack = null;
+            try
+            {
+                FDICopy(hContext, Path.GetFileName(FileName), Path.GetDirectoryName(FileName) + Path.DirectorySeparatorChar, 0, fnNotify, IntPtr.Zero, IntPtr.Zero);
+            }
+            finally
+            {
+                // Mask and callback are reset afterwards, also when the callback throws, otherwise
+                // later Directory or ReadFile calls would still filter by the mask.
+                FileMask = null;
+                ReadCallBack = null;
+            }
         }
 
 #endregion
