@@ -312,8 +312,8 @@ namespace FSXcontrols
                         {
                             // A group is saved for an aircraft only if it has a name or some
                             // action still uses it. Group 0 is never written. The GroupNames
-                            // indexer throws if g has no entry, and that exception is caught and
-                            // logged for the whole save.
+                            // indexer throws if g has no entry, and that exception is logged and
+                            // fails the whole save.
                             if (g > 0 && (ConfigRoot.GroupNames[g] != "" || IsGroupUsed(g)))
                                 ss += g.ToString() + ' ';
                         }
@@ -410,6 +410,7 @@ namespace FSXcontrols
             catch (Exception ex)
             {
                 Utils.Ex2Log(ex);
+                throw;
             }
         }
 

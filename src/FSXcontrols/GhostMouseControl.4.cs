@@ -279,6 +279,7 @@ namespace FSXcontrols
 
             if (gbACFilter.Visible)
             {
+                ma.Group = 0;
                 if (cbFSXnative.Checked)
                     ma.Filter = FilterFlags.AllAC;
                 else if (cbGroups.SelectedItem != null)
@@ -296,12 +297,12 @@ namespace FSXcontrols
                 }
             }
 
-			// For Dump and XML gauges Options is only a flag bit, set to 1 by the accelerator box;
-			// it is not cleared here when unchecked.
+			// For Dump and XML gauges Options is only a flag bit, set to 1 by the accelerator box
+			// and cleared when it is unchecked.
 			if (GaugeType != GaugeTypes.Dump && GaugeType != GaugeTypes.XML)
 				ma.Options = (int)udParameter.Value;
-			else if (cbRBAccelerator.Checked)
-				ma.Options = 1;
+			else
+				ma.Options = cbRBAccelerator.Checked ? 1 : 0;
 
 			string shortcut = tbEvent.Text.Trim();
 			ma.Shortcut = shortcut;

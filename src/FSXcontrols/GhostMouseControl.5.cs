@@ -749,7 +749,7 @@ namespace FSXcontrols
 								else dimX = gh.sizeX * (winScalePX) / (winScaleMM);
 								int dimY = 0;
 								if (gparams.Length > 5) dimY = int.Parse(gparams[5]) * (winScalePX) / (winScaleMM);
-								else if (Background != null) dimY = dimX * Background.Height / Background.Width * (winScalePX) / (winScaleMM);
+								else if (Background != null) dimY = dimX * Background.Height / Background.Width;
 								else continue;
 
 								{

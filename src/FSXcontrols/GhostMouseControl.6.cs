@@ -15,10 +15,9 @@ namespace FSXcontrols
 		{
 			if (af != null)
 			{
-				// First() throws if no aircraft variant refers to this air file, so a filter file
-				// with no matching variant fails here rather than falling back to the user scripts
-				// entry.
-				var match = ConfigRoot.Aircrafts.SelectMany(ac => ac.Variants, (ac, av) => new { ac, av }).Where(a => a.av.AirFile == af).Select(a => a.av.ModelFile).First();
+				// A filter file that no aircraft variant refers to has no model, and falls back to
+				// the user scripts entry.
+				var match = ConfigRoot.Aircrafts.SelectMany(ac => ac.Variants, (ac, av) => new { ac, av }).Where(a => a.av.AirFile == af).Select(a => a.av.ModelFile).FirstOrDefault();
 
 				if (match != null)
 					foreach (MDLitem mdl in cbModelFile.Items)
@@ -140,9 +139,9 @@ namespace FSXcontrols
 				// chosen, or none.
 				switch (ModelScriptButton)
 				{
-				case MouseButtons.Left: if ((mf & MouseFlags.Lclk) != 0) rbLeft.Checked = true; return;
-				case MouseButtons.Right: if ((mf & MouseFlags.Rclk) != 0) rbRight.Checked = true; return;
-				case MouseButtons.Middle: if ((mf & MouseFlags.Mclk) != 0) rbMiddle.Checked = true; return;
+				case MouseButtons.Left: if ((mf & MouseFlags.Lclk) != 0) { rbLeft.Checked = true; return; } break;
+				case MouseButtons.Right: if ((mf & MouseFlags.Rclk) != 0) { rbRight.Checked = true; return; } break;
+				case MouseButtons.Middle: if ((mf & MouseFlags.Mclk) != 0) { rbMiddle.Checked = true; return; } break;
 				}
 				if ((mf & MouseFlags.Lclk) != 0) rbLeft.Checked = true;
 				else if ((mf & MouseFlags.Rclk) != 0) rbRight.Checked = true;
@@ -308,8 +307,8 @@ namespace FSXcontrols
 			dSave.Filter = "FSX controls file|*.xml";
 			dSave.FileName = XmlFileName;
 
-			// When a save throws, the dialog is shown again so another name can be picked; it
-			// stops on success or on cancel.
+			// When a save throws, the error is shown and the dialog is shown again so another
+			// name can be picked; it stops on success or on cancel.
 			while (DialogResult.OK == dSave.ShowDialog())
 				try
 				{
@@ -318,7 +317,7 @@ namespace FSXcontrols
 					this.ParentForm.Text = "FSXcontrols - " + XmlFileName;
 					break;
 				}
-				catch { }
+				catch (Exception ex) { MessageBox.Show(ex.Message, "File save error", MessageBoxButtons.OK, MessageBoxIcon.Error); }
 		}
 
 		private void bnSave_Click(object sender, EventArgs e)

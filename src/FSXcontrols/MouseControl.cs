@@ -117,7 +117,7 @@ namespace FSXcontrols
       {
         CmdList.Clear();
         //Read the cfg file
-        IniFile ini = new IniFile(Utils.FSXConfigPath + "\\EQmodule.cfg");
+        IniFile ini = new IniFile(Utils.FSXConfigPath + "EQmodule.cfg");
         ini.BufferSize = 0x8000;
         string[] cmds = ini.GetSection("MouseControls");
 
@@ -569,7 +569,7 @@ namespace FSXcontrols
             s += ";" + act.Options.ToString("X");
           s += '\n';
         }
-        IniFile ini = new IniFile(Utils.FSXConfigPath + "\\EQmodule.cfg");
+        IniFile ini = new IniFile(Utils.FSXConfigPath + "EQmodule.cfg");
         // Clear the section first so that commands deleted since the last load do not survive in
         // the file.
         ini.SetSection("MouseControls", null);
@@ -665,7 +665,7 @@ namespace FSXcontrols
     {
       try
       {
-        IniFile cfg = new IniFile(Utils.FSXConfigPath + "\\EQmodule.cfg");
+        IniFile cfg = new IniFile(Utils.FSXConfigPath + "EQmodule.cfg");
         GaugeModule g = (GaugeModule)tvBoxes.SelectedNode.Tag;
         if (LoadDump.Checked)
         {
@@ -681,7 +681,7 @@ namespace FSXcontrols
         }
         else
         {
-          IniFile dump = new IniFile(Utils.FSXConfigPath + "GaugeDump\\GaugeDump.cfg");
+          IniFile dump = new IniFile(Utils.FSXConfigPath + "GaugeDump/GaugeDump.cfg");
           // Blacklist with "Y" only when a dump section already exists. Otherwise "N" is written,
           // and the user is told the dump is created when an aircraft using the module loads.
           if (dump.GetSection(g.ModuleName).Length > 0 ||

@@ -210,7 +210,8 @@ namespace FSXcontrols
     private void mnSave_ButtonClick(object sender, EventArgs e)
     {
       SaveScript();
-      mnRevert.Enabled = false;
+      // A save refused for a taken name leaves the edits unsaved.
+      if (tbName.Text == ScriptToEdit) mnRevert.Enabled = false;
     }
 
     private void bnNameAuto_Click(object sender, EventArgs e)

@@ -269,6 +269,16 @@ namespace FSXcontrols.Tests
             menu.Items["mnDefaultImage"].PerformClick();
             Assert.Equal("", Utils.EQmodule.GetString("UserImages.Cessna.cab", "0", ""));
             Assert.False(gh.UserImage);
+
+            // A panel entry without a height keeps the proportions of the gauge's own image.
+            string panel = Utils.FSXSetupPath + "SimObjects/Airplanes/C172/panel/Panel.cfg";
+            using (new KeptFiles(panel))
+            {
+                File.WriteAllText(panel, File.ReadAllText(panel).Replace("10,10,100,100", "10,10,100"));
+                menu.Items["mnPanelImage"].PerformClick();
+                int[] d = Utils.EQmodule.GetString("UserImages.Cessna.cab", "0", "").Split('|')[1].Split(';').Select(int.Parse).ToArray();
+                Assert.Equal(d[2] * d[5] / d[4], d[3]);
+            }
         }
 
         [Fact]
@@ -324,6 +334,22 @@ namespace FSXcontrols.Tests
             load.PerformClick();
             // The module has a dump, so it is blacklisted again (read from the dump).
             Assert.Equal("Y", Utils.EQmodule.GetString("Blacklist", "Bell206.gau", ""));
+        }
+
+        [Fact]
+        public void OlderEditorBlacklistsAModuleWithADumpAsReadFromIt()
+        {
+            Utils.EQmodule.SetString("Blacklist", "Bell206.gau", null);
+            using (var older = new MouseControl())
+            {
+                older.Show();
+                TreeView boxes = Ui.Find<TreeView>(older, "tvBoxes");
+                boxes.SelectedNode = Ui.Node(boxes, "Bell206.gau");
+                var told = Ui.Answer(DialogResult.OK);
+                boxes.SelectedNode.ContextMenuStrip.Items["LoadDump"].PerformClick();
+                Assert.Contains("The changes will be in effect next time FSXcontrols starts", told);
+                Assert.Equal("Y", Utils.EQmodule.GetString("Blacklist", "Bell206.gau", ""));
+            }
         }
 
         [Fact]
@@ -390,6 +416,23 @@ namespace FSXcontrols.Tests
             Assert.Equal(1, saved.Group);
             Choose(0);
             Assert.Empty(Node(" FSX", "Fuel", "FUEL_SELECTOR_ALL").Nodes);
+
+            // Edited to take every aircraft type, it drops its group.
+            Choose(1);
+            tree.SelectedNode = Node(" FSX", "Fuel", "FUEL_SELECTOR_ALL").Nodes[0];
+            CheckBox all = Get<CheckBox>("cbAll");
+            all.Checked = true;
+            Ui.Call(gm, "cbAll_Click", all, EventArgs.Empty);
+            Get<Button>("bnAccept").PerformClick();
+            Assert.Equal(0, Actions(" FSX", "Fuel", "FUEL_SELECTOR_ALL").Single().Group);
+        }
+
+        [Fact]
+        public void ASaveThatFailsTellsItsCaller()
+        {
+            // An aircraft in a group without a name entry.
+            ConfigRoot.AirFiles[0].Groups.Add(ConfigRoot.GroupNames.Keys.Max() + 1);
+            Assert.Throws<KeyNotFoundException>(() => gm.ForceSave());
         }
 
         [Fact]
@@ -441,6 +484,22 @@ namespace FSXcontrols.Tests
             var bound = (MouseAction)tree.SelectedNode.Tag;
             Assert.Equal("joystick:0:button:4 => " + bound.MB.Name, tree.SelectedNode.Text);
             Assert.Equal("Airspeed", tree.SelectedNode.Parent.Parent.Text);
+        }
+
+        [Fact]
+        public void UncheckingTheAcceleratorOfAnXmlGaugeBindingClearsIt()
+        {
+            Choose(1);
+            TreeNode box = Node("Cessna.cab", "Airspeed").Nodes[0];
+            tree.SelectedNode = box;
+            CheckBox accelerator = Get<CheckBox>("cbRBAccelerator");
+            accelerator.Checked = true;
+            TreeNode bound = Bind(box, "F5", "F5");
+            Assert.Equal(1, ((MouseAction)bound.Tag).Options);
+            Capture(bound, "F6", "F6");
+            accelerator.Checked = false;
+            Get<Button>("bnAccept").PerformClick();
+            Assert.Equal(0, ((MouseAction)tree.SelectedNode.Tag).Options);
         }
 
         ScriptManager Editor()
@@ -498,6 +557,7 @@ namespace FSXcontrols.Tests
             tools.Items["mnSave"].PerformClick();
             Assert.Contains("Script Gear toggle already exists.", told);
             Assert.StartsWith("(A:GEAR HANDLE POSITION,bool)", gm.Scripts["Gear toggle"]);
+            Assert.True(tools.Items["mnSave"].Enabled);
         }
 
         [Fact]
@@ -523,13 +583,30 @@ namespace FSXcontrols.Tests
             Ui.Find<ToolStrip>(Editor(), "tsScriptEditor").Items["mnAssign"].PerformClick();
             strip.Items["bnUser"].PerformClick();
             Assert.DoesNotContain(list.Items.Cast<ListViewItem>(), i => i.Text.StartsWith("!"));
-            list.Items.Cast<ListViewItem>().Single(i => i.Text == "Flaps by mouse").Selected = true;
+            ListViewItem flaps = list.Items.Cast<ListViewItem>().Single(i => i.Text == "Flaps by mouse");
+            flaps.Selected = true;
             Assert.True(Get<RadioButton>("rbLeft").Enabled && Get<RadioButton>("rbRight").Enabled);
             Assert.False(Get<RadioButton>("rbMiddle").Enabled);
+            // A right click picks the right button; a script without it then takes the left one.
+            Ui.Call(gm, "lvControls_MouseClick", list, new MouseEventArgs(MouseButtons.Right, 1, flaps.Position.X + 2, flaps.Position.Y + 2, 0));
+            Assert.True(Get<RadioButton>("rbRight").Checked);
+            list.Items.Cast<ListViewItem>().Single(i => i.Text == "Gear toggle").Selected = true;
+            Assert.True(Get<RadioButton>("rbLeft").Checked);
             strip.Items["bnAnonym"].PerformClick();     // checks itself on a click
             Assert.Contains(list.Items.Cast<ListViewItem>(), i => i.Text == "!Landing gear lever::Cessnas");
             ((ToolStripButton)strip.Items["bnScriptTooltip"]).Checked = true;
             Assert.True(list.ShowItemToolTips);
+
+            // An aircraft choice whose flight model no aircraft flies shows the user's library.
+            Get<Button>("bnCancel").PerformClick();
+            Choose(1);
+            var stray = new AirFile { AirPath = "stray" };
+            stray.Groups.Add(ConfigRoot.GroupNames.Keys.Max() + 1);
+            ConfigRoot.GroupNames.Add(stray.Groups[0], "Stray");
+            ConfigRoot.AirFiles.Add(stray);
+            var choices = form.MainMenuStrip.Items.OfType<ToolStripComboBox>().Single();
+            choices.SelectedIndex = choices.Items.Add(new AircraftSelector(stray.Groups[0]));
+            Assert.Equal(0, models.SelectedIndex);
         }
 
         [Fact]
