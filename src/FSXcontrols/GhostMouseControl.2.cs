@@ -256,7 +256,7 @@ namespace FSXcontrols
         {
             get
             {
-                return splitTools.RectangleToScreen(splitTools.Bounds);
+                return splitTools.Parent.RectangleToScreen(splitTools.Bounds);
             }
         }
         #endregion

@@ -344,7 +344,10 @@ namespace FSXcontrols
 				// Nothing is enabled without a selection and a shortcut, so an empty shortcut can
 				// never be accepted.
 				if (tvEvents.SelectedNode == null || tbEvent.Text.Length == 0)
+				{
+					bnAccept.Enabled = false;
 					return;
+				}
 				bnAccept.Enabled = tvEvents.SelectedNode.Level == 3
 					|| rbLeft.Checked || rbRight.Checked || rbMiddle.Checked || rbNull.Checked
 					|| GaugeType != GaugeTypes.Dump && GaugeType != GaugeTypes.XML;
@@ -505,6 +508,7 @@ namespace FSXcontrols
 					HatchBrush hb = new HatchBrush(HatchStyle.DiagonalCross, Color.LightGray, Color.White);
 					e.Graphics.FillRectangle(hb, BitmapRect);
 					e.Graphics.DrawImage(Background, BitmapRect);
+					hb.Dispose();
 				}
 
 				Pen p = new Pen(Color.Black);
@@ -518,11 +522,14 @@ namespace FSXcontrols
 						e.Graphics.DrawRectangle(q, db.x, db.y, db.w, db.h);
 					}
 				}
+				p.Dispose();
+				q.Dispose();
 				if (SelectedBox >= 0)
 				{
 					Pen r = new Pen(Color.Red);
 					r.Width = 3;
 					e.Graphics.DrawRectangle(r, Boxes[SelectedBox].x, Boxes[SelectedBox].y, Boxes[SelectedBox].w, Boxes[SelectedBox].h);
+					r.Dispose();
 				}
 			}
 			catch (Exception x)

@@ -466,8 +466,8 @@ namespace FSXcontrols
 			string txt = DXI.ToString();
 			if (txt.StartsWith("mouse:"))
 			{
-				// Index 6 is just past "mouse:", so "mouse:x" becomes "mouse:yokex". Captured
-				// mouse input defaults to yoke mode, so the look box is cleared.
+				// Index 6 is just past "mouse:", so "mouse::button:1" becomes "mouse:yoke:button:1".
+				// Captured mouse input defaults to yoke mode, so the look box is cleared.
 				txt = txt.Insert(6, "yoke");
 				cbMouseLook.Checked = false;
 			}
@@ -610,8 +610,8 @@ namespace FSXcontrols
 					{
 						Utils.EQmodule.SetString("Blacklist", key, null);
 						tvEvents.SelectedNode.BackColor = tvEvents.BackColor;
+						tvEvents.SelectedNode.BackColor = SystemColors.Window;
 					}
-					tvEvents.SelectedNode.BackColor = SystemColors.Window;
 				}
 				else
 				{
@@ -682,7 +682,7 @@ namespace FSXcontrols
 			}
 			try
 			{
-				Bitmap bm = new Bitmap(fd.FileName);
+				new Bitmap(fd.FileName).Dispose();
 				GaugeHeader gh = (GaugeHeader)tvEvents.SelectedNode.Tag;
 				// The user image is stored per module section under the gauge ordinal.
 				Utils.EQmodule.SetString("UserImages." + tvEvents.SelectedNode.Parent.Text, gh.Ordinal.ToString(), fd.FileName);
@@ -690,7 +690,11 @@ namespace FSXcontrols
 				// Re-running AfterSelect reloads the background with the new image.
 				tvEvents_AfterSelect(sender, new TreeViewEventArgs(tvEvents.SelectedNode));
 			}
-			catch (Exception) { }
+			catch (Exception ex)
+			{
+				Utils.Ex2Log(ex);
+				MessageBox.Show(ex.Message, "Image loading error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+			}
 		}
 		private void mnDefaultImage_Click(object sender, EventArgs e)
 		{
@@ -738,12 +742,13 @@ namespace FSXcontrols
 									continue;
 								bmpPath = Path.Combine(Path.GetDirectoryName(filecfg), bmpPath.Replace('\\', Path.DirectorySeparatorChar));
 
-								Bitmap bg = new Bitmap(bmpPath);
+								int bgWidth;
+								using (Bitmap bg = new Bitmap(bmpPath)) bgWidth = bg.Width;
 								// Only the first size_mm value is used. Without a background,
 								// pixel and mm scales are equal, so the ratio is 1. Example:
 								// bitmap width 1024, size_mm 2048, gauge width 200 gives dimX 100.
 								int winScaleMM = int.Parse(panelCfg.GetString(win.Substring(0, 8), "size_mm", "").Split(',')[0]);
-								int winScalePX = Background != null ? bg.Width : winScaleMM;
+								int winScalePX = Background != null ? bgWidth : winScaleMM;
 								int dimX = 0;
 								if (gparams.Length > 4) dimX = int.Parse(gparams[4]) * (winScalePX) / (winScaleMM);
 								else dimX = gh.sizeX * (winScalePX) / (winScaleMM);

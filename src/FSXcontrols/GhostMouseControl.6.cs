@@ -415,9 +415,14 @@ namespace FSXcontrols
 					// equality marks that command in the list.
 					if (cn == nd) li.Selected = true;
 				}
+				// An empty list hides the usage panel.
+				if (lvDupes.Items.Count == 0)
+				{
+					splitTree.Panel2Collapsed = true;
+					return;
+				}
 				// Row height is taken from the Y position of the first item, which assumes a
-				// header row above it; the extra row leaves room for the header. This throws when
-				// the list is empty, and the catch below only logs it.
+				// header row above it; the extra row leaves room for the header.
 				int lvh = (lvDupes.Items.Count + 1) * lvDupes.Items[0].Position.Y + SystemInformation.HorizontalScrollBarHeight;
 				splitTree.SplitterDistance = splitTree.ClientSize.Height - lvh - splitTree.SplitterWidth;
 				splitTree.Panel2Collapsed = false;

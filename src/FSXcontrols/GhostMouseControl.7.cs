@@ -454,12 +454,11 @@ namespace FSXcontrols
 						  orderby g.Key
 						  select g;
 
-				StreamWriter sw = new StreamWriter(sfd.OpenFile());
-				foreach (var p in seq)
-				{
-					sw.WriteLine(p.Key + '\t' + p.First());
-				}
-				sw.Close();
+				using (StreamWriter sw = new StreamWriter(sfd.OpenFile()))
+					foreach (var p in seq)
+					{
+						sw.WriteLine(p.Key + '\t' + p.First());
+					}
 
 			}
 			catch (Exception x)

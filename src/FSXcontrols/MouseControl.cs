@@ -300,6 +300,7 @@ namespace FSXcontrols
             Color.LightGray, Color.White);
           e.Graphics.FillRectangle(background, BitmapRect);
           e.Graphics.DrawImage(Background, BitmapRect);
+          background.Dispose();
         }
         Pen black = new Pen(Color.Black);
         Pen white = new Pen(Color.White);
@@ -309,12 +310,15 @@ namespace FSXcontrols
           e.Graphics.DrawRectangle(black, Boxes[i].x, Boxes[i].y, Boxes[i].w, Boxes[i].h);
           e.Graphics.DrawRectangle(white, Boxes[i].x, Boxes[i].y, Boxes[i].w, Boxes[i].h);
         }
+        black.Dispose();
+        white.Dispose();
         if (SelectedBox >= 0)
         {
           Pen red = new Pen(Color.Red);
           red.Width = 3;
           e.Graphics.DrawRectangle(red, Boxes[SelectedBox].x, Boxes[SelectedBox].y,
             Boxes[SelectedBox].w, Boxes[SelectedBox].h);
+          red.Dispose();
         }
       }
       catch (Exception ex) { Utils.Ex2Log(ex); }

@@ -244,9 +244,9 @@ namespace FSXcontrols
 
     private void mnRevert_Click(object sender, EventArgs e)
     {
-      mnRevert.Enabled = false;
       // The text is cleared first, so reverting a script that was never saved leaves it empty.
       tbScript.Text = "";
+      mnRevert.Enabled = false;
       if (ScriptToEdit != "") LoadScript();
     }
 
