@@ -279,6 +279,7 @@ namespace FSXcontrols
 
             if (gbACFilter.Visible)
             {
+                ma.Group = 0;
                 if (cbFSXnative.Checked)
                     ma.Filter = FilterFlags.AllAC;
                 else if (cbGroups.SelectedItem != null)
@@ -296,12 +297,12 @@ namespace FSXcontrols
                 }
             }
 
-			// For Dump and XML gauges Options is only a flag bit, set to 1 by the accelerator box;
-			// it is not cleared here when unchecked.
+			// For Dump and XML gauges Options is only a flag bit, set to 1 by the accelerator box
+			// and cleared when it is unchecked.
 			if (GaugeType != GaugeTypes.Dump && GaugeType != GaugeTypes.XML)
 				ma.Options = (int)udParameter.Value;
-			else if (cbRBAccelerator.Checked)
-				ma.Options = 1;
+			else
+				ma.Options = cbRBAccelerator.Checked ? 1 : 0;
 
 			string shortcut = tbEvent.Text.Trim();
 			ma.Shortcut = shortcut;
@@ -343,7 +344,10 @@ namespace FSXcontrols
 				// Nothing is enabled without a selection and a shortcut, so an empty shortcut can
 				// never be accepted.
 				if (tvEvents.SelectedNode == null || tbEvent.Text.Length == 0)
+				{
+					bnAccept.Enabled = false;
 					return;
+				}
 				bnAccept.Enabled = tvEvents.SelectedNode.Level == 3
 					|| rbLeft.Checked || rbRight.Checked || rbMiddle.Checked || rbNull.Checked
 					|| GaugeType != GaugeTypes.Dump && GaugeType != GaugeTypes.XML;
@@ -504,6 +508,7 @@ namespace FSXcontrols
 					HatchBrush hb = new HatchBrush(HatchStyle.DiagonalCross, Color.LightGray, Color.White);
 					e.Graphics.FillRectangle(hb, BitmapRect);
 					e.Graphics.DrawImage(Background, BitmapRect);
+					hb.Dispose();
 				}
 
 				Pen p = new Pen(Color.Black);
@@ -517,11 +522,14 @@ namespace FSXcontrols
 						e.Graphics.DrawRectangle(q, db.x, db.y, db.w, db.h);
 					}
 				}
+				p.Dispose();
+				q.Dispose();
 				if (SelectedBox >= 0)
 				{
 					Pen r = new Pen(Color.Red);
 					r.Width = 3;
 					e.Graphics.DrawRectangle(r, Boxes[SelectedBox].x, Boxes[SelectedBox].y, Boxes[SelectedBox].w, Boxes[SelectedBox].h);
+					r.Dispose();
 				}
 			}
 			catch (Exception x)

@@ -117,7 +117,7 @@ namespace FSXcontrols
       {
         CmdList.Clear();
         //Read the cfg file
-        IniFile ini = new IniFile(Utils.FSXConfigPath + "\\EQmodule.cfg");
+        IniFile ini = new IniFile(Utils.FSXConfigPath + "EQmodule.cfg");
         ini.BufferSize = 0x8000;
         string[] cmds = ini.GetSection("MouseControls");
 
@@ -300,6 +300,7 @@ namespace FSXcontrols
             Color.LightGray, Color.White);
           e.Graphics.FillRectangle(background, BitmapRect);
           e.Graphics.DrawImage(Background, BitmapRect);
+          background.Dispose();
         }
         Pen black = new Pen(Color.Black);
         Pen white = new Pen(Color.White);
@@ -309,12 +310,15 @@ namespace FSXcontrols
           e.Graphics.DrawRectangle(black, Boxes[i].x, Boxes[i].y, Boxes[i].w, Boxes[i].h);
           e.Graphics.DrawRectangle(white, Boxes[i].x, Boxes[i].y, Boxes[i].w, Boxes[i].h);
         }
+        black.Dispose();
+        white.Dispose();
         if (SelectedBox >= 0)
         {
           Pen red = new Pen(Color.Red);
           red.Width = 3;
           e.Graphics.DrawRectangle(red, Boxes[SelectedBox].x, Boxes[SelectedBox].y,
             Boxes[SelectedBox].w, Boxes[SelectedBox].h);
+          red.Dispose();
         }
       }
       catch (Exception ex) { Utils.Ex2Log(ex); }
@@ -569,7 +573,7 @@ namespace FSXcontrols
             s += ";" + act.Options.ToString("X");
           s += '\n';
         }
-        IniFile ini = new IniFile(Utils.FSXConfigPath + "\\EQmodule.cfg");
+        IniFile ini = new IniFile(Utils.FSXConfigPath + "EQmodule.cfg");
         // Clear the section first so that commands deleted since the last load do not survive in
         // the file.
         ini.SetSection("MouseControls", null);
@@ -665,7 +669,7 @@ namespace FSXcontrols
     {
       try
       {
-        IniFile cfg = new IniFile(Utils.FSXConfigPath + "\\EQmodule.cfg");
+        IniFile cfg = new IniFile(Utils.FSXConfigPath + "EQmodule.cfg");
         GaugeModule g = (GaugeModule)tvBoxes.SelectedNode.Tag;
         if (LoadDump.Checked)
         {
@@ -681,7 +685,7 @@ namespace FSXcontrols
         }
         else
         {
-          IniFile dump = new IniFile(Utils.FSXConfigPath + "GaugeDump\\GaugeDump.cfg");
+          IniFile dump = new IniFile(Utils.FSXConfigPath + "GaugeDump/GaugeDump.cfg");
           // Blacklist with "Y" only when a dump section already exists. Otherwise "N" is written,
           // and the user is told the dump is created when an aircraft using the module loads.
           if (dump.GetSection(g.ModuleName).Length > 0 ||
