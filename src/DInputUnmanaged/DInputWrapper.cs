@@ -268,7 +268,7 @@ namespace DInputUnmanaged
         private IDirectInputDevice8 KeyboardDev;
         private IDirectInputDevice8 MouseDev;
 
-        [UnmanagedFunctionPointer(System.Runtime.InteropServices.CallingConvention.Cdecl)]
+        [UnmanagedFunctionPointer(System.Runtime.InteropServices.CallingConvention.StdCall)]
         private delegate Int32 DIEnumDevicesCallback([In] ref DIDEVICEINSTANCE lpddi, Int32 pvRef);
 
         // Kernel32 GetModuleHandle is required to get the HInstance for the call
@@ -300,10 +300,10 @@ namespace DInputUnmanaged
             // The 80-byte block matches the joystick data format set in CreateJoysticks: 8
             // axes/sliders at offsets 0-31, 4 POVs at 32-47, 32 buttons at 48-79.
             IntPtr mem = Marshal.AllocHGlobal(80);
-            // An out-of-range index skips the device read, so the returned buttons come from
-            // uninitialised memory rather than zeros.
-            if (i >= 0 && i < JoysticDevs.Count)
-                JoysticDevs[i].Idid8.GetDeviceState(80, mem);
+            // An out-of-range index or a failed device read (not acquired, input lost) gives
+            // zeros, so no button reads as pressed.
+            if (i < 0 || i >= JoysticDevs.Count || JoysticDevs[i].Idid8.GetDeviceState(80, mem) < 0)
+                Marshal.Copy(new byte[80], 0, mem, 80);
             // The layout is packed with Pack = 1, so the 80 bytes map straight onto DIJOYSTATE
             // with no padding; changing any array size breaks this mapping.
             DIJOYSTATE data = (DIJOYSTATE)Marshal.PtrToStructure(mem, typeof(DIJOYSTATE));
@@ -364,7 +364,9 @@ namespace DInputUnmanaged
             // 16 bytes match the mouse data format from CreateMouse: three 4-byte axes at 0-11 and
             // four button bytes at 12-15.
             IntPtr mem = Marshal.AllocHGlobal(16);
-            MouseDev.GetDeviceState(16, mem);
+            // A failed read (not acquired, focus lost) gives zeros: no button pressed.
+            if (MouseDev.GetDeviceState(16, mem) < 0)
+                Marshal.Copy(new byte[16], 0, mem, 16);
             DIMOUSESTATE data = (DIMOUSESTATE)Marshal.PtrToStructure(mem, typeof(DIMOUSESTATE));
             Marshal.FreeHGlobal(mem);
             return data.rgbButtons;
@@ -393,7 +395,9 @@ namespace DInputUnmanaged
             // One byte per key, indexed by the offsets 0-255 given in CreateKeyboard; a non-zero
             // byte means the key is down.
             IntPtr mem = Marshal.AllocHGlobal(256);
-            KeyboardDev.GetDeviceState(256, mem);
+            // A failed read (not acquired) gives zeros: no key down.
+            if (KeyboardDev.GetDeviceState(256, mem) < 0)
+                Marshal.Copy(new byte[256], 0, mem, 256);
             List<Key> ret = new List<Key>();
             // The index is cast straight to Key, so Key values must follow the same 0-255
             // numbering as the data format offsets.

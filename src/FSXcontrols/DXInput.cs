@@ -94,11 +94,10 @@ namespace FSXcontrols
                         };
             lock (DXlock)
             {
-                // The counter is raised in the static constructor, which runs once per process, so
-                // it stands for the whole program's use of DirectInput rather than one object;
-                // Dispose lowers it and tears DirectInput down when it reaches zero.
-                if (InstanceCount++ <= 0)
-                    InitDXI();
+                // DirectInput is made here for the static lookups; each object raises the counter
+                // in its constructor, and Dispose lowers it and tears DirectInput down when it
+                // reaches zero.
+                InitDXI();
             }
         }
 
@@ -136,9 +135,14 @@ namespace FSXcontrols
             try
             {
                 {
+                    lock (DXlock)
+                        if (InstanceCount++ <= 0)
+                            InitDXI();
                     OnChange = callback;
                     CalledBackForm = form;
-                    OnTimer = ReadInput;
+                    // The lock is held over each read, not over the Invoke that runs it on the
+                    // form's thread: a Dispose or Reset there would wait for the tick forever.
+                    OnTimer = () => { lock (DXlock) return IsActive && ReadInput(); };
                     timer = new System.Threading.Timer(TimerCallback);
                     // A capture ends when its field loses the focus, which closing the window does not
                     // take away; it ends as well when the window goes, as its ticks invoke on it.
@@ -255,17 +259,16 @@ namespace FSXcontrols
         }
         void TimerCallback(object o)
         {
-            lock (DXlock)
             {
                 // Unaquire can run while a tick is already queued, so the flag is read again under
-                // the lock before polling.
+                // the lock before polling (in OnTimer).
                 if (IsActive) // for race conditions
                 {
                     Boolean changed = false;
                     if (CalledBackForm != null)
                         changed = (Boolean)CalledBackForm.Invoke(OnTimer);
                     else
-                        changed = ReadInput();
+                        changed = OnTimer();
                     if (changed && OnChange != null)
                         if (CalledBackForm != null)
                         {
@@ -431,7 +434,7 @@ namespace FSXcontrols
 
         public void Dispose()
         {
-            // The timer is disposed before the lock is taken, because a running tick holds the
+            // The timer is disposed before the lock is taken, because a running read holds the
             // lock.
             timer.Dispose();
             lock (DXlock)

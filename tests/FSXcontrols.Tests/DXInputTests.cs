@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -23,18 +25,10 @@ namespace FSXcontrols.Tests
         public void Dispose()
         {
             File.WriteAllText(Joysticks, saved);
-            Reset();
+            DXInput.Reset();
             DXInput.AllowTwoKeys = false;
             Ui.WaitFor(() => false, 100);
             form.Dispose();
-        }
-
-        // A poll still in flight holds DXInput's lock while it waits for the form's thread, so
-        // that thread lets it finish before Reset takes the lock.
-        static void Reset()
-        {
-            Ui.WaitFor(() => false, 100);
-            DXInput.Reset();
         }
 
         // Starts a capture, holds the input with xdotool, and waits for the capture to end.
@@ -63,7 +57,6 @@ namespace FSXcontrols.Tests
         [Fact]
         public void CapturesKeysButtonsAndMouseOnTheFormsThread()
         {
-            // The program never disposes a DXInput: disposing one ends DirectInput for all.
             DXInput dxi = Make();
             {
                 Assert.Equal("CTRL+SHIFT+F1", Capture(dxi, "keydown ctrl+shift+F1", "keyup ctrl+shift+F1"));
@@ -97,6 +90,42 @@ namespace FSXcontrols.Tests
         }
 
         [Fact]
+        public void DisposingOneLeavesTheOthersCapturing()
+        {
+            DXInput dxi = Make();
+            Make().Dispose();
+            Assert.Equal("A", Capture(dxi, "keydown a", "keyup a"));
+        }
+
+        [Fact]
+        public void APollWaitingForTheFormsThreadLeavesResetAndDisposeFree()
+        {
+            object dxlock = typeof(DXInput).GetField("DXlock", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            DXInput dxi = Make();
+            dxi.Active = true;
+            Thread.Sleep(300);
+            // Reset and Dispose take this lock on the form's thread, which the ticks now wait for.
+            bool free = Monitor.TryEnter(dxlock, 2000);
+            if (free) Monitor.Exit(dxlock);
+            dxi.Active = false;
+            Ui.WaitFor(() => false, 100);
+            Assert.True(free);
+        }
+
+        [Fact]
+        public void AJoystickThatIsNotThereHasNoButtonDown()
+        {
+            var wrapper = new DInputUnmanaged.DInputWrapper();
+            wrapper.GetJoystickButtons(9);
+            // The read's block is one just freed with its bytes set, as the heap hands blocks on.
+            IntPtr used = Marshal.AllocHGlobal(80);
+            for (int i = 0; i < 80; i++) Marshal.WriteByte(used, i, 0x80);
+            Marshal.FreeHGlobal(used);
+            Assert.All(wrapper.GetJoystickButtons(9), b => Assert.Equal(0, b));
+            // Not disposed: the stand-in hands it the DirectInput object DXInput's wrapper holds.
+        }
+
+        [Fact]
         public void IdentifiesTheJoysticksAndRereadsThemOnReset()
         {
             DXInput dxi = Make();
@@ -114,7 +143,7 @@ namespace FSXcontrols.Tests
                 Assert.Equal(special.Length, new System.Collections.Generic.HashSet<string>(special).Count);
 
                 File.WriteAllText(Joysticks, saved.Replace("CH Pro Pedals USB", "Pedals"));
-                Reset();
+                DXInput.Reset();
                 Assert.Equal(-1, DXInput.FindJoystickName("CH Pro Pedals USB"));
                 Assert.Equal(1, DXInput.FindJoystickName("Pedals"));
             }
