@@ -156,8 +156,8 @@ namespace FSXcontrols
         /// <returns></returns>
         public string GetFSXCommand(string device, int button)
         {
-            // Buttons are zero-based here, but tree names use one-based numbers.
-            return GetFSXCommand("{" + device + "}:button:" + (button + 1));
+            // Buttons are zero-based here and in the tree's keys, as the XML Index is.
+            return GetFSXCommand("{" + device + "}:button:" + button);
         }
 
         /// <summary>
@@ -623,9 +623,9 @@ namespace FSXcontrols
                 {
                     Save_Click(sender, e);
                 }
-                // Modified is cleared even when the user answers No. Callers then go on as if the
-                // changes were handled, and those changes are dropped.
-                Modified = false;
+                // No drops the changes; a Yes whose save fails or is cancelled leaves Modified
+                // set, and the callers stop.
+                else Modified = false;
             }
         }
 
@@ -906,7 +906,7 @@ namespace FSXcontrols
         {
             AskSave(sender, e);
 
-            // AskSave always clears Modified, so this check never stops the load.
+            // A cancelled or failed save leaves Modified set, and the load stops.
             if (Modified) return;
 
             if (!LoadXml(FSXcfgPath + "Standard.xml"))

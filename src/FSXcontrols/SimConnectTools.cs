@@ -124,9 +124,9 @@ namespace FSXcontrols
             if (SimEvents.Values.Where(ev => ev.Name.ToLower() == tbEvent.Text.ToLower()).Any())
                 return;
 
-            // While disconnected the id stays 0; a second offline capture would then try to add
-            // key 0 again, so only one event can be added before a connection exists.
-            int peek = 0;
+            // While disconnected each event takes a negative id below all others, which no
+            // simulator event has; ReCapture gives it its own id on connect.
+            int peek = Math.Min(0, SimEvents.Keys.DefaultIfEmpty(0).Min()) - 1;
             if ((sim != null) && sim.Connected)
                 peek = sim.CaptureEvent(tbEvent.Text);
 

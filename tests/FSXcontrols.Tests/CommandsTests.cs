@@ -179,8 +179,8 @@ namespace FSXcontrols.Tests
             Assert.Equal("Saitek X52 Flight Controller", Get<TextBox>("tbDevice").Text);
             Get<Button>("bnAdd").PerformClick();
             Assert.Equal(new[] { "{Saitek X52 Flight Controller}:button:5" }, Texts(Node("Lights", "STROBES_TOGGLE")));
-            // The device's map is found by its GUID; a button number counts from 1 there.
-            Assert.Equal("STROBES_TOGGLE", form.GetFSXCommand("5A1E30B0-9F8B-11E0-8001-444553540000", 4));
+            // The device's map is found by its GUID and the zero-based button number.
+            Assert.Equal("STROBES_TOGGLE", form.GetFSXCommand("5A1E30B0-9F8B-11E0-8001-444553540000", 5));
         }
 
         [Fact]
@@ -241,7 +241,8 @@ namespace FSXcontrols.Tests
             Assert.NotNull(Saved().SelectSingleNode("//SimControls.Map[Name='KEYBOARD_MAIN']/Entry[Key='F3']/Down[.='STROBES_TOGGLE']"));
             Assert.True(File.Exists(Utils.FSXConfigPath + "Controls/Standard.xml.bak"));
 
-            string copy = Path.Combine(Path.GetTempPath(), "fsxcontrols-copy.xml");
+            string copy = Path.Combine(Path.GetTempPath(), "fsxcontrols-copy", "Standard.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
             File.Delete(copy);
             Ui.TypeIntoFileDialog("Save As", copy);
             Tool("SaveAs").PerformClick();
@@ -252,6 +253,15 @@ namespace FSXcontrols.Tests
             Save();
             Assert.DoesNotContain("STROBES_TOGGLE", File.ReadAllText(copy));
             Assert.NotNull(Saved().SelectSingleNode("//Entry[Key='F3']/Down[.='STROBES_TOGGLE']"));
+
+            // Yes, with the file's folder gone and the Save As cancelled, keeps the changes.
+            Directory.Delete(Path.GetDirectoryName(copy), true);
+            Capture(Node("Lights", "STROBES_TOGGLE"), "F4", "F4");
+            Get<Button>("bnAdd").PerformClick();
+            Ui.Answer(DialogResult.Yes);
+            Ui.TypeIntoFileDialog("Save As", null);
+            Tool("OpenStd").PerformClick();
+            Assert.Equal(new[] { "F4" }, Texts(Node("Lights", "STROBES_TOGGLE")));
         }
 
         [Fact]

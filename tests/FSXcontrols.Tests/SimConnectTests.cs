@@ -246,6 +246,31 @@ namespace FSXcontrols.Tests
         }
 
         [Fact]
+        public void FsxSpyCapturesTwoEventsWhileTheSimulatorIsAway()
+        {
+            var main = new FSXcontrols();
+            try
+            {
+                main.Show();
+                Ui.Item<ToolStripMenuItem>(main.MainMenuStrip, "mnGhostMouse").PerformClick();
+                var tabs = Ui.Find<TabControl>(Ui.Find<GhostMouseControl>(main, "GhostMouse"), "tabUtilities");
+                tabs.SelectedTab = tabs.TabPages["tpgCommand"];
+                var spy = tabs.SelectedTab.Controls.OfType<SimConnectTools>().Single();
+                var events = Ui.Find<ToolStrip>(spy, "tsSimEvents");
+                foreach (string name in new[] { "GEAR_TOGGLE", "FLAPS_UP" })
+                {
+                    events.Items["tbEvent"].Text = name;
+                    events.Items["bnCapture"].PerformClick();
+                }
+                Assert.Equal(2, Ui.Find<ListView>(spy, "lvEvents").Items.Count);
+            }
+            finally
+            {
+                Ui.Close(main);
+            }
+        }
+
+        [Fact]
         public void CommandsScreenSendsTheSelectedCommand()
         {
             Start();

@@ -55,8 +55,9 @@ namespace FSXcontrols.Tests
         }
 
         // Puts a path into the file name box of the next file dialog of that title, where a user
-        // types it, and confirms it with the dialog's default button. (Keys sent from outside
-        // went now and then to the window that had the focus before the dialog.)
+        // types it, and confirms it with the dialog's default button; with no path it cancels
+        // the dialog. (Keys sent from outside went now and then to the window that had the focus
+        // before the dialog.)
         public static void TypeIntoFileDialog(string title, string path)
         {
             var timer = new Timer { Interval = 100 };
@@ -65,8 +66,12 @@ namespace FSXcontrols.Tests
                 Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.Text == title);
                 if (dialog == null || dialog.ActiveControl == null) return;
                 timer.Stop();
-                dialog.ActiveControl.Text = path;
-                ((IButtonControl)dialog.AcceptButton).PerformClick();
+                if (path == null) ((IButtonControl)dialog.CancelButton).PerformClick();
+                else
+                {
+                    dialog.ActiveControl.Text = path;
+                    ((IButtonControl)dialog.AcceptButton).PerformClick();
+                }
             };
             timer.Start();
         }
