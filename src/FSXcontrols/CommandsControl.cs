@@ -1783,7 +1783,6 @@ namespace FSXcontrols
                             if (!keys.ContainsKey(keys_key)) 
                                 keys.Add(keys_key, new ShortcutModifiers());
                             keys[keys_key].other++;
-                            key = keys_key;
                             hasOth = true;
                         }
                     }

@@ -207,10 +207,10 @@ namespace FSXcontrols
 
                 foreach (ListViewItem lviSrc in lvDevices.SelectedItems)
                 {
-                    // Rows pair up by equal section name, and a selected row also matches itself,
-                    // which swaps its own GUID with itself.
+                    // A selected (disconnected) row swaps with a connected row of the same section
+                    // name.
                     foreach (ListViewItem lviDest in lvDevices.Items)
-                        if (lviDest.Text == lviSrc.Text)
+                        if (lviDest.Text == lviSrc.Text && lviDest.BackColor != InactiveColor)
                         {
                             string cDest = lviDest.SubItems[1].Text;
                             string cSrc = lviSrc.SubItems[1].Text;
@@ -220,6 +220,8 @@ namespace FSXcontrols
                             {
                                 SetGUID(lviDest, cSrc);
                                 SetGUID(lviSrc, cDest);
+                                // The row now holds a disconnected GUID: no other row swaps with it.
+                                lviDest.BackColor = InactiveColor;
 
                                 bDone = true;
                             }

@@ -159,8 +159,8 @@ namespace FSXcontrols
         void tvEvents_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
         {
             // AfterSelect does not fire for a click on the node that is already selected, so this
-            // raises the event again. No level check is made here.
-            if (e.Node == tvEvents.SelectedNode)
+            // raises the event again, for a command (level 1) as AfterSelect does.
+            if (e.Node == tvEvents.SelectedNode && e.Node.Level == 1)
                 OnEventSelected(new StringEventArgs(e.Node.Text));
         }
         //--------------------------------------------------------------
