@@ -142,18 +142,22 @@ namespace FSXcontrols
         {
             // The Aircrafts screen asks about its file itself.
             if (Aircrafts.IsUnsaved()) Aircrafts.ForceSave();
-            e.Cancel = !AskSave("Commands", Commands.IsUnsaved(), Commands.ForceSave)
-                || !AskSave("GhostMouse", GhostMouse.IsUnsaved(), GhostMouse.ForceSave);
+            e.Cancel = !AskSave("Commands", Commands.IsUnsaved, Commands.ForceSave)
+                || !AskSave("GhostMouse", GhostMouse.IsUnsaved, GhostMouse.ForceSave);
         }
 
-        private static bool AskSave(string screen, bool unsaved, Action save)
+        /// <summary>A save that fails (shown) or is cancelled keeps the window open.</summary>
+        private static bool AskSave(string screen, Func<bool> unsaved, Action save)
         {
-            if (unsaved)
+            if (unsaved())
                 switch (MessageBox.Show("The " + screen + " configuration was changed. Do you want to save it?", "Save on exit",
                     MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button3))
                 {
                     case DialogResult.Cancel: return false;
-                    case DialogResult.Yes: save(); break;
+                    case DialogResult.Yes:
+                        try { save(); }
+                        catch (Exception ex) { MessageBox.Show(ex.Message, "File save error", MessageBoxButtons.OK, MessageBoxIcon.Error); }
+                        return !unsaved();
                 }
             return true;
         }

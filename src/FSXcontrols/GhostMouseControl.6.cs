@@ -254,7 +254,7 @@ namespace FSXcontrols
 			switch (MessageBox.Show("Configuration was changed. Do you want to save it?", "Save on exit", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question, MessageBoxDefaultButton.Button3))
 			{
 				case DialogResult.Cancel: return false;
-				case DialogResult.Yes: ForceSave(); return true;
+				case DialogResult.Yes: bnSave_Click(null, null); return !bnSave.Enabled;
 				default: // DialogResult.No:
 					return true;
 			}

@@ -433,6 +433,12 @@ namespace FSXcontrols.Tests
             // An aircraft in a group without a name entry.
             ConfigRoot.AirFiles[0].Groups.Add(ConfigRoot.GroupNames.Keys.Max() + 1);
             Assert.Throws<KeyNotFoundException>(() => gm.ForceSave());
+            // Saved on exit, the failure is told and the window stays open.
+            Bind(Node(" FSX", "Lights", "STROBES_TOGGLE"), "F7", "F7", false);
+            var told = Ui.Answer(DialogResult.Yes, DialogResult.OK);
+            form.Close();
+            Assert.Contains(told, t => t.Contains("was not present in the dictionary"));
+            Assert.True(form.Visible);
         }
 
         [Fact]
