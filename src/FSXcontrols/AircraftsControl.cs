@@ -159,8 +159,10 @@ namespace FSXcontrols
         {
             MemoryStream ms = new MemoryStream();
             xd.Save(ms);
-            // ASCII decoding turns any character outside ASCII into '?'.
-            return System.Text.Encoding.ASCII.GetString(ms.ToArray());
+            // The text is read back in the encoding the document was saved in: its declared one,
+            // else UTF-8 (whose mark the reader skips).
+            ms.Position = 0;
+            return new StreamReader(ms, xd.Declaration != null && xd.Declaration.Encoding != null ? Encoding.GetEncoding(xd.Declaration.Encoding) : Encoding.UTF8).ReadToEnd();
         }
 
         private ImageList StateImages = new ImageList();
@@ -582,7 +584,7 @@ namespace FSXcontrols
               return true;  //found!
             }
             // found nothing backward... try whole text backward...
-            pos = tbCfgFile.Text.LastIndexOf(tbSearch.Text, tbCfgFile.Text.Length - 1, tbCfgFile.Text.Length - start - 1, StringComparison.InvariantCultureIgnoreCase);
+            pos = tbCfgFile.Text.LastIndexOf(tbSearch.Text, tbCfgFile.Text.Length - 1, Math.Max(tbCfgFile.Text.Length - start - 1, 0), StringComparison.InvariantCultureIgnoreCase);
             if (pos >= 0)
             {
                             tbCfgFile.Select(pos, tbSearch.Text.Length);
@@ -622,7 +624,7 @@ namespace FSXcontrols
                 XDocument xdoc = XDocument.Load(new StringReader(tbCfgFile.Text));
                 // Add-ons are matched by exact Path text against the selected node's Name, which
                 // holds the Id set from Path. Only the first match is changed.
-                IEnumerable<XElement> addons = xdoc.Root.Elements("Launch.Addon").Where(el => el.Element("Path").Value == tvAircrafts.SelectedNode.Name);
+                IEnumerable<XElement> addons = xdoc.Root.Elements("Launch.Addon").Where(el => (string)el.Element("Path") == tvAircrafts.SelectedNode.Name);
                 if (addons.Count() > 0)
                 {
                     // Removing before adding leaves exactly one Disabled element, even if the file
@@ -636,16 +638,14 @@ namespace FSXcontrols
                     tbCfgFile.Text = XML2Text(xdoc);
                 }
             }
-            catch
-            {
-            }
+            catch (Exception ex) { Utils.Ex2Log(ex); }
         }
         private void cmModuleManual_Click(object sender, EventArgs e)
         {
             try
             {
                 XDocument xdoc = XDocument.Load(new StringReader(tbCfgFile.Text));
-                IEnumerable<XElement> addons = xdoc.Root.Elements("Launch.Addon").Where(el => el.Element("Path").Value == tvAircrafts.SelectedNode.Name);
+                IEnumerable<XElement> addons = xdoc.Root.Elements("Launch.Addon").Where(el => (string)el.Element("Path") == tvAircrafts.SelectedNode.Name);
                 if (addons.Count() > 0)
                 {
                     addons.First().Elements("Disabled").Remove();
@@ -655,16 +655,14 @@ namespace FSXcontrols
                     tbCfgFile.Text = XML2Text(xdoc);
                 }
             }
-            catch
-            {
-            }
+            catch (Exception ex) { Utils.Ex2Log(ex); }
         }
         private void cmModuleDisable_Click(object sender, EventArgs e)
         {
             try
             {
                 XDocument xdoc = XDocument.Load(new StringReader(tbCfgFile.Text));
-                IEnumerable<XElement> addons = xdoc.Root.Elements("Launch.Addon").Where(el => el.Element("Path").Value == tvAircrafts.SelectedNode.Name);
+                IEnumerable<XElement> addons = xdoc.Root.Elements("Launch.Addon").Where(el => (string)el.Element("Path") == tvAircrafts.SelectedNode.Name);
                 if (addons.Count() > 0)
                 {
                     addons.First().Elements("Disabled").Remove();
@@ -674,9 +672,7 @@ namespace FSXcontrols
                     tbCfgFile.Text = XML2Text(xdoc);
                 }
             }
-            catch
-            {
-            }
+            catch (Exception ex) { Utils.Ex2Log(ex); }
         }
     }
 }

@@ -101,6 +101,11 @@ namespace FSXcontrols.Tests
                 // The search runs as the text is typed.
                 Ui.Item<ToolStripTextBoxEx>(tools, "tbSearch").TextBox.Text = "upper_frame";
                 Assert.Equal("UPPER_FRAME", editor.SelectedText);
+                // Shift+Enter at the start for a text that is not there finds nothing.
+                editor.Select(0, 0);
+                Ui.Item<ToolStripTextBoxEx>(tools, "tbSearch").TextBox.Text = "absent";
+                Ui.Call(Ui.Find<AircraftsControl>(form, "Aircrafts"), "FindNext", true);
+                Assert.Equal(0, editor.SelectionStart);
 
                 Select("fsx.cfg");
                 editor.Text += "[Sound]\r\nSOUND=1\r\n";
@@ -158,9 +163,10 @@ namespace FSXcontrols.Tests
             Select("EQmodule (Manual load)");
             Ui.Item<ToolStripMenuItem>(addon.ContextMenuStrip, "cmModuleDisable").PerformClick();
             Assert.Equal(new[] { "EQmodule (Disabled)", "Weather Module (Disabled)" }, Texts(file));
-            Select("Weather Module (Disabled)");
+            editor.Text = editor.Text.Replace("Weather Module", "Météo");
+            Select("Météo (Disabled)");
             Ui.Item<ToolStripMenuItem>(addon.ContextMenuStrip, "cmModuleEnable").PerformClick();
-            Assert.Equal(new[] { "EQmodule (Disabled)", "Weather Module" }, Texts(file));
+            Assert.Equal(new[] { "EQmodule (Disabled)", "Météo" }, Texts(file));
         }
 
         [Fact]
