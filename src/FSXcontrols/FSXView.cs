@@ -537,8 +537,8 @@ namespace FSXcontrols
                             string n = icfg.GetString("fltsim.0", "ui_type", "") + " (" + icfg.GetString("fltsim.0", "ui_manufacturer", "") + ")";
                             if (n != "")
                             {
-                                // Acfg has 300 slots. Slot 0 is global, so at most 299 aircraft
-                                // fit.
+                                // Acfg starts with 300 slots, slot 0 global; it grows when full.
+                                if (i == this.Acfg.Length) Array.Resize(ref this.Acfg, i * 2);
                                 this.Acfg[i++] = icfg;
                                 this.cbAC.Items.Add(n);
                             }
@@ -799,13 +799,13 @@ namespace FSXcontrols
         }
 
         /// <summary>
-        /// Closing only hides the form, so its loaded configs and state survive until it is shown
-        /// again.
+        /// Closing by the user only hides the form, so its loaded configs and state survive until
+        /// it is shown again; the application's exit or the system's shutdown closes it.
         /// </summary>
         private void FSXView_FormClosing(object sender, FormClosingEventArgs e) {
             this.saveParams();
             this.Hide();
-            e.Cancel = true;
+            e.Cancel = e.CloseReason == CloseReason.UserClosing;
         }
 
         private void bnRevert_Click(object sender, EventArgs e)

@@ -190,6 +190,10 @@ namespace FSXcontrols.Tests
             Link(views, 4, "Right Wing");
             views.Close();
             Assert.Equal(4, new IniFile(C172).GetInt("CameraDefinition.002", "HotKeySelect", -1));
+            // The application's exit is not cancelled.
+            var exit = new FormClosingEventArgs(CloseReason.ApplicationExitCall, false);
+            Ui.Call(views, "FSXView_FormClosing", views, exit);
+            Assert.False(exit.Cancel);
         }
 
         [Fact]
