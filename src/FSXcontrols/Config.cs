@@ -215,7 +215,7 @@ namespace FSXcontrols
                             s = s.Substring(0, s.Length - 4);
                             // The lookup takes the AirFiles lock, as another worker may be adding
                             // to the list; two workers reaching the same flight model at once can
-                            // still both miss it and both add an entry.
+                            // both miss it, so the add below looks again under its lock.
                             lock (AirFiles) g = AirFiles.Find((AirFile x) => { return x.AirPath == s; });
                             if (g == null)
                             {
@@ -241,7 +241,8 @@ namespace FSXcontrols
                                 try
                                 {
                                     Monitor.Enter(b1, ref lock_taken);
-                                    AirFiles.Add(g);
+                                    AirFile g1 = AirFiles.Find((AirFile x) => { return x.AirPath == s; });
+                                    if (g1 == null) AirFiles.Add(g); else g = g1;
                                 }
                                 finally
                                 {
@@ -249,9 +250,10 @@ namespace FSXcontrols
                                 }
                             }
 
-                            // Indexes are taken without locks; each was added before this point,
-                            // so the value is never -1 unless another thread is mid-insert.
-                            Aircraft.Variant v = new Aircraft.Variant(t, a,
+                            // Indexes are taken under the lists' locks, as other workers may be
+                            // adding to them; each was added before this point, so none is -1.
+                            Aircraft.Variant v;
+                            lock (Panels) lock (Models) lock (AirFiles) v = new Aircraft.Variant(t, a,
                                 Panels.IndexOf(pnl),
                                 Models.IndexOf(mdl),
                                 AirFiles.IndexOf(g), b);
