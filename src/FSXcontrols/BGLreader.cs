@@ -210,6 +210,9 @@ namespace FSXcontrols
                                             break;
                                     }
                                 }
+                                // The airport itself is kept too, so one without weather station
+                                // or ILS runway is written as well; it sorts after its children.
+                                APs.Add(ap);
                                 break;
 
                             case 23: // NDB
@@ -428,7 +431,8 @@ namespace FSXcontrols
                 if (ap.ToString() == "RW")
                 {
                     RW rw = (RW)ap;
-                    if (rw.i1 != 0)
+                    // An end whose ILS no scanned file holds is left out.
+                    if (rw.i1 != 0 && ILSs.ContainsKey(((ulong)rw.ICAO << 32) + rw.i1))
                     {
                         // write rw 1
                         ILS ils = ILSs[((ulong)rw.ICAO << 32) + rw.i1];
@@ -445,7 +449,7 @@ namespace FSXcontrols
                         bw.Write((byte)(ils.DME ? 'D' : '-'));
                         ilsCount++;
                     }
-                    if (rw.i2 != 0)
+                    if (rw.i2 != 0 && ILSs.ContainsKey(((ulong)rw.ICAO << 32) + rw.i2))
                     {
                         // write rw 2
                         ILS ils = ILSs[((ulong)rw.ICAO << 32) + rw.i2];
@@ -482,9 +486,11 @@ namespace FSXcontrols
                 return -1;
             if (a.Freq > b.Freq)
                 return 1;
-            // Equal lengths, or a shorter first name, all return 0.
+            // Equal lengths return 0.
             if (a.Name.Length > b.Name.Length)
                 return -1;
+            if (a.Name.Length < b.Name.Length)
+                return 1;
             return 0;
         }
 

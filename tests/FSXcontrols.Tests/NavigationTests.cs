@@ -13,15 +13,7 @@ namespace FSXcontrols.Tests
         {
             string db = Utils.FSXConfigPath + "EQnavDB.bin";
             File.Delete(db);
-            using (var form = new FSXcontrols())
-            {
-                form.Show();
-                var tools = Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnTools");
-                tools.DropDownItems["mnNavDatabase"].PerformClick();
-                var status = form.Controls.OfType<StatusStrip>().Single().Items["lbStatus"];
-                Assert.Equal("1 AP; 1 ILS; 1 WS 1 VOR; 0 DME; 1 NDB;  in 1 from 1 files.", status.Text);
-                form.Close();
-            }
+            Assert.Equal("1 AP; 1 ILS; 1 WS 1 VOR; 0 DME; 1 NDB;  in 1 from 1 files.", Build());
             using (var r = new BinaryReader(File.OpenRead(db), Encoding.ASCII))
             {
                 // Airport: type 2, ICAO, latitude, longitude, weather station frequency (kHz) and
@@ -53,6 +45,37 @@ namespace FSXcontrols.Tests
                     Assert.Equal(nav.Name, r.ReadString());
                 }
                 Assert.Equal(r.BaseStream.Length, r.BaseStream.Position);
+            }
+        }
+
+        [Fact]
+        public void KeepsAPlainAirportAndTheFullerNavaidNameAndSkipsAMissingILS()
+        {
+            // Odd.bgl (stubs/fsx/src/bgl.py odd) alone: KSTC without weather station or ILS runway,
+            // KSTD whose runway ends name an ILS that no file holds, the NDB TC as "TC", then as
+            // "TEST CREEK".
+            string folder = Utils.FSXSetupPath + "Scenery/0301/Scenery/", db = Utils.FSXConfigPath + "EQnavDB.bin";
+            using (new KeptFiles(folder + "APX47100.bgl", folder + "Odd.bgl", db))
+            {
+                File.Delete(folder + "APX47100.bgl");
+                File.Copy(Path.Combine(Path.GetDirectoryName(typeof(NavigationTests).Assembly.Location), "Odd.bgl"), folder + "Odd.bgl");
+                Assert.Equal("2 AP; 0 ILS; 0 WS 0 VOR; 0 DME; 1 NDB;  in 1 from 1 files.", Build());
+                string text = Encoding.ASCII.GetString(File.ReadAllBytes(db));
+                Assert.Contains("Test Creek", text);
+            }
+        }
+
+        // Builds the database from the Tools menu (an error box is closed) and gives the status.
+        static string Build()
+        {
+            using (var form = new FSXcontrols())
+            {
+                form.Show();
+                var tools = Ui.Item<ToolStripMenuItem>(form.MainMenuStrip, "mnTools");
+                Ui.Answering(DialogResult.OK, () => tools.DropDownItems["mnNavDatabase"].PerformClick());
+                string status = form.Controls.OfType<StatusStrip>().Single().Items["lbStatus"].Text;
+                form.Close();
+                return status;
             }
         }
 

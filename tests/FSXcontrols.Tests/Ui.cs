@@ -120,6 +120,13 @@ namespace FSXcontrols.Tests
         // save what a test left changed).
         public static void Close(FSXcontrols form, DialogResult answer = DialogResult.No)
         {
+            Answering(answer, form.Close);
+            form.Dispose();
+        }
+
+        // Does the work, closing every message box it shows with the answer.
+        public static void Answering(DialogResult answer, System.Action work)
+        {
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
@@ -127,9 +134,8 @@ namespace FSXcontrols.Tests
                     box.DialogResult = answer;
             };
             timer.Start();
-            form.Close();
+            work();
             timer.Stop();
-            form.Dispose();
         }
     }
 

@@ -14,6 +14,7 @@
 # end names its ILS by the unshifted code, and the reader pairs them by airport and that code.
 # Magnetic variation is what the reader adds to a true heading: 345 for 15 degrees east.
 #   python3 bgl.py [output]
+#   python3 bgl.py odd [output]   writes tests/FSXcontrols.Tests/Odd.bgl instead (see odd())
 import math, os, struct, sys
 
 HERE = os.path.dirname(os.path.abspath(__file__))
@@ -76,8 +77,26 @@ def ndb():
         '<ffII', 46300.0, MAGVAR, code('TB') << 5, REGION) + name('TESTBED'))
 
 
+def odd():
+    # Odd.bgl, for NavigationTests: KSTC "Plain Field" with a runway without ILS and nothing else,
+    # KSTD "Lost Field" whose runway ends both name an ILS (IXXX) that no file holds, and the NDB
+    # TC twice at one frequency a little apart, first named "TC", then "TEST CREEK".
+    def field(ap, title, lon, ils):
+        runway = rec(4, struct.pack('<HBBBBII', 0, 18, 0, 36, 0, ils, ils) + pos(47.3, lon, 100)
+                     + struct.pack('<ffffHBB', 1200.0, 30.0, 180.0, 0.0, 0, 0, 0))
+        return rec(60, struct.pack('<6B', 1, 1, 0, 0, 0, 0) + pos(47.3, lon, 100) + pos(47.3, lon, 100)
+                   + struct.pack('<fIIII', MAGVAR, code(ap) << 5, REGION, 0, 0) + name(title) + runway)
+    tc = lambda title, lon: rec(23, struct.pack('<HI', 2, 300000) + pos(47.4, lon, 500) + struct.pack(
+        '<ffII', 46300.0, MAGVAR, code('TC') << 5, REGION) + name(title))
+    return [(3, [field('KSTC', 'Plain Field', -121.5, 0), field('KSTD', 'Lost Field', -121.4, code('IXXX'))]),
+            (23, [tc('TC', -121.6), tc('TEST CREEK', -121.61)])]
+
+
 def main():
     sections = [(3, [airport()]), (19, [ils(), vor()]), (23, [ndb()])]
+    if sys.argv[1:2] == ['odd']:
+        sections = odd()
+        sys.argv[1:] = sys.argv[2:] or [os.path.join(HERE, '..', '..', '..', 'tests', 'FSXcontrols.Tests', 'Odd.bgl')]
     tables = 56 + 20 * len(sections)
     data = tables + 16 * len(sections)
     head, subs, body = b'', b'', b''
