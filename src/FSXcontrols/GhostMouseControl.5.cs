@@ -610,7 +610,6 @@ namespace FSXcontrols
 					{
 						Utils.EQmodule.SetString("Blacklist", key, null);
 						tvEvents.SelectedNode.BackColor = tvEvents.BackColor;
-						tvEvents.SelectedNode.BackColor = SystemColors.Window;
 					}
 				}
 				else
