@@ -207,8 +207,8 @@ namespace FSXcontrols
 
                 foreach (ListViewItem lviSrc in lvDevices.SelectedItems)
                 {
-                    // A selected (disconnected) row swaps with a connected row of the same section
-                    // name.
+                    // A selected (disconnected) row swaps with the first connected row of the same
+                    // section name.
                     foreach (ListViewItem lviDest in lvDevices.Items)
                         if (lviDest.Text == lviSrc.Text && lviDest.BackColor != InactiveColor)
                         {
@@ -224,6 +224,7 @@ namespace FSXcontrols
                                 lviDest.BackColor = InactiveColor;
 
                                 bDone = true;
+                                break;
                             }
                         }
                 }
