@@ -461,72 +461,72 @@ namespace DInputUnmanaged
         private void CreateMouse()
         {
             IDXInput.CreateDevice(ref GUID_SysMouse, out MouseDev, IntPtr.Zero);
-            DIDATAFORMAT struct1 = new DIDATAFORMAT();
+            DIDATAFORMAT dataFormat = new DIDATAFORMAT();
             // 24 and 16 are the byte sizes of DIDATAFORMAT and DIOBJECTDATAFORMAT with Pack = 4 on
             // a 32-bit process, where IntPtr is 4 bytes.
-            struct1.dwSize = 24;
-            struct1.dwObjSize = 16;
-            struct1.dwNumObjs = 7;
-            struct1.dwDataSize = 16;
+            dataFormat.dwSize = 24;
+            dataFormat.dwObjSize = 16;
+            dataFormat.dwNumObjs = 7;
+            dataFormat.dwDataSize = 16;
             // dwFlags 2 marks the axes as relative, which suits a mouse; the joystick format uses
             // 1 for absolute axes.
-            struct1.dwFlags = 2;
-            DIOBJECTDATAFORMAT[] array1 = new DIOBJECTDATAFORMAT[7];
-            int count1;
-            for (count1 = 0; count1 < 3; count1++)
+            dataFormat.dwFlags = 2;
+            DIOBJECTDATAFORMAT[] objectFormats = new DIOBJECTDATAFORMAT[7];
+            int axis;
+            for (axis = 0; axis < 3; axis++)
             {
-                array1[count1].pguid = System.IntPtr.Zero;
+                objectFormats[axis].pguid = System.IntPtr.Zero;
                 // Axes X, Y and Z sit at offsets 0, 4 and 8, each an Int32.
-                array1[count1].dwOfs = count1 * 4;
-                array1[count1].dwType = 0x80FFFF03;
-                array1[count1].dwFlags = 0;
+                objectFormats[axis].dwOfs = axis * 4;
+                objectFormats[axis].dwType = 0x80FFFF03;
+                objectFormats[axis].dwFlags = 0;
             }
-            int count2;
-            for (count2 = 0; count2 < 4; count2++)
+            int button;
+            for (button = 0; button < 4; button++)
             {
-                array1[count2 + 3].pguid = System.IntPtr.Zero;
+                objectFormats[button + 3].pguid = System.IntPtr.Zero;
                 // Buttons take one byte each at offsets 12-15, right after the three axes.
-                array1[count2 + 3].dwOfs = count2 + 12;
-                array1[count2 + 3].dwType = 0x80FFFF0C;
-                array1[count2 + 3].dwFlags = 0;
+                objectFormats[button + 3].dwOfs = button + 12;
+                objectFormats[button + 3].dwType = 0x80FFFF0C;
+                objectFormats[button + 3].dwFlags = 0;
             }
             // The array is pinned so rgodf stays valid while SetDataFormat reads it; it is freed
             // only after that call returns.
-            System.Runtime.InteropServices.GCHandle handle1 = System.Runtime.InteropServices.GCHandle.Alloc(array1, System.Runtime.InteropServices.GCHandleType.Pinned);
-            struct1.rgodf = handle1.AddrOfPinnedObject();
-            MouseDev.SetDataFormat(ref struct1);
+            System.Runtime.InteropServices.GCHandle formatsHandle = System.Runtime.InteropServices.GCHandle.Alloc(objectFormats, System.Runtime.InteropServices.GCHandleType.Pinned);
+            dataFormat.rgodf = formatsHandle.AddrOfPinnedObject();
+            MouseDev.SetDataFormat(ref dataFormat);
             MouseDev.SetCooperativeLevel(IntPtr.Zero, DISCL.NONEXCLUSIVE | DISCL.BACKGROUND);
-            handle1.Free();
+            formatsHandle.Free();
         }
 
         // Create the windows Keyboard device
         private void CreateKeyboard()
         {
             IDXInput.CreateDevice(ref GUID_SysKeyboard, out KeyboardDev, IntPtr.Zero);
-            DIDATAFORMAT struct1 = new DIDATAFORMAT();
-            struct1.dwSize = 24;
-            struct1.dwObjSize = 16;
-            struct1.dwNumObjs = 256;
-            struct1.dwDataSize = 256;
-            struct1.dwFlags = 2;
-            DIOBJECTDATAFORMAT[] array1 = new DIOBJECTDATAFORMAT[256];
-            int count1;
-            for (count1 = 0; count1 < 256; count1++)
+            DIDATAFORMAT dataFormat = new DIDATAFORMAT();
+            dataFormat.dwSize = 24;
+            dataFormat.dwObjSize = 16;
+            dataFormat.dwNumObjs = 256;
+            dataFormat.dwDataSize = 256;
+            dataFormat.dwFlags = 2;
+            DIOBJECTDATAFORMAT[] objectFormats = new DIOBJECTDATAFORMAT[256];
+            int key;
+            for (key = 0; key < 256; key++)
             {
-                array1[count1].pguid = System.IntPtr.Zero;
-                array1[count1].dwOfs = count1;
+                objectFormats[key].pguid = System.IntPtr.Zero;
+                objectFormats[key].dwOfs = key;
                 // Each entry names a specific key by putting the key index into bits 8 and up of
                 // the type; for example key 30 gives 0x8000000C + 0x1E00 = 0x80001E0C.
-                array1[count1].dwType = 0x8000000C + ((uint)count1 << 8);
-                array1[count1].dwFlags = 0;
+                objectFormats[key].dwType = 0x8000000C + ((uint)key << 8);
+                objectFormats[key].dwFlags = 0;
             }
-            System.Runtime.InteropServices.GCHandle handle1 = System.Runtime.InteropServices.GCHandle.Alloc(array1, System.Runtime.InteropServices.GCHandleType.Pinned);
-            struct1.rgodf = handle1.AddrOfPinnedObject();
+            System.Runtime.InteropServices.GCHandle formatsHandle = System.Runtime.InteropServices.GCHandle.Alloc(objectFormats, System.Runtime.InteropServices.GCHandleType.Pinned);
+            dataFormat.rgodf = formatsHandle.AddrOfPinnedObject();
             // Here the cooperative level is set before the data format, unlike the mouse; a null
             // window handle works only together with BACKGROUND.
             KeyboardDev.SetCooperativeLevel(IntPtr.Zero, DISCL.NONEXCLUSIVE | DISCL.BACKGROUND);
-            KeyboardDev.SetDataFormat(ref struct1);
-            handle1.Free();
+            KeyboardDev.SetDataFormat(ref dataFormat);
+            formatsHandle.Free();
         }
 
         // Create the Joystick devices.
@@ -534,58 +534,58 @@ namespace DInputUnmanaged
         {
             // The delegate only lives during EnumDevices, which calls back synchronously, so it
             // may be dropped afterwards.
-            DIEnumDevicesCallback delegate1 = new DIEnumDevicesCallback(EnumDevicesCallback);
+            DIEnumDevicesCallback callback = new DIEnumDevicesCallback(EnumDevicesCallback);
             // EnumDevices fills JoysticDevs through EnumDevicesCallback; the device objects are
             // created in the loop below.
-            IDXInput.EnumDevices(DI8DEVCLASS.GAMECTRL, delegate1, 0, DIEDFL.ATTACHEDONLY);
-            delegate1 = null;
-            DIDATAFORMAT struct1 = new DIDATAFORMAT();
-            struct1.dwSize = 24;
-            struct1.dwObjSize = 16;
-            struct1.dwNumObjs = 44;
-            struct1.dwDataSize = 80;
+            IDXInput.EnumDevices(DI8DEVCLASS.GAMECTRL, callback, 0, DIEDFL.ATTACHEDONLY);
+            callback = null;
+            DIDATAFORMAT dataFormat = new DIDATAFORMAT();
+            dataFormat.dwSize = 24;
+            dataFormat.dwObjSize = 16;
+            dataFormat.dwNumObjs = 44;
+            dataFormat.dwDataSize = 80;
             // dwFlags 1 marks the joystick axes as absolute.
-            struct1.dwFlags = 1;
-            DIOBJECTDATAFORMAT[] array1 = new DIOBJECTDATAFORMAT[44];
-            int count1;
-            for (count1 = 0; count1 < 8; count1++)
+            dataFormat.dwFlags = 1;
+            DIOBJECTDATAFORMAT[] objectFormats = new DIOBJECTDATAFORMAT[44];
+            int axis;
+            for (axis = 0; axis < 8; axis++)
             {
-                array1[count1].pguid = IntPtr.Zero;
-                array1[count1].dwOfs = count1 * 4;
-                array1[count1].dwType = 0x80FFFF03;
+                objectFormats[axis].pguid = IntPtr.Zero;
+                objectFormats[axis].dwOfs = axis * 4;
+                objectFormats[axis].dwType = 0x80FFFF03;
                 // 0x100 on the axis entries makes each one optional, so joysticks with fewer than
                 // eight axes still accept the format.
-                array1[count1].dwFlags = 0x100;
+                objectFormats[axis].dwFlags = 0x100;
             }
-            int count2;
-            for (count2 = 0; count2 < 4; count2++)
+            int pov;
+            for (pov = 0; pov < 4; pov++)
             {
-                array1[count2 + 8].pguid = IntPtr.Zero;
+                objectFormats[pov + 8].pguid = IntPtr.Zero;
                 // Four POV hats at offsets 32, 36, 40 and 44.
-                array1[count2 + 8].dwOfs = (count2 * 4) + 32; //32-48
-                array1[count2 + 8].dwType = 0x80FFFF10;
-                array1[count2 + 8].dwFlags = 0;
+                objectFormats[pov + 8].dwOfs = (pov * 4) + 32; //32-48
+                objectFormats[pov + 8].dwType = 0x80FFFF10;
+                objectFormats[pov + 8].dwFlags = 0;
             }
-            int count3;
-            for (count3 = 0; count3 < 32; count3++)
+            int button;
+            for (button = 0; button < 32; button++)
             {
-                array1[count3 + 12].pguid = System.IntPtr.Zero;
+                objectFormats[button + 12].pguid = System.IntPtr.Zero;
                 // 32 buttons take one byte each at offsets 48-79, which makes dwDataSize 80.
-                array1[count3 + 12].dwOfs = count3 + 48;
-                array1[count3 + 12].dwType = 0x80FFFF0C;
-                array1[count3 + 12].dwFlags = 0;
+                objectFormats[button + 12].dwOfs = button + 48;
+                objectFormats[button + 12].dwType = 0x80FFFF0C;
+                objectFormats[button + 12].dwFlags = 0;
             }
-            GCHandle handle1 = System.Runtime.InteropServices.GCHandle.Alloc((Object)array1, System.Runtime.InteropServices.GCHandleType.Pinned);
-            struct1.rgodf = handle1.AddrOfPinnedObject();
+            GCHandle formatsHandle = System.Runtime.InteropServices.GCHandle.Alloc(objectFormats, System.Runtime.InteropServices.GCHandleType.Pinned);
+            dataFormat.rgodf = formatsHandle.AddrOfPinnedObject();
             // All joysticks share the single pinned format array, so it must stay pinned until the
             // loop ends.
-            foreach (Joystick joystick1 in JoysticDevs)
+            foreach (Joystick joystick in JoysticDevs)
             {
-                IDXInput.CreateDevice(ref joystick1.guid, out joystick1.Idid8, IntPtr.Zero);
-                joystick1.Idid8.SetCooperativeLevel(IntPtr.Zero, DISCL.NONEXCLUSIVE | DISCL.BACKGROUND);
-                joystick1.Idid8.SetDataFormat(ref struct1);
+                IDXInput.CreateDevice(ref joystick.guid, out joystick.Idid8, IntPtr.Zero);
+                joystick.Idid8.SetCooperativeLevel(IntPtr.Zero, DISCL.NONEXCLUSIVE | DISCL.BACKGROUND);
+                joystick.Idid8.SetDataFormat(ref dataFormat);
             }
-            handle1.Free();
+            formatsHandle.Free();
         }
 
         private Int32 EnumDevicesCallback([In] ref DIDEVICEINSTANCE lpddi, Int32 pvRef)
