@@ -291,30 +291,30 @@ namespace Utils
             else
                 flag = 3;                       // OPEN_EXISTING
 
-            int share = 0;
+            int desiredAccess = 0;
             if (0 != (oflag & 0x0001))          // _O_WRONLY
-                share = 2;
+                desiredAccess = 2;
             else if (0 != (oflag & 0x0002))     // _O_RDWR
-                share = 3;
+                desiredAccess = 3;
             else
-                share = 1;
+                desiredAccess = 1;
 
             // Appending adds 4 to the disposition value; for example CREATE_ALWAYS 2 becomes 6.
             if (0 != (oflag & 0x0008))          // _O_APPEND
                 flag += 4;
 
-            int access = 0;
+            int shareMode = 0;
             if ((pmode & 0x0180) == 0x0180)     // _S_IREAD | _S_IWRITE
-                access = 3;
+                shareMode = 3;
             else if ((pmode & 0x0080) != 0)     // _S_IWRITE
-                access = 2;
+                shareMode = 2;
             else if ((pmode & 0x0100) != 0)     // _S_IREAD
-                access = 1;
+                shareMode = 1;
             else
-                access = 0;
+                shareMode = 0;
 
             // Force normal attributes
-            return CreateFile(file, share, access,
+            return CreateFile(file, desiredAccess, shareMode,
                 IntPtr.Zero, flag, 0x80, IntPtr.Zero);
         }
 
