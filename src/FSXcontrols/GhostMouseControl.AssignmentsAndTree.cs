@@ -42,53 +42,53 @@ namespace FSXcontrols
                 // Each Down or Up element whose text equals a MouseBox name on a " FSX" gauge
                 // becomes one MouseAction; only SimControls.Map sections whose Name contains
                 // "SLEW" exactly when bnSlew is checked are read.
-                MouseAction newmax;
+                MouseAction newMa;
                 foreach (var P in Rects)
                 {
-                    XElement test = P.xml;
-                    newmax = new MouseAction();
-                    newmax.XmlCommand = test;
-                    newmax.Action = MouseFlags.None;
-                    newmax.Filter = FilterFlags.AllAC;
+                    XElement xmlCommand = P.xml;
+                    newMa = new MouseAction();
+                    newMa.XmlCommand = xmlCommand;
+                    newMa.Action = MouseFlags.None;
+                    newMa.Filter = FilterFlags.AllAC;
                     // click (down/up)
-                    if (test.Name == "Up")
+                    if (xmlCommand.Name == "Up")
                     {
                         // Repeat -4 marks a release (Up) action; AddAssignment treats any negative
                         // Repeat as Up when writing it back.
-                        newmax.Repeat = -4;
-                        if (test.Parent.Element("UpVal") != null)
+                        newMa.Repeat = -4;
+                        if (xmlCommand.Parent.Element("UpVal") != null)
                         {
-                            newmax.Options = int.Parse(test.Parent.Element("UpVal").Value);
+                            newMa.Options = int.Parse(xmlCommand.Parent.Element("UpVal").Value);
                         }
                     }
                     else // Down
                     {
-                        if (test.Parent.Element("DownRpt") != null)
+                        if (xmlCommand.Parent.Element("DownRpt") != null)
                         {
                             // Down actions keep Repeat 0 unless DownRpt is present.
-                            newmax.Repeat = int.Parse(test.Parent.Element("DownRpt").Value);
+                            newMa.Repeat = int.Parse(xmlCommand.Parent.Element("DownRpt").Value);
                         }
-                        if (test.Parent.Element("DownVal") != null)
+                        if (xmlCommand.Parent.Element("DownVal") != null)
                         {
-                            newmax.Options = int.Parse(test.Parent.Element("DownVal").Value);
+                            newMa.Options = int.Parse(xmlCommand.Parent.Element("DownVal").Value);
                         }
                     }
                     // key
-                    XElement x = test.Parent.Element("Key");
+                    XElement x = xmlCommand.Parent.Element("Key");
 
                     if (x != null)
                     {
                         // A Key element means a keyboard binding; the key text is used as the
                         // shortcut as is.
-                        newmax.Shortcut = x.Value;
+                        newMa.Shortcut = x.Value;
                     }
                     else // joystick/mouse
                     {
                         // index
-                        x = test.Parent.Element("Index");
+                        x = xmlCommand.Parent.Element("Index");
                         // Entries with neither Key nor Index are skipped and never attached.
                         if (x == null) continue;
-                        string jd = test.Parent.Parent.Element("Name").Value;
+                        string jd = xmlCommand.Parent.Parent.Element("Name").Value;
                         // A section name like "X{guid}" or "X SLEW{guid}" splits into at least two
                         // parts, and the second is taken as the joystick GUID; names without
                         // braces give one part and fall to the mouse test.
@@ -102,19 +102,19 @@ namespace FSXcontrols
                             if (n < 0) continue;
                             // Produces "joystick:N:button:I", e.g. device 2, Index 5 gives
                             // "joystick:2:button:5"; AddAssignment expects this four-part form.
-                            newmax.Shortcut = "joystick:" + n + ":button:" + int.Parse(x.Value);
+                            newMa.Shortcut = "joystick:" + n + ":button:" + int.Parse(x.Value);
                         }
                         else if (jd.Contains("Mouse"))
                         {
                             // Produces "mouse:look:button:I" or "mouse:yoke:button:I"; a non-mouse
                             // name with no GUID leaves Shortcut unset but still attaches the
                             // action.
-                            newmax.Shortcut = "mouse:" + (jd.Contains("Look") ? "look:" : "yoke:") + "button:" + int.Parse(x.Value);
+                            newMa.Shortcut = "mouse:" + (jd.Contains("Look") ? "look:" : "yoke:") + "button:" + int.Parse(x.Value);
                         }
                     }
                     MouseBox mb = P.mb;
-                    newmax.MB = mb;
-                    mb.Add(newmax);
+                    newMa.MB = mb;
+                    mb.Add(newMa);
                 }
             }
             catch (Exception ex) // mostly parse exception; can't happen if XSD was used
@@ -201,12 +201,12 @@ namespace FSXcontrols
                 }
             }
 
-            XElement general;
+            XElement xmlCommand;
             // Zero Options and zero Repeat are omitted from the XML, matching the defaults
             // ReadFSXcontrols uses when those elements are absent.
             if (ma.Repeat >= 0) // Down
             {
-                entry.Add(general = new XElement("Down", ma.MB.Name));
+                entry.Add(xmlCommand = new XElement("Down", ma.MB.Name));
                 if (ma.Options != 0)
                     entry.Add(new XElement("DownVal", ma.Options));
                 if (ma.Repeat > 0)
@@ -214,14 +214,14 @@ namespace FSXcontrols
             }
             else
             {
-                entry.Add(general = new XElement("Up", ma.MB.Name));
+                entry.Add(xmlCommand = new XElement("Up", ma.MB.Name));
                 if (ma.Options != 0)
                     entry.Add(new XElement("UpVal", ma.Options));
             }
             // Links the action to its new element so DeleteAssignment can later find and remove
             // it.
-            ma.XmlCommand = general;
-            return general;
+            ma.XmlCommand = xmlCommand;
+            return xmlCommand;
         }
 
         private void RefreshTree()

@@ -346,7 +346,7 @@ namespace FSXcontrols
                 MouseAction[] acc = (from c in CmdList where c.XmlCommand == null  orderby c select c).ToArray();
                 foreach (MouseAction m in acc)
                 {
-                    UInt32 filters = (uint)m.Action >> 16;
+                    UInt32 actionBits = (uint)m.Action >> 16;
                     UInt32 cg;
 
                     // Encodes the group or filter field. A positive group is stored in the low 15
@@ -365,7 +365,7 @@ namespace FSXcontrols
                         sb += m.MB.GH.GM.ModuleName;
                     sb += ";" + m.MB.GH.Ordinal + ';' + m.MB.Ordinal
                        + ';' + cg.ToString("X")
-                       + ';' + filters.ToString("X") + ";" + m.Shortcut;  
+                       + ';' + actionBits.ToString("X") + ";" + m.Shortcut;  
 
                     // A script name with no matching entry in Scripts is cleared before the line
                     // is written, so nothing saved points to a script that does not exist.

@@ -314,20 +314,20 @@ namespace FSXcontrols
 				if (tn.Level == 2 || (tn.Level == 1 && (GaugeType == GaugeTypes.Dll || GaugeType == GaugeTypes.XML)))
 				{
 					if (tn.Level == 2) tn = tn.Parent;
-					MouseBox key = ((GaugeHeader)tn.Tag).MouseRects[SelectedBox];
+					MouseBox box = ((GaugeHeader)tn.Tag).MouseRects[SelectedBox];
 					// Reuses an existing tree node for the box; a new one is added only on the
 					// first assignment.
-					TreeNode tnBox = tn.Nodes.Cast<TreeNode>().Where(tn1 => (MouseBox)tn1.Tag == key).FirstOrDefault();
+					TreeNode tnBox = tn.Nodes.Cast<TreeNode>().Where(tn1 => (MouseBox)tn1.Tag == box).FirstOrDefault();
 					if (tnBox == null)
 					{
-						tnBox = new TreeNode(key.Name);
-						tnBox.Tag = key;
-						tnBox.ToolTipText = key.ToolTip;
+						tnBox = new TreeNode(box.Name);
+						tnBox.Tag = box;
+						tnBox.ToolTipText = box.ToolTip;
 						tn.Nodes.Add(tnBox);
 					}
 					val = new MouseAction();
-					this.SetMouseAction(key, val);
-					key.Add(val);
+					this.SetMouseAction(box, val);
+					box.Add(val);
 					TreeNode tnAssgn = new TreeNode(val.ToString());
 					tnAssgn.Tag = val;
 					tnAssgn.ToolTipText = val.ToolTip;
@@ -724,12 +724,12 @@ namespace FSXcontrols
 				{
 					// The section name is taken as the first 8 characters of the window title
 					// entry.
-					string[] wintit = panelCfg.GetSection(win.Substring(0, 8));
-					foreach (string dlls in wintit)
+					string[] winLines = panelCfg.GetSection(win.Substring(0, 8));
+					foreach (string gaugeLine in winLines)
 					{
 						// Gauge lines split on '=' and ',': [1] module!gauge name, [2] and [3]
 						// position, optional [4] and [5] width and height.
-						string[] gparams = dlls.Split('=',',');
+						string[] gparams = gaugeLine.Split('=',',');
 						if (gparams.Length >= 4 && gparams[1].Trim().ToLower() == dllTitle)
 						{
 							try
@@ -980,15 +980,15 @@ namespace FSXcontrols
 		}
 		private void EditGroup_Modified(object sender, EventArgs e)
 		{
-			int keepidx = 0;
+			int keepKey = 0;
 			bnSave.Enabled = true;
 			// Key 0 stands for "no group", and then the first list item is selected after the
 			// refill.
-			keepidx = cbGroups.SelectedIndex <= 0 ? 0 : ((KeyValuePair<int, string>)cbGroups.SelectedItem).Key;
+			keepKey = cbGroups.SelectedIndex <= 0 ? 0 : ((KeyValuePair<int, string>)cbGroups.SelectedItem).Key;
 			FillACGroups();
 			foreach (var group in cbGroups.Items.OfType<KeyValuePair<int, string>>())
 			{
-				if (group.Key == keepidx || keepidx == 0)
+				if (group.Key == keepKey || keepKey == 0)
 				{
 					cbGroups.SelectedItem = group;
 					bnAccept.Enabled = tbEvent.Text != "";

@@ -93,28 +93,28 @@ namespace FSXcontrols
 			if (cell != SelectedCell || SCNodes.MoveNext() == false)
 			{
 				SelectedCell = cell;
-				List<string> cmd = new List<string>();
+				List<string> shortcuts = new List<string>();
 				if (cell.ColumnIndex == 0)
 				{
 					return null;
 				}
 				else if (cell.ColumnIndex == 5)
 				{
-					cmd.AddRange(((cell.Tag as List<string>) ?? new List<string>()).Distinct());
+					shortcuts.AddRange(((cell.Tag as List<string>) ?? new List<string>()).Distinct());
 				}
 				else
 				{
 					// Grid columns 1 to 4 hold plain, CTRL+, SHIFT+ and CTRL+SHIFT+ shortcuts, so
 					// the prefix is picked by column index minus one. Column 5 never reaches here
 					// because it uses the shortcuts stored in its Tag.
-					cmd.Add(new[] { "", "CTRL+", "SHIFT+", "CTRL+SHIFT+", "" }[cell.ColumnIndex - 1] + cell.OwningRow.Cells[0].Value);
+					shortcuts.Add(new[] { "", "CTRL+", "SHIFT+", "CTRL+SHIFT+", "" }[cell.ColumnIndex - 1] + cell.OwningRow.Cells[0].Value);
 				}
 				// enumerate the tree, return all nodes matching the current selection
 				SCNodes = (from m in tvEvents.Nodes.Cast<TreeNode>()
 						   from g in m.Nodes.Cast<TreeNode>()
 						   from b in g.Nodes.Cast<TreeNode>()
 						   from k in b.Nodes.Cast<TreeNode>()
-						   from sc in cmd
+						   from sc in shortcuts
 						   where 0 == string.Compare(((MouseAction)k.Tag).Shortcut, sc, true)
 						   orderby ((MouseAction)k.Tag)
 						   select k).ToList().GetEnumerator();
@@ -133,27 +133,27 @@ namespace FSXcontrols
 			try
 			{
 				var joy = gridUsage.Tag as string ?? "";
-				IEnumerable<IGrouping<string, MouseAction>> KbdShortcuts;
+				IEnumerable<IGrouping<string, MouseAction>> shortcutGroups;
 				if (joy.Contains(':'))
 				{
 					string[] parts = joy.Split(':');
-					var col = int.Parse(parts[1]);
-					var numButtons = DXInput.GetButtonCount(col);
-					var prefix = "joystick:" + col + ":button:";
+					var joyIndex = int.Parse(parts[1]);
+					var numButtons = DXInput.GetButtonCount(joyIndex);
+					var prefix = "joystick:" + joyIndex + ":button:";
 					for (var c = 0; c < numButtons; c++)
 					{
 						gridUsage.Rows.Add(new object[] { prefix + c });
 					}
 					// Joystick groups are keyed by the lower-cased full shortcut, so they match
 					// the rows built from the prefix above.
-					KbdShortcuts = from ma in CmdList.Union(EQcamera.EnumShortcuts())
+					shortcutGroups = from ma in CmdList.Union(EQcamera.EnumShortcuts())
 								   where ma.Shortcut.StartsWith(prefix) && ma.IsActiveForAircraft()
 								   from key in new[] { ma.Shortcut.ToLower() }
 								   select new { ma, key } into a
 								   group a.ma by a.key into ag
 								   select ag;
 					// DX and Camera Commands
-					stbStatus.Text = DXInput.GetJoystickName(col);
+					stbStatus.Text = DXInput.GetJoystickName(joyIndex);
 					for (var x = 2; x < 6; x++)
 						gridUsage.Columns[x].Visible = false;
 				}
@@ -178,7 +178,7 @@ namespace FSXcontrols
 					}
 					// CTRL and SHIFT parts are dropped, so each shortcut is grouped under its key.
 					// Any other part, including ALT, becomes a group key of its own.
-					KbdShortcuts = from ma in CmdList.Union(EQcamera.EnumShortcuts())
+					shortcutGroups = from ma in CmdList.Union(EQcamera.EnumShortcuts())
 								   where !ma.Shortcut.Contains(":") && ma.IsActiveForAircraft()
 								   from key in ma.Shortcut.ToUpper().Split('+')
 								   select new { ma, key } into a
@@ -190,7 +190,7 @@ namespace FSXcontrols
 						gridUsage.Columns[x].Visible = true;
 				}
 
-				foreach (var kbs in KbdShortcuts)
+				foreach (var kbs in shortcutGroups)
 				{
 					// Keyboard rows are keyed by the upper-case key and joystick rows by the full
 					// shortcut. Groups with no matching row are skipped.
