@@ -314,7 +314,7 @@ namespace FSXcontrols
                         if (gh.Ordinal == -2 && mb.Ordinal==0) continue;
                         if (mb.Actions == null) continue;
 
-                        var actions = from MouseAction ma in mb.Actions
+                        var actions = from ma in mb.Actions
                                       where ma.IsActiveForAircraft()
                                       orderby ma.ToString()
                                       select ma;

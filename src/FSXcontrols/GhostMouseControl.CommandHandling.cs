@@ -169,7 +169,7 @@ namespace FSXcontrols
 						udParameter.Value = Convert.ToDecimal(ma.Options);
 					else
 					{
-						cbRBAccelerator.Checked = (ma.Options & 1) != 0;
+						cbRBAccelerator.Checked = (ma.Options & MouseOptions.RBAccel) != 0;
 						// The accelerator only makes sense with a repeat above zero and a usable
 						// right button.
 						cbRBAccelerator.Enabled = udRepeat.Value > 0 && rbRight.Enabled;
@@ -302,7 +302,7 @@ namespace FSXcontrols
 			if (GaugeType != GaugeTypes.Dump && GaugeType != GaugeTypes.XML)
 				ma.Options = (int)udParameter.Value;
 			else
-				ma.Options = cbRBAccelerator.Checked ? 1 : 0;
+				ma.Options = cbRBAccelerator.Checked ? MouseOptions.RBAccel : 0;
 
 			string shortcut = tbEvent.Text.Trim();
 			ma.Shortcut = shortcut;

@@ -64,19 +64,19 @@ namespace FSXcontrols
                                 // All four buttons are cleared first, so when no button matches
                                 // the box, none stays checked from the previous selection.
                                 rbLeft.Checked = rbMiddle.Checked = rbRight.Checked = rbNull.Checked = false;
-                                rbLeft.Checked = (flags & 0x20000000) != 0 && BoxButton == MouseButtons.Left;
-                                rbMiddle.Checked = (flags & 0x40000000) != 0 && BoxButton == MouseButtons.Middle;
-                                rbRight.Checked = (flags & 0x80000000) != 0 && BoxButton == MouseButtons.Right;
+                                rbLeft.Checked = (flags & (uint)MouseFlags.Lclk) != 0 && BoxButton == MouseButtons.Left;
+                                rbMiddle.Checked = (flags & (uint)MouseFlags.Mclk) != 0 && BoxButton == MouseButtons.Middle;
+                                rbRight.Checked = (flags & (uint)MouseFlags.Rclk) != 0 && BoxButton == MouseButtons.Right;
                                 cbRBAccelerator.Checked = false;
                                 udRepeat.Value = ((f & MouseFlags.Drpt) == 0) ? 0 : 1;
                             }
                             tbEvent.Enabled = true;
                             gbOptions.Visible = GaugeType == GaugeTypes.XML;
                             gbMouseEvents.Visible = true;
-                            rbLeft.Enabled = (flags & 0x20000000) != 0;
-                            rbMiddle.Enabled = (flags & 0x40000000) != 0;
-                            rbRight.Enabled = (flags & 0x80000000) != 0;
-                            cbRBAccelerator.Enabled = udRepeat.Value > 0 && (flags & 0x80000000) != 0;
+                            rbLeft.Enabled = (flags & (uint)MouseFlags.Lclk) != 0;
+                            rbMiddle.Enabled = (flags & (uint)MouseFlags.Mclk) != 0;
+                            rbRight.Enabled = (flags & (uint)MouseFlags.Rclk) != 0;
+                            cbRBAccelerator.Enabled = udRepeat.Value > 0 && (flags & (uint)MouseFlags.Rclk) != 0;
                         }
                     }
                 }

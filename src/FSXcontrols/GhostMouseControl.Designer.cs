@@ -572,7 +572,7 @@ namespace FSXcontrols {
 			tbEvent.AcceptsTab = true;
 			tbEvent.Enabled = false;
 			tbEvent.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(204)));
-			tbEvent.Location = new System.Drawing.Point(6, CmdLength);
+			tbEvent.Location = new System.Drawing.Point(6, 39);
 			tbEvent.Multiline = true;
 			tbEvent.Name = "tbEvent";
 			tbEvent.Size = new System.Drawing.Size(186, 20);

@@ -26,7 +26,6 @@ namespace FSXcontrols
 		/// <param name="e"></param>
 		private void pbBoxes_MouseMove(object sender, MouseEventArgs e)
 		{
-			Point p = pbBoxes.PointToClient(Control.MousePosition);
 			// FindLastIndex makes the last matching box win where boxes overlap. Boxes without a
 			// tooltip are ignored, and the edges count as inside.
 			int mbox = Array.FindLastIndex(Boxes, b => b.tooltip != null && b.x <= e.X && b.y <= e.Y && b.x + b.w >= e.X && b.y + b.h >= e.Y);

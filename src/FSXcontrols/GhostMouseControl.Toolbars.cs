@@ -54,7 +54,7 @@ namespace FSXcontrols
 							li.ToolTipText = Program.GhostMouseForm.Scripts[s];
 							// User scripts carry a fixed flag value, while model scripts carry the
 							// flags read from the model.
-							li.Tag = 0x20000000u;
+							li.Tag = (uint)MouseFlags.Lclk;
 							if (s[0] != '!') li.ForeColor = Color.DarkBlue;
 							lvControls.Items.Add(li);
 						}
@@ -128,7 +128,7 @@ namespace FSXcontrols
 				// The shift by 12 copies each listed command flag into the click bits, and the
 				// mask keeps only the top three bits, so a button is enabled only if the script
 				// accepts its click either directly or through the listed command.
-				mf = (MouseFlags)(uint)((((uint)mf) | ((uint)mf << 12)) & 0xE0000000u);	// replace non-listed CMD flags
+				mf = (MouseFlags)((((uint)mf) | ((uint)mf << 12)) & 0xE0000000u);	// replace non-listed CMD flags
 
 				rbLeft.Enabled = (mf & MouseFlags.Lclk) != 0;
 				rbMiddle.Enabled = (mf & MouseFlags.Mclk) != 0;
