@@ -84,25 +84,25 @@ namespace FSXcontrols
             // enable its button. Release bit 0x00020000 shifted left by 12 gives 0x20000000, the
             // left-click bit. So flags 0x00040000 (middle release only) enable rbMiddle.
             UInt32 ev = (flags | (flags << 12)) & 0xE0000000;
-            rbLeft.Enabled = (ev & 0x20000000) != 0;
-            rbMiddle.Enabled = (ev & 0x40000000) != 0;
-            rbRight.Enabled = (ev & 0x80000000) != 0;
-            rbLeft.Checked = (ev & 0x20000000) != 0 && BoxButton == MouseButtons.Left;
-            rbMiddle.Checked = (ev & 0x40000000) != 0 && BoxButton == MouseButtons.Middle;
-            rbRight.Checked = (ev & 0x80000000) != 0 && BoxButton == MouseButtons.Right;
+            rbLeft.Enabled = (ev & (uint)MouseFlags.Lclk) != 0;
+            rbMiddle.Enabled = (ev & (uint)MouseFlags.Mclk) != 0;
+            rbRight.Enabled = (ev & (uint)MouseFlags.Rclk) != 0;
+            rbLeft.Checked = (ev & (uint)MouseFlags.Lclk) != 0 && BoxButton == MouseButtons.Left;
+            rbMiddle.Checked = (ev & (uint)MouseFlags.Mclk) != 0 && BoxButton == MouseButtons.Middle;
+            rbRight.Checked = (ev & (uint)MouseFlags.Rclk) != 0 && BoxButton == MouseButtons.Right;
             // Preset repeat to 1 when the box accepts hold-down (0x00200000), otherwise 0.
-            udRepeat.Value = (flags & 0x00200000) != 0 ? 1 : 0;
+            udRepeat.Value = (flags & (uint)MouseFlags.Drpt) != 0 ? 1 : 0;
             cbRBAccelerator.Checked = false;
             gbMouse.Enabled = true;
           }
           //Load common event data into the controls of the right split panel
-          cbLC.Checked = ((flags & 0x20000000) != 0);
-          cbMC.Checked = ((flags & 0x40000000) != 0);
-          cbRC.Checked = ((flags & 0x80000000) != 0);
-          cbLR.Checked = ((flags & 0x00020000) != 0);
-          cbMR.Checked = ((flags & 0x00040000) != 0);
-          cbRR.Checked = ((flags & 0x00080000) != 0);
-          cbDR.Checked = ((flags & 0x00200000) != 0);
+          cbLC.Checked = ((flags & (uint)MouseFlags.Lclk) != 0);
+          cbMC.Checked = ((flags & (uint)MouseFlags.Mclk) != 0);
+          cbRC.Checked = ((flags & (uint)MouseFlags.Rclk) != 0);
+          cbLR.Checked = ((flags & (uint)MouseFlags.Lrel) != 0);
+          cbMR.Checked = ((flags & (uint)MouseFlags.Mrel) != 0);
+          cbRR.Checked = ((flags & (uint)MouseFlags.Rrel) != 0);
+          cbDR.Checked = ((flags & (uint)MouseFlags.Drpt) != 0);
         }
         catch (Exception e) { Utils.Ex2Log(e); }       
       }
@@ -267,17 +267,17 @@ namespace FSXcontrols
         // A background bitmap is never enlarged more than twice.
         if (Background != null) scale = Math.Min(scale, 2f);
         // Half of the spare room on each side centres the drawing. Example: (405 - 400) / 2 = 2.
-        int w = (pbBoxes.ClientRectangle.Width - (int)(scale * width)) / 2;
-        int h = (pbBoxes.ClientRectangle.Height - (int)(scale * height)) / 2;
-        BitmapRect = new Rectangle(w, h, (int)(scale * width), (int)(scale * height));
+        int dx = (pbBoxes.ClientRectangle.Width - (int)(scale * width)) / 2;
+        int dy = (pbBoxes.ClientRectangle.Height - (int)(scale * height)) / 2;
+        BitmapRect = new Rectangle(dx, dy, (int)(scale * width), (int)(scale * height));
         PixBox pb;
         for (int i = 0; i < Boxes.Length; i++)
         {
           // Boxes[i] is always recomputed from MouseRects[i], so Boxes must have one entry per
           // mouse rectangle in the same order.
           pb = ((GaugeHeader)Node.Tag).MouseRects[i].Box;
-          pb.x = (int)(scale * pb.x) + w;
-          pb.y = (int)(scale * pb.y) + h;
+          pb.x = (int)(scale * pb.x) + dx;
+          pb.y = (int)(scale * pb.y) + dy;
           pb.w = (int)(scale * pb.w);
           pb.h = (int)(scale * pb.h);
           Boxes[i] = pb;
@@ -403,7 +403,7 @@ namespace FSXcontrols
               break;
             }
           udRepeat.Value = Convert.ToDecimal(cmd.Repeat);
-          cbRBAccelerator.Checked = ((cmd.Options & 1) != 0);
+          cbRBAccelerator.Checked = ((cmd.Options & MouseOptions.RBAccel) != 0);
           cbRBAccelerator.Enabled = udRepeat.Value > 0 && udRepeat.Enabled && cbRC.Checked;
           string[] joy;
           if (cmd.Shortcut.StartsWith("joystick:"))
@@ -470,11 +470,11 @@ namespace FSXcontrols
         if (rbRight.Checked)
           act.Action |= mb.Flags & (MouseFlags)0x80080000;
         if (act.Action != 0)
-          act.Action |= mb.Flags & (MouseFlags)0x00200000;
+          act.Action |= mb.Flags & MouseFlags.Drpt;
         string s = tbShortcut.Text.Trim();
         act.Shortcut = s;
         act.Repeat = (int)udRepeat.Value;
-        if (cbRBAccelerator.Checked) act.Options = 0x01;
+        if (cbRBAccelerator.Checked) act.Options = MouseOptions.RBAccel;
         act.Module = tvBoxes.SelectedNode.Parent.Text;
         act.GHindex = ((GaugeHeader)tvBoxes.SelectedNode.Tag).Ordinal;
         act.MBindex = mb.Ordinal;
@@ -539,14 +539,14 @@ namespace FSXcontrols
               mb.Clear();
         TreeNode Node = tvBoxes.SelectedNode;
         if (Node.Level == 2) Node = Node.Parent;
-        int cmd = -1;
+        int header = -1;
         // ReadConfig rebuilds every node, so the selection is remembered by index and restored
         // afterwards. The indices hold because Gauges and its order are left unchanged.
-        if (Node.Level == 1) { cmd = Node.Index; Node = Node.Parent; }
+        if (Node.Level == 1) { header = Node.Index; Node = Node.Parent; }
         int gauge = Node.Index;
         ReadConfig();
-        if (cmd >= 0)
-          tvBoxes.SelectedNode = tvBoxes.Nodes[gauge].Nodes[cmd];
+        if (header >= 0)
+          tvBoxes.SelectedNode = tvBoxes.Nodes[gauge].Nodes[header];
         else
           tvBoxes.SelectedNode = tvBoxes.Nodes[gauge];
         bnRevert.Enabled = bnSave.Enabled = false;
@@ -804,9 +804,9 @@ namespace FSXcontrols
       try
       {
         if (cbRBAccelerator.Checked)
-          ((MouseAction)tvBoxes.SelectedNode.Tag).Options |= 1;
+          ((MouseAction)tvBoxes.SelectedNode.Tag).Options |= MouseOptions.RBAccel;
         else
-          ((MouseAction)tvBoxes.SelectedNode.Tag).Options &= ~1;
+          ((MouseAction)tvBoxes.SelectedNode.Tag).Options &= ~MouseOptions.RBAccel;
         // Same rule as for repeat: a programmatic Checked change does not count as an edit.
         bnRevert.Enabled = bnSave.Enabled = cbRBAccelerator.Focused || bnSave.Enabled;
       }

@@ -74,7 +74,7 @@ namespace FSXcontrols
     /// </summary>
     public MouseFlags AcceptableEvents()
     {
-      MouseFlags res = (MouseFlags) 0;
+      MouseFlags res = MouseFlags.None;
 	  string content = tbScript.Text;
       if (content.Contains("'LeftSingle'")) 
         res |= MouseFlags.Lclk; 
