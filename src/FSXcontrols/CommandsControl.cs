@@ -169,15 +169,15 @@ namespace FSXcontrols
         {
             if (sc.StartsWith("joystick:", StringComparison.InvariantCultureIgnoreCase))
             {
-                string[] ss1 = sc.Split(':');
-                if (ss1.Length != 4) return (new ShortcutInfo[0]);
+                string[] parts = sc.Split(':');
+                if (parts.Length != 4) return (new ShortcutInfo[0]);
                 int num = -1;
-                int.TryParse(ss1[1], out num);
+                int.TryParse(parts[1], out num);
                 // The joystick number is turned into its GUID, because tree nodes are keyed by
                 // GUID. An unknown number or a wrong part count gives an empty result.
-                string guid1 = DXInput.GetJoystickGUID(num);
-                if (guid1 == "") return (new ShortcutInfo[0]);
-                sc = '{' + guid1 + "}:" + ss1[2] + ':' + ss1[3];
+                string guid = DXInput.GetJoystickGUID(num);
+                if (guid == "") return (new ShortcutInfo[0]);
+                sc = '{' + guid + "}:" + parts[2] + ':' + parts[3];
             }
 
             TreeNode[] tnl = tvEvents.Nodes.Find(sc, true);
@@ -291,7 +291,7 @@ namespace FSXcontrols
         {
             // The slew bit of the new flags is ignored: it comes from mnSlew, so toggling the
             // slew button counts as a change and rebuilds the tree for the other map.
-            CmdFilterFlags nf = (f & (CmdFilterFlags)(~CmdFilterFlags.Slew)) | (mnSlew.Checked ? CmdFilterFlags.Slew : 0);
+            CmdFilterFlags nf = (f & ~CmdFilterFlags.Slew) | (mnSlew.Checked ? CmdFilterFlags.Slew : 0);
             bool redo = (Filter != nf);
             Filter = nf;
 
@@ -471,13 +471,13 @@ namespace FSXcontrols
                         XmlNode xk = xnl[i].SelectSingleNode("../Key | ../Index");
                         // A leading '^' marks a release (Up) binding, both in the tree node's key
                         // and in its text.
-                        string sim = (xnl[i].Name == "Up") ? "^" : "";
+                        string text = (xnl[i].Name == "Up") ? "^" : "";
                         string name;
-                        bool cmds_hastag = false;
+                        bool joystickMissing = false;
                         if (xk.Name == "Key")
                         {
-                            sim += xk.InnerText;
-                            name = sim;
+                            text += xk.InnerText;
+                            name = text;
                         }
                         else
                         {
@@ -491,23 +491,23 @@ namespace FSXcontrols
                                 // The node key uses the GUID, but the text below uses the device
                                 // name. Lookups with Nodes.Find therefore need the
                                 // "{guid}:button:n" form.
-                                name = sim + '{' + joyguid[1] + "}:button:" + Convert.ToByte(xk.InnerText);
+                                name = text + '{' + joyguid[1] + "}:button:" + Convert.ToByte(xk.InnerText);
                                 // Shared: Color is Salmon when the GUID in the map is not among
                                 // the joysticks DirectInput currently lists.
-                                cmds_hastag = DXInput.FindJoystickGUID(joyguid[1]) < 0;
+                                joystickMissing = DXInput.FindJoystickGUID(joyguid[1]) < 0;
                             }
                             else
                             {
-                                name = sim + '{' + joyguid[0] + "}:button:" + Convert.ToByte(xk.InnerText);
+                                name = text + '{' + joyguid[0] + "}:button:" + Convert.ToByte(xk.InnerText);
                             }
-                            sim += '{' + joyguid[0] + "}:button:" + Convert.ToByte(xk.InnerText);
+                            text += '{' + joyguid[0] + "}:button:" + Convert.ToByte(xk.InnerText);
                         }
 
-                        TreeNode tnc = tncmd.Nodes.Add(name, sim);
+                        TreeNode tnc = tncmd.Nodes.Add(name, text);
                         tncmd.ImageIndex = tncmd.SelectedImageIndex = 6;
 
                         if (xk.Name == "Key") tnc.ImageIndex = 2;
-                        else if (sim.StartsWith("{M", StringComparison.InvariantCultureIgnoreCase))
+                        else if (text.StartsWith("{M", StringComparison.InvariantCultureIgnoreCase))
                             tnc.ImageIndex = 4;
                         else
                             tnc.ImageIndex = 3;
@@ -517,23 +517,23 @@ namespace FSXcontrols
                         // document through it, so the tag must be kept in step with the document.
                         tnc.Tag = xnl[i];
 
-                        sim = "";
+                        text = "";
                         if (xnl[i].Name == "Down")
                         {
-                            if ((xk = xnl[i].SelectSingleNode("../DownRpt")) != null) sim = "Repeat: " + xk.InnerText + " ";
-                            if ((xk = xnl[i].SelectSingleNode("../DownVal")) != null) sim += "Param: " + xk.InnerText;
+                            if ((xk = xnl[i].SelectSingleNode("../DownRpt")) != null) text = "Repeat: " + xk.InnerText + " ";
+                            if ((xk = xnl[i].SelectSingleNode("../DownVal")) != null) text += "Param: " + xk.InnerText;
 
                         }
                         else if (xnl[i].Name == "Up")
                         {
-                            if ((xk = xnl[i].SelectSingleNode("../UpVal")) != null) sim = "Param: " + xk.InnerText;
+                            if ((xk = xnl[i].SelectSingleNode("../UpVal")) != null) text = "Param: " + xk.InnerText;
                         }
-                        if (cmds_hastag)
+                        if (joystickMissing)
                         {
                             tnc.BackColor = System.Drawing.Color.Salmon;
-                            sim += " {Joystick not connected}";
+                            text += " {Joystick not connected}";
                         }
-                        tnc.ToolTipText = sim;
+                        tnc.ToolTipText = text;
                     }
                 }
             }
@@ -1048,15 +1048,15 @@ namespace FSXcontrols
                 tbInput.ReadOnly = true;
                 lbErrMsg.Visible = false;
 
-                string sim = (cbRelease.Checked ? "^" : "");
+                string text = (cbRelease.Checked ? "^" : "");
                 if (tbDevice.Text == "Keyboard")
                 {
-                    sim += tbInput.Text;
+                    text += tbInput.Text;
                 }
                 else
                 {
                     // Device bindings are shown with the device name and the zero-based Tag.
-                    sim += '{' + tbDevice.Text + "}:button:" + tbInput.Tag;
+                    text += '{' + tbDevice.Text + "}:button:" + tbInput.Tag;
                 }
 
                 // Any existing binding with the same key is removed first, so a shortcut stays
@@ -1071,14 +1071,14 @@ namespace FSXcontrols
                 TreeNode tn = tvEvents.SelectedNode;
                 XmlNode xn = AddAssignment(tn.Text);
 
-                tn = tn.Nodes.Add(InputKey(), sim);
+                tn = tn.Nodes.Add(InputKey(), text);
                 tvEvents.SelectedNode.ImageIndex = tvEvents.SelectedNode.SelectedImageIndex = 6;
                 tn.Tag = xn;
 
-                sim = "";
-                if (udRepeat.Value != 0) sim = "Repeat: " + udRepeat.Value.ToString() + " ";
-                if (udValue.Value != 0) sim += "Param: " + udValue.Value.ToString();
-                tn.ToolTipText = sim;
+                text = "";
+                if (udRepeat.Value != 0) text = "Repeat: " + udRepeat.Value.ToString() + " ";
+                if (udValue.Value != 0) text += "Param: " + udValue.Value.ToString();
+                tn.ToolTipText = text;
                 tn.TreeView.SelectedNode = tn;
                 if (tbDevice.Text == "Keyboard") tn.ImageIndex = 2;
                 else if (tn.Text.StartsWith("{M", StringComparison.InvariantCultureIgnoreCase))
@@ -1126,17 +1126,17 @@ namespace FSXcontrols
                 DeleteAssignment(xn);
                 tn.Tag = AddAssignment(tn.Parent.Text);
 
-                string sim = cbRelease.Checked ? "^" : "";
+                string text = cbRelease.Checked ? "^" : "";
                 if (tbDevice.Text == "Keyboard")
                 {
-                    sim += tbInput.Text;
+                    text += tbInput.Text;
                 }
                 else
                 {
-                    sim += '{' + tbDevice.Text + "}:button:" + tbInput.Tag;
+                    text += '{' + tbDevice.Text + "}:button:" + tbInput.Tag;
                 }
 
-                tn.Text = sim;
+                tn.Text = text;
                 tn.Name = InputKey();
                 RefreshKeyMap();
 
@@ -1261,8 +1261,8 @@ namespace FSXcontrols
                         string[] cc = new string[] { " SLEW", "{", "}" };
                         // The map Name is split on " SLEW" and braces: element 0 is the device
                         // name and the last element is the GUID, when present.
-                        string[] guid = xn.SelectSingleNode("../../Name").InnerText.Trim().Split(cc, StringSplitOptions.RemoveEmptyEntries);
-                        tbDevice.Text = guid[0];
+                        string[] nameParts = xn.SelectSingleNode("../../Name").InnerText.Trim().Split(cc, StringSplitOptions.RemoveEmptyEntries);
+                        tbDevice.Text = nameParts[0];
                         tbInput.Tag = xk.InnerText;
                         if (tbDevice.Text == "Mouse Look")
                         {
@@ -1286,9 +1286,9 @@ namespace FSXcontrols
                                 tbInput.Text = "joystick:?:button:" + xk.InnerText.Trim();
                             }
 
-                            if (guid.Length > 1)
+                            if (nameParts.Length > 1)
                             {
-                                tbDevice.Tag = guid[guid.Length - 1];
+                                tbDevice.Tag = nameParts[nameParts.Length - 1];
                             }
                         }
                     }
@@ -1516,7 +1516,7 @@ namespace FSXcontrols
                 else
                 {
                     string[] mm = code.ToUpper().Split(new char[] { '+' });
-                    string skind = "";
+                    string keyPattern = "";
 
                     foreach (string m in mm)
                     {
@@ -1524,14 +1524,14 @@ namespace FSXcontrols
                         {
                             // Only the first segment that is not a modifier is matched, wrapped in
                             // '+', so "A" does not also match "ALT".
-                            skind = '+' + m + '+';
+                            keyPattern = '+' + m + '+';
                             break;
                         }
                     }
                     XmlNodeList xnl = XmlCmd.SelectNodes("/*/*[contains(Name,'KEYBOARD" + (mnSlew.Checked ? "_SLEW" : "_MAIN") + "')]/Entry/Key");
                     foreach (XmlNode xn in xnl)
                     {
-                        if (('+' + xn.InnerText + '+').ToUpper().Contains(skind))
+                        if (('+' + xn.InnerText + '+').ToUpper().Contains(keyPattern))
                         {
                             ListViewItem lvi = lvUseList.FindItemWithText(xn.InnerText);
                             if (lvi == null)
@@ -1770,19 +1770,19 @@ namespace FSXcontrols
                     string[] keyc = xn.InnerText.ToUpper().Split(new char[] { '+' });
                     string key = "";
 
-                    foreach (string keys_key in keyc)
+                    foreach (string segment in keyc)
                     {
                         // A key that is already known and appears first becomes the main key. Any
                         // later or unknown segment, ALT included, counts under "other" for itself
                         // and for the main key.
-                        if (keys_key == "SHIFT") hasSh = true;
-                        else if (keys_key == "CTRL") hasCt = true;
-                        else if (key == "" && keys.ContainsKey(keys_key)) key = keys_key;
+                        if (segment == "SHIFT") hasSh = true;
+                        else if (segment == "CTRL") hasCt = true;
+                        else if (key == "" && keys.ContainsKey(segment)) key = segment;
                         else 
                         {
-                            if (!keys.ContainsKey(keys_key)) 
-                                keys.Add(keys_key, new ShortcutModifiers());
-                            keys[keys_key].other++;
+                            if (!keys.ContainsKey(segment)) 
+                                keys.Add(segment, new ShortcutModifiers());
+                            keys[segment].other++;
                             hasOth = true;
                         }
                     }
