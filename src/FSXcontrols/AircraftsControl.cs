@@ -175,8 +175,7 @@ namespace FSXcontrols
 
             // The setting is read as an integer, and any nonzero value turns auto-save on. It is
             // written back as "1" or "0".
-            bool saveLvl = (Utils.EQmodule.GetInt("FSXcontrols", "CfgCommit", 0) != 0);
-            bnAutoCommit.Checked = saveLvl;
+            bnAutoCommit.Checked = (Utils.EQmodule.GetInt("FSXcontrols", "CfgCommit", 0) != 0);
 
             try
             {

@@ -151,14 +151,14 @@ namespace FSXcontrols
                                             break;
 
                                         case (18): // COM
-                                            UInt32 aptType = br.ReadUInt16();
-                                            switch (aptType)
+                                            UInt32 comType = br.ReadUInt16();
+                                            switch (comType)
                                             {
                                                 case 12:
                                                 case 13:
                                                 case 1: // ASOS, AWOS, ATIS
                                                     WS ws = new WS(ap);
-                                                    ws.Type = aptType;
+                                                    ws.Type = comType;
                                                     // The raw frequency is divided by 1000, and the
                                                     // remainder is dropped.
                                                     ws.Freq = br.ReadUInt32() / 1000;
@@ -184,8 +184,8 @@ namespace FSXcontrols
                                             rw.IDa1 = " LRCWAB"[br.ReadByte()];
                                             rw.IDn2 = br.ReadByte();
                                             rw.IDa2 = " LRCWAB"[br.ReadByte()];
-                                            rw.i1 = br.ReadUInt32();
-                                            rw.i2 = br.ReadUInt32();
+                                            rw.ILSid1 = br.ReadUInt32();
+                                            rw.ILSid2 = br.ReadUInt32();
                                             fs.Position += 12;
                                             // Length and width are divided by 0.304 and truncated,
                                             // so 3040 gives 10000.
@@ -201,7 +201,7 @@ namespace FSXcontrols
                                             fs.Position += (sub2Size - 44);
                                             // Only runways with an ILS reference at either end are
                                             // kept; the rest are dropped.
-                                            if (rw.i1 != 0 || rw.i2 != 0)
+                                            if (rw.ILSid1 != 0 || rw.ILSid2 != 0)
                                                 APs.Add(rw);
                                             break;
 
@@ -279,7 +279,7 @@ namespace FSXcontrols
                                     fs.Position += 4;
                                     brg = br.ReadSingle();
                                     ils.ICAO = br.ReadUInt32() >> 5;
-                                    ulong a = ((ulong)(br.ReadUInt32() & 0xfffffffffffff800) << 21) + ils.ICAO;
+                                    ulong a = ((br.ReadUInt32() & 0xfffffffffffff800) << 21) + ils.ICAO;
                                     fs.Position = rOffset + 40;
                                     while (fs.Position < rOffset + sub1Size)
                                     {
@@ -401,7 +401,7 @@ namespace FSXcontrols
                 if (lastAP != ap.ICAO)
                 {
                     // write airport
-                    bw.Write((byte)2); // type = AP
+                    bw.Write((byte)RecType.AP); // type = AP
                     // Codes are cut or padded to exactly four bytes; a fifth letter is lost.
                     bw.Write(ascii.GetBytes(dICAO(ap.ICAO).PadRight(4, '\0')), 0, 4);
                     bw.Write((float)ap.Lat);
@@ -432,11 +432,11 @@ namespace FSXcontrols
                 {
                     RW rw = (RW)ap;
                     // An end whose ILS no scanned file holds is left out.
-                    if (rw.i1 != 0 && ILSs.ContainsKey(((ulong)rw.ICAO << 32) + rw.i1))
+                    if (rw.ILSid1 != 0 && ILSs.ContainsKey(((ulong)rw.ICAO << 32) + rw.ILSid1))
                     {
                         // write rw 1
-                        ILS ils = ILSs[((ulong)rw.ICAO << 32) + rw.i1];
-                        bw.Write((byte)3); //type = RW
+                        ILS ils = ILSs[((ulong)rw.ICAO << 32) + rw.ILSid1];
+                        bw.Write((byte)RecType.RW); //type = RW
                         bw.Write(ascii.GetBytes((rw.IDn1.ToString() + rw.IDa1).PadRight(4, '\0')), 0, 4);
                         bw.Write((Int16)rw.Dir);
                         bw.Write((Int16)rw.Len);
@@ -449,11 +449,11 @@ namespace FSXcontrols
                         bw.Write((byte)(ils.DME ? 'D' : '-'));
                         ilsCount++;
                     }
-                    if (rw.i2 != 0 && ILSs.ContainsKey(((ulong)rw.ICAO << 32) + rw.i2))
+                    if (rw.ILSid2 != 0 && ILSs.ContainsKey(((ulong)rw.ICAO << 32) + rw.ILSid2))
                     {
                         // write rw 2
-                        ILS ils = ILSs[((ulong)rw.ICAO << 32) + rw.i2];
-                        bw.Write((byte)3); // type = RW
+                        ILS ils = ILSs[((ulong)rw.ICAO << 32) + rw.ILSid2];
+                        bw.Write((byte)RecType.RW); // type = RW
                         bw.Write(ascii.GetBytes((rw.IDn2.ToString() + rw.IDa2).PadRight(4, '\0')), 0, 4);
                         // The far end of the runway faces the opposite way; 90 gives 270, and 300
                         // gives 120.
@@ -551,7 +551,7 @@ namespace FSXcontrols
             BinaryWriter bw = new BinaryWriter(fs, Encoding.ASCII);
             foreach (NAV nav in NAVs)
             {
-                bw.Write((byte)1);
+                bw.Write((byte)RecType.NAV);
                 bw.Write(ascii.GetBytes(dICAO(nav.ICAO).PadRight(4, '\0')), 0, 4);
                 bw.Write((float)nav.Lat);
                 bw.Write((float)nav.Lon);
@@ -735,8 +735,8 @@ namespace FSXcontrols
             public UInt32 Len;
             public UInt32 Wid;
             public UInt32 Dir;
-            public UInt32 i1;
-            public UInt32 i2;
+            public UInt32 ILSid1;
+            public UInt32 ILSid2;
 
             /// <summary>
             /// The airport fields are copied so that each runway sorts and groups with its airport.

@@ -131,7 +131,7 @@ namespace FSXcontrols
                 String s, pnl, mdl;
                 AirFile g;
                 Boolean heli, b;
-                List<AirFile> b1;
+                List<AirFile> airFilesLock;
                 List<Aircraft> la;
                 Boolean lock_taken = false;
 
@@ -236,17 +236,17 @@ namespace FSXcontrols
                                     default: g.Type = FilterFlags.AllAC; break;
                                 }
 
-                                b1 = AirFiles;
+                                airFilesLock = AirFiles;
                                 lock_taken = false;
                                 try
                                 {
-                                    Monitor.Enter(b1, ref lock_taken);
+                                    Monitor.Enter(airFilesLock, ref lock_taken);
                                     AirFile g1 = AirFiles.Find((AirFile x) => { return x.AirPath == s; });
                                     if (g1 == null) AirFiles.Add(g); else g = g1;
                                 }
                                 finally
                                 {
-                                    if (lock_taken) Monitor.Exit(b1);
+                                    if (lock_taken) Monitor.Exit(airFilesLock);
                                 }
                             }
 

@@ -506,31 +506,31 @@ namespace FSXcontrols
                                     int x = 0, y = 0;
                                     if (p.Attribute("Left") != null)
                                     {
-                                        x = (int)(float)(float)p.Attribute("Left");
+                                        x = (int)(float)p.Attribute("Left");
                                         mb.Box.x += x;
                                         mb.Box.w -= x;
                                     }
                                     if (p.Attribute("Top") != null)
                                     {
-                                        y = (int)(float)(float)p.Attribute("Top");
+                                        y = (int)(float)p.Attribute("Top");
                                         mb.Box.y += y;
                                         mb.Box.h -= y;
                                     }
                                     if (p.Attribute("Width") != null)
                                     {
-                                        mb.Box.w = (int)(float)(float)p.Attribute("Width");
+                                        mb.Box.w = (int)(float)p.Attribute("Width");
                                     }
                                     if (p.Attribute("Right") != null)
                                     {
-                                        mb.Box.w = (int)(float)(float)p.Attribute("Right") - x;
+                                        mb.Box.w = (int)(float)p.Attribute("Right") - x;
                                     }
                                     if (p.Attribute("Height") != null)
                                     {
-                                        mb.Box.h = (int)(float)(float)p.Attribute("Height");
+                                        mb.Box.h = (int)(float)p.Attribute("Height");
                                     }
                                     if (p.Attribute("Bottom") != null)
                                     {
-                                        mb.Box.h = (int)(float)(float)p.Attribute("Bottom") - y;
+                                        mb.Box.h = (int)(float)p.Attribute("Bottom") - y;
                                     }
                                 }
                                 catch
