@@ -385,7 +385,7 @@ namespace FSXcontrols
                     {
                         if (mouses[j] != 0)
                         {
-                            JoystickID = -1;
+                            JoystickID = MouseID;
                             ButtonID = j;
                             Unaquire();
                             return true;

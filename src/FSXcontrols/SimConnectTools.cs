@@ -278,8 +278,7 @@ namespace FSXcontrols
 
                 if (bnPeekVar.Checked)
                 {
-                    var r = Program.GhostMouseForm.CommandFormRect;
-                    PeekVariable.Bounds = r;
+                    PeekVariable.Bounds = Program.GhostMouseForm.CommandFormRect;
                     PeekVariable.Show();
                 }
                 else
@@ -354,13 +353,12 @@ namespace FSXcontrols
         {
             if (PeekedVar != null)
             {
-                var c = gridVariables.Rows.Cast<DataGridViewRow>();
-                var e1 = c.Where(r => 0 == string.Compare(r.Cells[0].Value as string, PeekedVar.Name, true));
-                if (!e1.Any())
+                var matchingRows = gridVariables.Rows.Cast<DataGridViewRow>().Where(r => 0 == string.Compare(r.Cells[0].Value as string, PeekedVar.Name, true));
+                if (!matchingRows.Any())
                     Vars.Add(PeekedVar);
-                // Adding to Vars creates the grid row through data binding, so e1 is evaluated
-                // again here and then finds the new row.
-                e1.First().Selected = true;
+                // Adding to Vars creates the grid row through data binding, so matchingRows is
+                // evaluated again here and then finds the new row.
+                matchingRows.First().Selected = true;
             }
         }
 

@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 # Writes the stand-in scenery file install/Scenery/0301/Scenery/APX47100.bgl for BGLreader
-# (src/FSXcontrols/BGLreader.cs, job N1). Not part of the program. The data are made up: one
+# (src/FSXcontrols/BGLreader.cs). Not part of the program. The data are made up: one
 # airport KSTB "Stand-in Field" with an ATIS and a tower frequency and runway 09/27 whose end 27
 # has the ILS ISTB, the VOR-DME STB and the NDB TB. The layout is the reader's own, little-endian:
 #   header      56 bytes; the reader takes only the section count at byte 20
