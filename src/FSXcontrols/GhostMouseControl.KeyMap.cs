@@ -147,11 +147,11 @@ namespace FSXcontrols
 					// Joystick groups are keyed by the lower-cased full shortcut, so they match
 					// the rows built from the prefix above.
 					shortcutGroups = from ma in CmdList.Union(EQcamera.EnumShortcuts())
-								   where ma.Shortcut.StartsWith(prefix) && ma.IsActiveForAircraft()
-								   from key in new[] { ma.Shortcut.ToLower() }
-								   select new { ma, key } into a
-								   group a.ma by a.key into ag
-								   select ag;
+								     where ma.Shortcut.StartsWith(prefix) && ma.IsActiveForAircraft()
+								     from key in new[] { ma.Shortcut.ToLower() }
+								     select new { ma, key } into a
+								     group a.ma by a.key into ag
+								     select ag;
 					// DX and Camera Commands
 					stbStatus.Text = DXInput.GetJoystickName(joyIndex);
 					for (var x = 2; x < 6; x++)
@@ -179,12 +179,12 @@ namespace FSXcontrols
 					// CTRL and SHIFT parts are dropped, so each shortcut is grouped under its key.
 					// Any other part, including ALT, becomes a group key of its own.
 					shortcutGroups = from ma in CmdList.Union(EQcamera.EnumShortcuts())
-								   where !ma.Shortcut.Contains(":") && ma.IsActiveForAircraft()
-								   from key in ma.Shortcut.ToUpper().Split('+')
-								   select new { ma, key } into a
-								   where a.key != "CTRL" && a.key != "SHIFT"
-								   group a.ma by a.key into ag
-								   select ag;
+								     where !ma.Shortcut.Contains(":") && ma.IsActiveForAircraft()
+								     from key in ma.Shortcut.ToUpper().Split('+')
+								     select new { ma, key } into a
+								     where a.key != "CTRL" && a.key != "SHIFT"
+								     group a.ma by a.key into ag
+								     select ag;
 					stbStatus.Text = "Keyboard";
 					for (var x = 2; x < 6; x++)
 						gridUsage.Columns[x].Visible = true;
